@@ -1,0 +1,7 @@
+namespace Tortadex.PrinterExtension {
+	public enum DisplayMode {
+		Normal,
+		HighContrastLight,
+		HighContrastDark
+	}
+}

@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+using Tortadex.PrinterExtension.Common;
+using Tortadex.Common.Features;
+using Tortadex.PrinterExtension.Printing;
+
+namespace Tortadex.PrinterExtension.Features.ColorCorrection
+{		
+	[FeatureStackId( FeatureStackId.ColorCorrection, FeatureStackLevel.TopLevel )]
+	public sealed partial class ColorCorrectionView : SelectionFeatureView<BaseData>
+	{
+		public ColorCorrectionView()
+		{
+			InitializeComponent();			
+			this.DataContext = this;
+		}
+	}
+
+}

@@ -1,0 +1,8 @@
+namespace Tortadex.PrinterExtension.Status {
+	public enum TonerColor {
+		Cyan,
+		Magenta,
+		Yellow,
+		Black
+	}
+}

@@ -1,0 +1,7 @@
+namespace Tortadex.PrinterExtension.WatermarkManagement {
+	public enum WatermarkEditorMode {
+		Edit,
+		New,
+		Copy
+	}
+}
