@@ -56,7 +56,7 @@ namespace ConfigurationUtility
             if (e.Args.Length != 0 && !e.Args[0].EndsWith("." + commandLineFileType)) //Command Line
             {
                 ErrorCode ErrCode = CmdArgumentParser.SetArgumentParser(e.Args);
-                if (ErrCode == ErrorCode.E_OK)
+                if (ErrCode == ErrorCode.E_SUCCESS)
                 {
                     List<string> PQList = CmdArgumentParser.PQList();
                     List<string> FilePath = CmdArgumentParser.FilePath();
@@ -94,7 +94,7 @@ namespace ConfigurationUtility
                     Command.Help();
                 }
 
-                if (!CmdArgumentParser.CmdSave || ErrCode != ErrorCode.E_OK)
+                if (!CmdArgumentParser.CmdSave || ErrCode != ErrorCode.E_SUCCESS)
                 {
                     ExitFromApplication(ErrCode);
                 }
@@ -177,6 +177,8 @@ namespace ConfigurationUtility
             AppSpecificFactory.SetFactory<IDiagFileIo>(() => new DiagFileIoPdcu());
             AppSpecificFactory.SetFactory<IResourceSystemImpl>(() => new ResourceSystemImpl());
             AppSpecificFactory.SetFactory<ICmdArgumentParser>(() => new CmdArgumentParserImpl());
+            AppSpecificFactory.SetFactory<MenuHandlerSystem.IMenuHandlerImpl>(() => new MenuHandlerSystem.MenuHandlerImpl());
+            AppSpecificFactory.SetFactory<PrinterSelector.IPrinterSelectorDialogBoxImpl>(() => new PrinterSelector.PrinterSelectorDialogBoxImpl());
         }
 
         private string GetAppLocalization()

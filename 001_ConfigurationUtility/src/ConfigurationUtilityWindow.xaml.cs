@@ -262,7 +262,7 @@ namespace ConfigurationUtility
         /// <param name="e">parameter contains the file name</param>
         private void OnFileNameChanged(object sender, FeatureEventArgs<string> e)
         {
-            Log.Enter("With file name {0}", e.Data);
+            Log.Enter("With file name {0}", new object[] { e.Data });
             var fileName = e.Data;
             if (fileName.Equals(string.Empty))
             {
@@ -933,7 +933,7 @@ namespace ConfigurationUtility
                 ApplyIsEnabled = ResetIsEnabled;
             }
 
-            Log.Exit("with value ResetIsEnabled = {0}", ResetIsEnabled);
+            Log.Exit("with value ResetIsEnabled = {0}", new object[] { ResetIsEnabled });
         }
 
         #endregion Action Handlers

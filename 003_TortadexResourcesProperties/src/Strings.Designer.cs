@@ -3046,6 +3046,12 @@ namespace Tortadex.Resources.Properties
             }
         }
 
+        public static string WatermarkPreviewWindowHelpText {
+            get {
+                return ResourceManager.GetString("WatermarkPreviewWindowHelpText", resourceCulture);
+            }
+        }
+
         public static string WatermarkPreviewWindowTitle {
             get {
                 return ResourceManager.GetString("WatermarkPreviewWindowTitle", resourceCulture);

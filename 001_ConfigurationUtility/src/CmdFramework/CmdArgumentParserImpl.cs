@@ -1,4 +1,3 @@
-using ConfigurationUtility.Models;
 using ConfigurationUtility.Resource;
 using ConfigurationUtility.Utils;
 using ConfigurationUtility.XmlData;

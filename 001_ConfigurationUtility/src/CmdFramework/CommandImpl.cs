@@ -5,6 +5,7 @@ using System.Threading;
 using System.Windows;
 using System.Xml;
 using System.Collections.Generic;
+using System.Linq;
 using ConfigurationUtility.LoggingSystem;
 using ConfigurationUtility.PrinterHandlerSystem;
 using ConfigurationUtility.Resource;
@@ -123,7 +124,7 @@ namespace ConfigurationUtility.CmdFramework
         }
         public ErrorCode Pull(string pqName, List<string> configFiles)
         {
-            Log.Enter("printer = '{0}'", pqName);
+            Log.Enter("printer = '{0}'", new object[] { pqName });
 
             ErrorCode functionReturn = ErrorCode.E_SUCCESS;
 
@@ -168,7 +169,9 @@ namespace ConfigurationUtility.CmdFramework
                 Utility.MergeCurrentPropertiesConfig(ref configurationDictionary, propertiesDictionary);
                 SchemaCore.UpdateConfigurations(configurationDictionary);
 
-                string xmlString = Utility.ConvertXpathToPrintTicket(Utility.EncodeDictionaryForSpecialXMLChar(SchemaCore.GetXpathAndCurrentOptionsDictionary()), true);
+                // driver properties are written as "Config:<name>", as the GUI save writes them
+                var pulledSettings = SchemaCore.GetXpathAndCurrentOptionsDictionary().ToDictionary(x => x.Key.StartsWith("Config:") ? x.Key.Remove(7, 4) : x.Key, y => y.Value);
+                string xmlString = Utility.ConvertXpathToPrintTicket(Utility.EncodeDictionaryForSpecialXMLChar(pulledSettings), true);
                 Log.Dump(LogLevel.Verbose, LogDumpFileTag.Configuration, text, "xml");
                 foreach (string file in configFiles)
                 {

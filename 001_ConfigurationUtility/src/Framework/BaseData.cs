@@ -38,7 +38,7 @@ namespace ConfigurationUtility.Framework
         /// <param name="displayName">for BaseData instance</param>
         public BaseData(string id, string displayName)
         {
-            Log.Enter("Constructor with Id {0}, DisplayName {1}", id, displayName);
+            Log.Enter("Constructor with Id {0}, DisplayName {1}", new object[] { id, displayName });
 
             Id = id;
             DisplayName = displayName;
@@ -69,7 +69,7 @@ namespace ConfigurationUtility.Framework
         /// <param name="propertyName">Changed Property name</param>
         private void NotifyPropertyChanged([CallerMemberName] string propertyName = "")
         {
-            Log.Enter("NotifyPropertyChanged wih PropertyName {0}", propertyName);
+            Log.Enter("NotifyPropertyChanged wih PropertyName {0}", new object[] { propertyName });
 
             if (this.PropertyChanged != null)
             {

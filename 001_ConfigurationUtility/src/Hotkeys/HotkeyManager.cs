@@ -190,7 +190,7 @@ namespace ConfigurationUtility.Hotkeys
                     }
                     else
                     {
-                        Log.Msg(LogLevel.Error, "Attempted to register more than {0} groups for hotkeys.", _tabControlMenuButtonHotkeys.Length);
+                        Log.Msg(LogLevel.Error, "Attempted to register more than {0} groups for hotkeys.", new object[] { _tabControlMenuButtonHotkeys.Length });
                     }
                 }
                 catch (Exception ex)
@@ -302,7 +302,7 @@ namespace ConfigurationUtility.Hotkeys
 
                         if (!hasFocus)
                         {
-                            Log.Msg(LogLevel.Info, "Failed to set focus on {0}.", target.FocusTarget);
+                            Log.Msg(LogLevel.Info, "Failed to set focus on {0}.", new object[] { target.FocusTarget });
 
                             if (target.AlternateFocusTarget != null)
                             {
@@ -310,7 +310,7 @@ namespace ConfigurationUtility.Hotkeys
 
                                 if (!hasFocus)
                                 {
-                                    Log.Msg(LogLevel.Info, "Failed to set alternate focus on {0}.", target.AlternateFocusTarget);
+                                    Log.Msg(LogLevel.Info, "Failed to set alternate focus on {0}.", new object[] { target.AlternateFocusTarget });
                                 }
                             }
                         }
@@ -596,7 +596,7 @@ namespace ConfigurationUtility.Hotkeys
 
             if (layer == null)
             {
-                Log.Msg(LogLevel.Error, "Null adorner layer for hotkey: {0}", label);
+                Log.Msg(LogLevel.Error, "Null adorner layer for hotkey: {0}", new object[] { label });
                 return;
             }
 

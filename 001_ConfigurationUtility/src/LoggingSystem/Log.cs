@@ -167,6 +167,22 @@ namespace ConfigurationUtility.LoggingSystem
         }
 
         /// <summary>
+        /// Returns the caller's source file name, for the calls that pass it explicitly.
+        /// </summary>
+        public static string CurrentFile([CallerFilePath] string fileName = "")
+        {
+            return fileName;
+        }
+
+        /// <summary>
+        /// Returns the caller's line number, for the calls that pass it explicitly.
+        /// </summary>
+        public static int CurrentLine([CallerLineNumber] int lineNum = 0)
+        {
+            return lineNum;
+        }
+
+        /// <summary>
         /// Get was logging is on for a given log level?
         /// </summary>
         /// <param name="level">The log level in question.</param>

@@ -40,9 +40,9 @@ namespace ConfigurationUtility.MenuHandlerSystem
             {
                 if (_configFile == "")
                 {
-                    Log.Msg(LogLevel.Verbose, " Before Changing ConfigFileName, _configFile={0}", _configFile);
+                    Log.Msg(LogLevel.Verbose, " Before Changing ConfigFileName, _configFile={0}", new object[] { _configFile });
                     _configFile = value;
-                    Log.Msg(LogLevel.Verbose, "After Changing ConfigFileName, _configFile={0}", _configFile);
+                    Log.Msg(LogLevel.Verbose, "After Changing ConfigFileName, _configFile={0}", new object[] { _configFile });
                     LockUnlockFile(true);
                     Log.Msg(LogLevel.Verbose, "_configFile Locked");
                     FileNameChanged(this, new FeatureEventArgs<string>(this._configFile));
@@ -52,9 +52,9 @@ namespace ConfigurationUtility.MenuHandlerSystem
                 {
                     LockUnlockFile(false);
                     Log.Msg(LogLevel.Verbose, "_configFile Unlocked");
-                    Log.Msg(LogLevel.Verbose, "Before Changing ConfigFileName, _configFile={0}", _configFile);
+                    Log.Msg(LogLevel.Verbose, "Before Changing ConfigFileName, _configFile={0}", new object[] { _configFile });
                     _configFile = value;
-                    Log.Msg(LogLevel.Verbose, "After Changing ConfigFileName, _configFile={0}", _configFile);
+                    Log.Msg(LogLevel.Verbose, "After Changing ConfigFileName, _configFile={0}", new object[] { _configFile });
                     LockUnlockFile(true);
                     Log.Msg(LogLevel.Verbose, "_configFile Locked");
                     FileNameChanged(this, new FeatureEventArgs<string>(this._configFile));
@@ -115,7 +115,7 @@ namespace ConfigurationUtility.MenuHandlerSystem
                     try
                     {
                         ConfigFileName = saveFileDialog.FileName;
-                        Log.Msg(LogLevel.Verbose, "ConfigFileName={0}", ConfigFileName);
+                        Log.Msg(LogLevel.Verbose, "ConfigFileName={0}", new object[] { ConfigFileName });
                         _clickOnSave = true;
                     }
                     catch (Exception exp)
@@ -161,7 +161,7 @@ namespace ConfigurationUtility.MenuHandlerSystem
 
             printTicket = Utility.ConvertXpathToPrintTicket(settings);
 
-            Log.Msg(LogLevel.Verbose, "_printTicket={0}", printTicket);
+            Log.Msg(LogLevel.Verbose, "_printTicket={0}", new object[] { printTicket });
 
             SchemaCore.MakeInitialAndCurrentDictionaryEqual();
 
@@ -240,12 +240,12 @@ namespace ConfigurationUtility.MenuHandlerSystem
         public void Open(bool ischangeSaved)
         {
             Log.Enter("", "Open");
-            Log.Msg(LogLevel.Verbose, "ischangeSaved={0}", ischangeSaved);
+            Log.Msg(LogLevel.Verbose, "ischangeSaved={0}", new object[] { ischangeSaved });
             MessageBoxResult result = MessageBoxResult.No;
             if (!ischangeSaved)
             {
                 result = Utility.ShowWarningMessage(ischangeSaved);
-                Log.Msg(LogLevel.Verbose, "result={0}", result);
+                Log.Msg(LogLevel.Verbose, "result={0}", new object[] { result });
             }
 
             if (result == MessageBoxResult.Cancel)
@@ -301,7 +301,7 @@ namespace ConfigurationUtility.MenuHandlerSystem
                                     /* The below file name is made as the opened file (this is an indirect change in FilePath by setting _configFile member variable. 
                                      * That is why e used this variable)*/
                                     ConfigFileName = filename;
-                                    Log.Msg(LogLevel.Verbose, "ConfigFileName={0}", ConfigFileName);
+                                    Log.Msg(LogLevel.Verbose, "ConfigFileName={0}", new object[] { ConfigFileName });
                                     _clickOnSave = true;
                                 }
                             }
@@ -393,7 +393,7 @@ namespace ConfigurationUtility.MenuHandlerSystem
             this.SaveFileDialog();
             if (_configFile != string.Empty)
             {
-                Log.Msg(LogLevel.Verbose, "ConfigFileName={0}", ConfigFileName);
+                Log.Msg(LogLevel.Verbose, "ConfigFileName={0}", new object[] { ConfigFileName });
                 this.StoreConfigData();
             }
 
@@ -417,7 +417,7 @@ namespace ConfigurationUtility.MenuHandlerSystem
         public void LockUnlockFile(bool locked)
         {
             Log.Enter("", "LockUnlockFile");
-            Log.Msg(LogLevel.Verbose, "IsLocked={0}", locked);
+            Log.Msg(LogLevel.Verbose, "IsLocked={0}", new object[] { locked });
             if (locked)
             {
                 // Lock file
@@ -462,20 +462,20 @@ namespace ConfigurationUtility.MenuHandlerSystem
             if (node != null)
             {
                 version = node.InnerText;
-                Log.Msg(LogLevel.Verbose, "version={0}", version);
+                Log.Msg(LogLevel.Verbose, "version={0}", new object[] { version });
             }
 
             node = doc.SelectSingleNode("/Collections/@Copyright");
             if (node != null)
             {
                 copyright = node.InnerText;
-                Log.Msg(LogLevel.Verbose, "copyright={0}", copyright);
+                Log.Msg(LogLevel.Verbose, "copyright={0}", new object[] { copyright });
             }
 
             String MessageText1 = "Printer Driver Configuration Utility";
             String MessageText2 = ResourceSystem.GetString("VersionLabel") + ": " + version;
             string message = MessageText1 + "\n" + MessageText2 + "\n\n" + copyright + "\n";
-            Log.Msg(LogLevel.Verbose, "message={0}", message);
+            Log.Msg(LogLevel.Verbose, "message={0}", new object[] { message });
             MessageBox.Show(message, ResourceSystem.GetString("STR_MenuTitle_About"), MessageBoxButton.OK, MessageBoxImage.Information);
             Log.Exit("");
         }
@@ -487,13 +487,13 @@ namespace ConfigurationUtility.MenuHandlerSystem
         public bool New(bool ischangeSaved)
         {
             Log.Enter("", "New");
-            Log.Msg(LogLevel.Verbose, "ischangeSaved={0}", ischangeSaved);
+            Log.Msg(LogLevel.Verbose, "ischangeSaved={0}", new object[] { ischangeSaved });
             MessageBoxResult result = MessageBoxResult.No;
             _clickOnSave = false;
             if (!ischangeSaved)
             {
                 result = Utility.ShowWarningMessage(ischangeSaved);
-                Log.Msg(LogLevel.Verbose, "result={0}", result);
+                Log.Msg(LogLevel.Verbose, "result={0}", new object[] { result });
             }
 
             if (result == MessageBoxResult.Cancel)
@@ -532,13 +532,13 @@ namespace ConfigurationUtility.MenuHandlerSystem
             }
             if (!_clickOnSave)
             {
-                Log.Msg(LogLevel.Verbose, "_IsSaveClicked={0}", this._clickOnSave);
+                Log.Msg(LogLevel.Verbose, "_IsSaveClicked={0}", new object[] { this._clickOnSave });
                 SaveFileDialog();
             }
 
             if (_configFile != string.Empty)
             {
-                Log.Msg(LogLevel.Verbose, "ConfigFileName={0}", _configFile);
+                Log.Msg(LogLevel.Verbose, "ConfigFileName={0}", new object[] { _configFile });
                 storeConfigStatus = StoreConfigData();
             }
             Log.Exit("");

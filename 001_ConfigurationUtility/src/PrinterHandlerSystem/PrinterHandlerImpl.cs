@@ -38,7 +38,7 @@ namespace ConfigurationUtility.PrinterHandlerSystem
         List<string> _mismatchFeatureList = new List<string>();
     public bool WriteToPrinter(string printer, string driverSupportedPDCUVersion = "1.0")
     {
-      Log.Enter("printer = '{0}'", printer);
+      Log.Enter("printer = '{0}'", new object[] { printer });
       bool retStatus = false;
             var sCurrentFeatures = SchemaCore.GetCurrentConfigurations();
             var optionDoc = OptionXMLData.GetXml();
@@ -315,7 +315,7 @@ namespace ConfigurationUtility.PrinterHandlerSystem
 
             string[] colormonopair = { "psk:PageOutputColor", "ns0000:JobEnhancedResolution", "ns0000:JobTonerDarkness", "ns0000:JobTonerDarknessValue", "psk:PageOutputQuality" };
             bool isColorPrinter = IsColor(printer);
-            Log.Msg(LogLevel.Verbose, "Is it a color or mono printer, isColorPrinter={0}", isColorPrinter);
+            Log.Msg(LogLevel.Verbose, "Is it a color or mono printer, isColorPrinter={0}", new object[] { isColorPrinter });
             string prefix = "MonoQuality_";
             foreach (string optionName in colormonopair)
             {
@@ -339,7 +339,7 @@ namespace ConfigurationUtility.PrinterHandlerSystem
         /// <returns></returns>
         public string LoadFromPrinter(string printer, string property)
         {
-            Log.Enter("printer = '{0}', property = '{1}'", printer, property);
+            Log.Enter("printer = '{0}', property = '{1}'", new object[] { printer, property });
             string cmdLinetoase64 = "Get-PrinterProperty -PrinterName \"" + EscapeForDoubleQuotes(printer) + "\" -PropertyName \"" + EscapeForDoubleQuotes(property) + "\"";
 
             Log.Exit();
@@ -353,7 +353,7 @@ namespace ConfigurationUtility.PrinterHandlerSystem
         /// <returns></returns>
         public bool IsConfigurationUtilitySupported(string printer)
         {
-            Log.Enter("printer = '{0}'", printer);
+            Log.Enter("printer = '{0}'", new object[] { printer });
             string output = LoadFromPrinter(printer, "ConfigurationUtilitySupported");
 
             if (output.Equals("true"))
@@ -375,7 +375,7 @@ namespace ConfigurationUtility.PrinterHandlerSystem
         /// <returns></returns>
         public virtual string RunPowerShellCommand(string command)
         {
-            Log.Enter("command = '{0}'", command);
+            Log.Enter("command = '{0}'", new object[] { command });
 
             string output = string.Empty;
             try
@@ -406,7 +406,7 @@ namespace ConfigurationUtility.PrinterHandlerSystem
         /// <returns>Capabilities XmlDocument</returns>
         public virtual XmlDocument GetCapabilities(string printer)
         {
-            Log.Enter("printer = '{0}'", printer);
+            Log.Enter("printer = '{0}'", new object[] { printer });
 
             try
             {
@@ -437,7 +437,7 @@ namespace ConfigurationUtility.PrinterHandlerSystem
         /// <returns></returns>
         private Dictionary<string, Tuple<string, string>> MergeTicket(string printer, string ticket)
         {
-            Log.Enter("printer = '{0}'", printer);
+            Log.Enter("printer = '{0}'", new object[] { printer });
 
             Dictionary<string, Tuple<string, string>> newConfig = ConfigurationUtility.Utils.Utility.ConvertPrintTicketToDictionary(ticket);
 
@@ -601,7 +601,7 @@ namespace ConfigurationUtility.PrinterHandlerSystem
         /// <returns></returns>
         private List<string> GetAllOptions(XmlDocument capsDoc, string xpath)
         {
-            Log.Enter("xpath = '{0}'", xpath);
+            Log.Enter("xpath = '{0}'", new object[] { xpath });
 
             List<string> options = new List<string>();
             XmlNodeList nodes = capsDoc.SelectNodes(xpath, Utility.GetXMLManager(capsDoc));

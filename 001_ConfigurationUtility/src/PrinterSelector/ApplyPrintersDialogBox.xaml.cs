@@ -164,7 +164,7 @@ namespace ConfigurationUtility.PrinterSelector
         {
             Log.Enter();
             listboxPrinters.Items.Clear();
-            Log.Msg(LogLevel.Verbose, "No of Print Queues Selected, _printQList.Count={0}", _printQList.Count);
+            Log.Msg(LogLevel.Verbose, "No of Print Queues Selected, _printQList.Count={0}", new object[] { _printQList.Count });
             // With no queues, only an italic notice is added and no checkbox exists, so OK stays
             // disabled as declared in the XAML.
             if (_printQList.Count == 0)
@@ -178,7 +178,7 @@ namespace ConfigurationUtility.PrinterSelector
             {
                 foreach (string pq in _printQList)
                 {
-                    Log.Msg(LogLevel.Verbose, "Printer Name, pq={0}", pq);
+                    Log.Msg(LogLevel.Verbose, "Printer Name, pq={0}", new object[] { pq });
 
                     CheckBox cb = new CheckBox();
                     // The queue name doubles as the automation id, and the TextBlock text is what
@@ -224,7 +224,7 @@ namespace ConfigurationUtility.PrinterSelector
             OkButton.IsEnabled = false;
             if (_listcheckbox.Count > 0)
             {
-                Log.Msg(LogLevel.Verbose, "No of check boxes indicating no. of available Print Queues, _listcheckbox.Count={0}", _listcheckbox.Count);
+                Log.Msg(LogLevel.Verbose, "No of check boxes indicating no. of available Print Queues, _listcheckbox.Count={0}", new object[] { _listcheckbox.Count });
 
                 for (int i = 0; i < _listcheckbox.Count; i++)
                 {
@@ -270,7 +270,7 @@ namespace ConfigurationUtility.PrinterSelector
                             SelectedPrinters.Add(tblock.Text, supportedVersion);
                         }
                     }
-                    Log.Msg(LogLevel.Verbose, "Selected Printer Queue names to apply configuration, SelectedPrinters={0}", SelectedPrinters);
+                    Log.Msg(LogLevel.Verbose, "Selected Printer Queue names to apply configuration, SelectedPrinters={0}", new object[] { SelectedPrinters });
                 }
             }
             catch (Exception ex)

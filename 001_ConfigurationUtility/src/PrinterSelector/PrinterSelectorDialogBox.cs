@@ -1,5 +1,4 @@
 using ConfigurationUtility.AdornedControl;
-using ConfigurationUtility.DataItems;
 using ConfigurationUtility.LoggingSystem;
 using ConfigurationUtility.Resource;
 using ConfigurationUtility.Utils;

@@ -46,7 +46,7 @@ namespace ConfigurationUtility.PrinterSelector
 
                 if (null != PS.SelectedPrinters)
                 {
-                    Log.Msg(LogLevel.Verbose, "Selected Printers List, PS.SelectedPrinters={0}", PS.SelectedPrinters);
+                    Log.Msg(LogLevel.Verbose, "Selected Printers List, PS.SelectedPrinters={0}", new object[] { PS.SelectedPrinters });
 
                     //Instance of BackGroundWorker            
                     _writeToPrinter = new BackgroundWorker();
@@ -85,7 +85,7 @@ namespace ConfigurationUtility.PrinterSelector
             Log.Enter();
 
             bool bReturn = false;
-            Log.Msg(LogLevel.Verbose, "No of Print Queues Selected, printerList.Count={0}", printerList.Count);
+            Log.Msg(LogLevel.Verbose, "No of Print Queues Selected, printerList.Count={0}", new object[] { printerList.Count });
             if (0 == printerList.Count)
             {
                 Log.Exit("Is Failure");
@@ -112,7 +112,7 @@ namespace ConfigurationUtility.PrinterSelector
                 }
             }
 
-            Log.Exit("Is Success or failure, bReturn={0}", bReturn);
+            Log.Exit("Is Success or failure, bReturn={0}", new object[] { bReturn });
             return bReturn;
         }
 
@@ -161,7 +161,7 @@ namespace ConfigurationUtility.PrinterSelector
 
             if (null != PS.SelectedPrinter)
             {
-                Log.Msg(LogLevel.Verbose, "Selected Printer, PS.SelectedPrinter={0}", PS.SelectedPrinter);
+                Log.Msg(LogLevel.Verbose, "Selected Printer, PS.SelectedPrinter={0}", new object[] { PS.SelectedPrinter });
 
                 if (PS.SelectedPrinter.Contains(ResourceSystem.GetString("STR_StandardDefault")))
                 {
@@ -176,7 +176,7 @@ namespace ConfigurationUtility.PrinterSelector
                     //Backward Compatibility - Harcode Color:COLOR_MONO/NORMAL to COLOR_AUTO/KCMY
                     configData = PrinterHandlerSystem.PrinterHandler.HandleColorMono(configData, PS.SelectedPrinter.ToString());
 
-                    Log.Msg(LogLevel.Verbose, "Configuration={0}", configData);
+                    Log.Msg(LogLevel.Verbose, "Configuration={0}", new object[] { configData });
 
                     var settings = Utility.ConvertPrintTicketToDictionary(configData); // Configuration.xml               
                     settings = Utility.DecodeDictionaryForSpecialXMLChar(settings);

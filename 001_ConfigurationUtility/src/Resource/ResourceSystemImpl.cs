@@ -83,13 +83,13 @@ namespace ConfigurationUtility.Resource
             Log.Enter();
 
             _stringManager = new ResourceManager("ConfigurationUtility.Resource.Properties.Strings", Assembly.Load(new AssemblyName("ConfigurationUtilityResources")));
-            Log.Msg(LogLevel.Verbose, "_stringManager={0}", _stringManager);
+            Log.Msg(LogLevel.Verbose, "_stringManager={0}", new object[] { _stringManager });
 
             _stringManagerTortadex = new ResourceManager("Tortadex.Resources.Properties.Strings", Assembly.LoadFrom(GetExecutingDirName() + @"\Resources.dll"));
-            Log.Msg(LogLevel.Verbose, "_stringManagerTortadex={0}", _stringManagerTortadex);
+            Log.Msg(LogLevel.Verbose, "_stringManagerTortadex={0}", new object[] { _stringManagerTortadex });
 
             _RCLibrary = NativeMethods.LoadLibraryEx(GetExecutingDirName() + "\\LangDll.dll", IntPtr.Zero, (uint)NativeMethods.LoadLibraryFlags.LOAD_LIBRARY_AS_DATAFILE);
-            Log.Msg(LogLevel.Verbose, "_RCLibrary={0}", _RCLibrary);
+            Log.Msg(LogLevel.Verbose, "_RCLibrary={0}", new object[] { _RCLibrary });
 
             Log.Exit();
         }
@@ -103,13 +103,13 @@ namespace ConfigurationUtility.Resource
         private string GetStringFromTortadex(String key)
         {
             Log.Enter();
-            Log.Msg(LogLevel.Verbose, "key={0}", key);
+            Log.Msg(LogLevel.Verbose, "key={0}", new object[] { key });
 
             String result = key;
             try
             {
                 result = _stringManagerTortadex.GetString(key);
-                Log.Msg(LogLevel.Verbose, "result={0}", result);
+                Log.Msg(LogLevel.Verbose, "result={0}", new object[] { result });
                 if (result == null)
                 {
                     result = String.Empty;
@@ -132,7 +132,7 @@ namespace ConfigurationUtility.Resource
         private string GetStringFromCore(UInt32 id)
         {
             Log.Enter();
-            Log.Msg(LogLevel.Verbose, "id={0}", id);
+            Log.Msg(LogLevel.Verbose, "id={0}", new object[] { id });
 
             String result = string.Empty;
             if (_RCLibrary != IntPtr.Zero)
@@ -142,7 +142,7 @@ namespace ConfigurationUtility.Resource
                     StringBuilder sb = new StringBuilder(256);
                     NativeMethods.LoadString(this._RCLibrary, id, sb, sb.Capacity);
                     result = sb.ToString();
-                    Log.Msg(LogLevel.Verbose, "result={0}", result);
+                    Log.Msg(LogLevel.Verbose, "result={0}", new object[] { result });
                 }
                 catch (Exception e)
                 {
@@ -162,13 +162,13 @@ namespace ConfigurationUtility.Resource
         private string GetStringFromResources(String key)
         {
             Log.Enter();
-            Log.Msg(LogLevel.Verbose, "key={0}", key);
+            Log.Msg(LogLevel.Verbose, "key={0}", new object[] { key });
 
             String result = key;
             try
             {
                 result = _stringManager.GetString(key);
-                Log.Msg(LogLevel.Verbose, "result={0}", result);
+                Log.Msg(LogLevel.Verbose, "result={0}", new object[] { result });
                 if (result == null)
                 {
                     result = String.Empty;
@@ -203,7 +203,7 @@ namespace ConfigurationUtility.Resource
                 Log.Enter();
 
                 String helpFile = GetHelpFilePath(UriKind.Absolute);
-                Log.Msg(LogLevel.Verbose, "HelpFilePath={0}", helpFile);
+                Log.Msg(LogLevel.Verbose, "HelpFilePath={0}", new object[] { helpFile });
 
                 // If help isn't found then return without attempting to launch it.
                 if (!System.IO.File.Exists(helpFile))
@@ -236,7 +236,7 @@ namespace ConfigurationUtility.Resource
         private string GetHelpFilePath(UriKind kind = UriKind.Absolute)
         {
             Log.Enter();
-            Log.Msg(LogLevel.Verbose, "kind={0}", kind);
+            Log.Msg(LogLevel.Verbose, "kind={0}", new object[] { kind });
 
             String localizedHelpFilePath = String.Empty;
 
@@ -244,7 +244,7 @@ namespace ConfigurationUtility.Resource
             {
 
                 localizedHelpFilePath = GetLocalizedHelpFilePath(ChmHelpFileName, kind);
-                Log.Msg(LogLevel.Verbose, "LocalizedHelpFilePath = '{0}'.", localizedHelpFilePath);
+                Log.Msg(LogLevel.Verbose, "LocalizedHelpFilePath = '{0}'.", new object[] { localizedHelpFilePath });
 
             }
             catch (FileNotFoundException e)
@@ -270,18 +270,18 @@ namespace ConfigurationUtility.Resource
             // ...  Repeat 1&2 in loop until the invariant culture was tried or the file is found.
 
             Log.Enter();
-            Log.Msg(LogLevel.Verbose, "kind={0}", kind);
+            Log.Msg(LogLevel.Verbose, "kind={0}", new object[] { kind });
 
             string fileToFind = null;
             bool isRoot = false;
 
             // Get the executing directory.
             string executingDirectory = GetExecutingDirName();
-            Log.Msg(LogLevel.Verbose, "executingDirectoryName = '{0}'.", executingDirectory);
+            Log.Msg(LogLevel.Verbose, "executingDirectoryName = '{0}'.", new object[] { executingDirectory });
 
             // Get our current culture.
             CultureInfo currentCulture = GetCurrentCulture();
-            Log.Msg(LogLevel.Verbose, "Current Culture = '{0}'.", currentCulture.Name);
+            Log.Msg(LogLevel.Verbose, "Current Culture = '{0}'.", new object[] { currentCulture.Name });
 
             while (!isRoot)
             {
@@ -289,7 +289,7 @@ namespace ConfigurationUtility.Resource
                 fileToFind = GetCultureSpecificFile(executingDirectory, currentCulture, filename, kind);
                 if (fileToFind != string.Empty)
                 {
-                    Log.Exit("Success! File found: {0}.", fileToFind);
+                    Log.Exit("Success! File found: {0}.", new object[] { fileToFind });
                     return fileToFind;
                 }
 
@@ -317,11 +317,11 @@ namespace ConfigurationUtility.Resource
         private string GetCultureSpecificFile(string execDir, System.Globalization.CultureInfo culture, string file, UriKind kind)
         {
             Log.Enter();
-            Log.Msg(LogLevel.Verbose, "Current Culture = '{0}'.", culture.Name);
+            Log.Msg(LogLevel.Verbose, "Current Culture = '{0}'.", new object[] { culture.Name });
 
             // Get the file path.
             string path = CreatePath(execDir, culture, file, UriKind.Absolute);
-            Log.Msg(LogLevel.Verbose, "Trying file '{0}'.", path);
+            Log.Msg(LogLevel.Verbose, "Trying file '{0}'.", new object[] { path });
 
             if (System.IO.File.Exists(path))
             {
@@ -348,7 +348,7 @@ namespace ConfigurationUtility.Resource
             Log.Enter();
 
             System.IO.FileInfo fileInfo = new System.IO.FileInfo(System.Reflection.Assembly.GetExecutingAssembly().Location);
-            Log.Msg(LogLevel.Verbose, "Assembly Directory Name '{0}'.", fileInfo.DirectoryName);
+            Log.Msg(LogLevel.Verbose, "Assembly Directory Name '{0}'.", new object[] { fileInfo.DirectoryName });
 
             Log.Exit();
             return fileInfo.DirectoryName;

@@ -63,12 +63,19 @@ namespace ConfigurationUtility.Utils
 
     // Dictionaries to store feature's discription and its visibility true/false
     // and FeatureName along with its Child Control with Visibiltiy
-    public static Dictionary<Tuple<string, string>, Tuple<string, FrameworkElement>> DicFeatureVisibility =
-      new Dictionary<Tuple<string, string>, Tuple<string, FrameworkElement>>();
+    // (both are created on first use, so the print ticket part of this class runs without the WPF assemblies)
+    public static Dictionary<Tuple<string, string>, Tuple<string, FrameworkElement>> DicFeatureVisibility
+    {
+      get { return _dicFeatureVisibility ?? (_dicFeatureVisibility = new Dictionary<Tuple<string, string>, Tuple<string, FrameworkElement>>()); }
+    }
+    private static Dictionary<Tuple<string, string>, Tuple<string, FrameworkElement>> _dicFeatureVisibility;
 
     // Dictionaries to store Group's discription and its visibility true/false
-    public static Dictionary<Tuple<string, string>, FrameworkElement> DicGroupVisibility =
-      new Dictionary<Tuple<string, string>, FrameworkElement>();
+    public static Dictionary<Tuple<string, string>, FrameworkElement> DicGroupVisibility
+    {
+      get { return _dicGroupVisibility ?? (_dicGroupVisibility = new Dictionary<Tuple<string, string>, FrameworkElement>()); }
+    }
+    private static Dictionary<Tuple<string, string>, FrameworkElement> _dicGroupVisibility;
     
     /// <summary>
     /// Creates a new XmlNamespaceManager instance that can be used for various XML

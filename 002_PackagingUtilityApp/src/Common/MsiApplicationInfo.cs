@@ -520,10 +520,10 @@ namespace PackagingUtility.App.Common
 
         public string ToXmlData()
         {
-            string outputData = XmlStringParser.set(this.ProductName, "APPLICATION_NAME");
-            outputData += XmlStringParser.set(this.DisplaySize, "APPLICATION_SIZE");
-            outputData += XmlStringParser.set(this.Version, "APPLICATION_VERSION");
-            outputData += XmlStringParser.set(this.Description, "APPLICATION_DESCRIPTION");
+            string outputData = XmlStringParser.set(System.Security.SecurityElement.Escape(this.ProductName), "APPLICATION_NAME");
+            outputData += XmlStringParser.set(System.Security.SecurityElement.Escape(this.DisplaySize), "APPLICATION_SIZE");
+            outputData += XmlStringParser.set(System.Security.SecurityElement.Escape(this.Version), "APPLICATION_VERSION");
+            outputData += XmlStringParser.set(System.Security.SecurityElement.Escape(this.Description), "APPLICATION_DESCRIPTION");
             return outputData;
         }
 

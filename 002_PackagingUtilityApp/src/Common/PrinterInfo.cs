@@ -146,12 +146,17 @@ namespace PackagingUtility.App.Common
                 xmlData += XmlStringParser.set(this.Driver.DriverName, "DRIVER_NAME");
                 if (Port != null)
                 {
-                    Converters.PortDisplayConverter pCov = new Converters.PortDisplayConverter();
-                    string portDisplay = pCov.Convert(this, typeof(PrinterInfo), null, null) as string;
-                    xmlData += XmlStringParser.set(portDisplay, "PORT_DISPLAY");
+                    xmlData += XmlStringParser.set(PortDisplay(), "PORT_DISPLAY");
                 }
             }
             return xmlData;
+        }
+
+        // the converter is a WPF type: kept out of ToXmlData so that the file data needs no WPF
+        private string PortDisplay()
+        {
+            Converters.PortDisplayConverter pCov = new Converters.PortDisplayConverter();
+            return pCov.Convert(this, typeof(PrinterInfo), null, null) as string;
         }
     }
 }

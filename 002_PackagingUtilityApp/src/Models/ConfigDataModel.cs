@@ -320,6 +320,8 @@ namespace PackagingUtility.App.Models
         public void SetSelectedManufacturer(ManufacturerInfo manufacturerName)
         {
             manufacturerName.IsOEMSelected = true;
+            PackageSettingsModel.Current.SetValue("SELECTED_MANUFACTURERS", manufacturerName.ManufacturerName);
+            PackageSettingsModel.Current.SetValue("MANUFACTURERS", String.Format("{0}:{1}", manufacturerName.ManufacturerName, manufacturerName.OemByte));
             DeviceModel.Current.SetOemByte(manufacturerName.OemByte);
         }
     }

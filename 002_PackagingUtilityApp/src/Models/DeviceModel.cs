@@ -248,6 +248,10 @@ namespace PackagingUtility.App.Models
                          devictInfoNode != null;
                          devictInfoNode = devictInfoNode.NextSibling as XmlElement)
                     {
+                        if (devictInfoNode.Name.Equals("COLORTYPE"))
+                        {
+                            continue;
+                        }
                         var device = new DeviceInfo(devictInfoNode.OuterXml);
                         try
                         {

@@ -13,7 +13,6 @@ namespace PackagingUtility.App.Models
     using System.Threading;
     using System.Windows;
 
-    using PackagingUtility.App.Common.AppPackager;
     using PackagingUtility.App.Converters;
     //
     // PackageSettingsModel - Model for storing user selections
@@ -518,7 +517,7 @@ namespace PackagingUtility.App.Models
                 {
                     // if there are no printers left after the first place (no printers before or after
                     // the element to be removed), select the next element after the first place
-                    PrinterInfo printerInfo = printerList_.ElementAt(deletedIndex + 1);
+                    PrinterInfo printerInfo = printerList_.ElementAt(deletedIndex);
                     printerInfo.IsDefault = true;
                 }
                 catch (System.ArgumentOutOfRangeException)
@@ -573,7 +572,7 @@ namespace PackagingUtility.App.Models
                 bool ret = true;
                 try
                 {
-                    StreamWriter streamWriter = new StreamWriter(new FileStream(filename, FileMode.OpenOrCreate, FileAccess.Write));
+                    StreamWriter streamWriter = new StreamWriter(new FileStream(filename, FileMode.Create, FileAccess.Write));
 
                     //write the settings to the file
                     using (StreamWriter file = streamWriter)

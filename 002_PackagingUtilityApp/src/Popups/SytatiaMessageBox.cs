@@ -5,6 +5,16 @@ namespace PackagingUtility.App.Popups
 {
     public class SytatiaMessageBox
     {
+        public static class Button
+        {
+            public const int YesNo = PopupMessageBoxButton.YESNO;
+        }
+
+        public static class Result
+        {
+            public const int YES = PopupMessageBoxReturnValue.IDYES;
+        }
+
         #region Static methods
 
         public static int Show(string caption, string message, int style)

@@ -8,14 +8,6 @@ using System.Windows.Interop;
 
 namespace PackagingUtility.App.Popups
 {
-    public interface IPopup
-    {
-        int Show(PopupType popupType);
-        int Show(PopupType popupType, string inParam, ref string outParam);
-        int Show(PopupType popupType, Point? position, string inParam, ref string outParam);
-        int Show(string caption, string message, int style);
-    }
-
     public partial class PopupContainer : Window
     {
         public PopupContainer()
@@ -26,6 +18,12 @@ namespace PackagingUtility.App.Popups
 
     public class Popup : IPopup
     {
+        public enum Result
+        {
+            CANCEL = PopupConstants.IDCANCEL,
+            OK = PopupConstants.IDOK,
+        }
+
         Dictionary<PopupType, Type> vmTypeMap_ = new Dictionary<PopupType, Type>();
         public Popup() { }
         static IPopup instance_ = null;

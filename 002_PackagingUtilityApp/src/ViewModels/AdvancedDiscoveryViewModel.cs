@@ -529,7 +529,7 @@ namespace PackagingUtility.App.ViewModels
                     }
 
                     string otherInfo = XmlStringParser.set(driverConfigurationSupported.ToString(), "DRIVER_CONFIG_SUPPORTED");
-                    otherInfo += XmlStringParser.set(SelectedDriver.DriverId, "DRIVER_ID");
+                    otherInfo += XmlStringParser.set(currentPrinter.Driver.DriverId, "DRIVER_ID");
                     xmlAddOrModify += XmlStringParser.set(otherInfo, "OTHER_INFO");
 
                     xmlAddOrModify = XmlStringParser.set(xmlAddOrModify, "POPUP_DATA");

@@ -77,7 +77,7 @@ namespace PackagingUtility.App.ViewModels
             }
             set
             {
-                isDiscoveryLater_ = value;
+                isDiscoveryLater_ = value != null ? !(Boolean)value : (Boolean?)null;
                 RaisePropertyChanged("IsDiscoverNowChecked");
             }
         }
@@ -120,7 +120,7 @@ namespace PackagingUtility.App.ViewModels
             }
             set
             {
-                isAppsOnly_ = value;
+                isAppsOnly_ = value != null ? !(Boolean)value : (Boolean?)null;
                 RaisePropertyChanged("IsDriverAndAppsChecked");
             }
         }

@@ -83,7 +83,7 @@ namespace PackagingUtility.App.ViewModels
                     {
                         try
                         {
-                            Process.Start(CreatedPackageLocation);
+                            Process.Start(new ProcessStartInfo(CreatedPackageLocation) { UseShellExecute = true });
                         }
                         catch (System.Exception e)
                         {

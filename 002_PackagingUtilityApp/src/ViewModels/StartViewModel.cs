@@ -6,7 +6,6 @@ namespace PackagingUtility.App.ViewModels
     using System.Windows.Input;
     using GalaSoft.MvvmLight.Command;
     using PackagingUtility.App.Models;
-    using PackagingUtility.App.Properties;
 
     /// <summary>
     /// The start page displayed in the PackagingUtility. 
@@ -61,7 +60,7 @@ namespace PackagingUtility.App.ViewModels
                                     String fileName = HelpModel.Current.GetUGPath();
                                     if (fileName.Length > 0)
                                     {
-                                        Process.Start(fileName);
+                                        Process.Start(new ProcessStartInfo(fileName) { UseShellExecute = true });
                                     }
                                 }
                                 catch (Exception)

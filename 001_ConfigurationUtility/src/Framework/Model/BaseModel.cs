@@ -271,7 +271,7 @@ namespace ConfigurationUtility.Framework.Model
             //Call the model schema to process the new value
             if (_schema.SetFeature(value)) // returns true if success
             {
-                Log.Msg(LogLevel.Info, "Setting featureChecked to {0}", value);
+                Log.Msg(LogLevel.Info, "Setting featureChecked to {0}", new object[] { value });
                 _isFeatureChecked = value;
             }
 
@@ -280,7 +280,7 @@ namespace ConfigurationUtility.Framework.Model
 
         protected void ChangeCheckedState(bool state)
         {
-            Log.Msg(LogLevel.Info, "ChangeCheckedState event fired with state {0}", state);
+            Log.Msg(LogLevel.Info, "ChangeCheckedState event fired with state {0}", new object[] { state });
             CheckedStateChanged(this, new FeatureEventArgs<bool>(state));
         }
 
@@ -289,7 +289,7 @@ namespace ConfigurationUtility.Framework.Model
         /// </summary>
         protected virtual void OnSelectionOptionChanged()
         {
-            Log.Msg(LogLevel.Info, "OnSelectionOptionChanged event fired with option {0}", _selectionOption);
+            Log.Msg(LogLevel.Info, "OnSelectionOptionChanged event fired with option {0}", new object[] { _selectionOption });
             OptionValueChanged(this, new FeatureEventArgs<BaseData>(_selectionOption));
         }
 
@@ -298,7 +298,7 @@ namespace ConfigurationUtility.Framework.Model
         /// </summary>
         protected virtual void OnTextOptionChanged()
         {
-            Log.Msg(LogLevel.Info, "OnTextOptionChanged event fired with option {0}", _selectionOption);
+            Log.Msg(LogLevel.Info, "OnTextOptionChanged event fired with option {0}", new object[] { _selectionOption });
             TextValueChanged(this, new FeatureEventArgs<BaseData>(_selectionOption));
         }
 
@@ -307,7 +307,7 @@ namespace ConfigurationUtility.Framework.Model
         /// </summary>
         protected virtual void OnSelectionControlChanged()
         {
-            Log.Msg(LogLevel.Info, "OnSelectionControlChanged event fired with control {0}", _selectionControl);
+            Log.Msg(LogLevel.Info, "OnSelectionControlChanged event fired with control {0}", new object[] { _selectionControl });
             ControlValueChanged(this, new FeatureEventArgs<BaseData>(_selectionControl));
         }
 

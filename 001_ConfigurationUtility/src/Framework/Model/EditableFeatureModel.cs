@@ -13,7 +13,7 @@ namespace ConfigurationUtility.Framework.Model
         protected int _minLength;
         protected int _maxLength;
         private static string faxNumber;      
-        private string faxDialingPrefix;
+        private static string faxDialingPrefix;
         private static int maxFaxNumbersLength;
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace ConfigurationUtility.Framework.Model
             //Update the new value in the ticket and component selection value
             if (_schema.SetOptionSelection(value))
             {
-                Log.Msg(LogLevel.Info, "Setting new value in Option: {0}", value);
+                Log.Msg(LogLevel.Info, "Setting new value in Option: {0}", new object[] { value });
                 _selectionOption = value;
                 if (_isFeatureChecked)
                 {
@@ -162,7 +162,7 @@ namespace ConfigurationUtility.Framework.Model
             }
             else
             {
-                Log.Msg(LogLevel.Info, "Current Control: {0} , Current Option: {1}", selectionControl, selectionOption);
+                Log.Msg(LogLevel.Info, "Current Control: {0} , Current Option: {1}", new object[] { selectionControl, selectionOption });
 
                 //Check the feature in case the current selections from the ticket is a valid entry
                 if (_controlCollection.Contains(selectionControl) && (_isFeatureChecked == false))

@@ -89,7 +89,7 @@ namespace ConfigurationUtility.Framework.Model
             //Update the new value in the ticket and component selection value
             if (_schema.SetOptionSelection(value))
             {
-                Log.Msg(LogLevel.Info, "Setting new value in Option: {0}", value);
+                Log.Msg(LogLevel.Info, "Setting new value in Option: {0}", new object[] { value });
                 _selectionOption = value;
             }
             else
@@ -138,7 +138,7 @@ namespace ConfigurationUtility.Framework.Model
             }
             else
             {
-                Log.Msg(LogLevel.Info, "Current Control: {0} , Current Option: {1}", selectionControl, selectionOption);
+                Log.Msg(LogLevel.Info, "Current Control: {0} , Current Option: {1}", new object[] { selectionControl, selectionOption });
 
                 //Check the feature in case the current selections from the ticket is a valid entry
                 if (_controlCollection.Contains(selectionControl) && (_isFeatureChecked == false))

@@ -51,7 +51,7 @@ namespace ConfigurationUtility.Framework.Model
                     }
                 }
 
-                Log.Msg(LogLevel.Info, "Current Control: {0} , Current Option: {1}", _selectionControl, _selectionOption);
+                Log.Msg(LogLevel.Info, "Current Control: {0} , Current Option: {1}", new object[] { _selectionControl, _selectionOption });
             }
             catch (System.Exception ex)
             {
@@ -96,7 +96,7 @@ namespace ConfigurationUtility.Framework.Model
             }
             else
             {
-                Log.Msg(LogLevel.Info, "Current Control: {0} , Current Option: {1}", selectionControl, selectionOption);
+                Log.Msg(LogLevel.Info, "Current Control: {0} , Current Option: {1}", new object[] { selectionControl, selectionOption });
 
                 //Check the feature in case the current selections from the ticket is a valid entry
                 if (_controlCollection.Contains(selectionControl) && _optionCollection.Contains(selectionOption) && (_isFeatureChecked == false))

@@ -26,7 +26,7 @@ namespace ConfigurationUtility.Framework.Presenter
             _view = view;
             _model = model;
 
-            Log.Msg(LogLevel.Info, "Feature DisplayName: {0}", _model.FeatureDisplayName);
+            Log.Msg(LogLevel.Info, "Feature DisplayName: {0}", new object[] { _model.FeatureDisplayName });
 
             _view.FeatureDisplayName = _model.FeatureDisplayName;
             _view.IsFeatureChecked = _model.IsFeatureChecked;
@@ -60,7 +60,7 @@ namespace ConfigurationUtility.Framework.Presenter
 
             if (e != null)
             {
-                Log.Msg(LogLevel.Info, "Model Selected Option: {0}", e.Data.DisplayName);
+                Log.Msg(LogLevel.Info, "Model Selected Option: {0}", new object[] { e.Data.DisplayName });
                 _view.SelectionOption = e.Data;
             }
 
@@ -88,7 +88,7 @@ namespace ConfigurationUtility.Framework.Presenter
 
             if (e != null)
             {
-                Log.Msg(LogLevel.Info, "Model Selected Control: {0}", e.Data.DisplayName);
+                Log.Msg(LogLevel.Info, "Model Selected Control: {0}", new object[] { e.Data.DisplayName });
                 _view.SelectionControl = e.Data;
             }
 
@@ -106,7 +106,7 @@ namespace ConfigurationUtility.Framework.Presenter
 
             if (e != null)
             {
-                Log.Msg(LogLevel.Info, "Model Changed Checked state: {0}", e.Data);
+                Log.Msg(LogLevel.Info, "Model Changed Checked state: {0}", new object[] { e.Data });
                 _view.IsFeatureChecked = e.Data;
             }
 
@@ -127,7 +127,7 @@ namespace ConfigurationUtility.Framework.Presenter
 
             if (e != null)
             {
-                Log.Msg(LogLevel.Info, "View Selected Option: {0}", e.Data.DisplayName);
+                Log.Msg(LogLevel.Info, "View Selected Option: {0}", new object[] { e.Data.DisplayName });
                 _model.SelectionOption = e.Data;
             }
 
@@ -145,7 +145,7 @@ namespace ConfigurationUtility.Framework.Presenter
 
             if (e != null)
             {
-                Log.Msg(LogLevel.Info, "View Selected Control: {0}", e.Data.DisplayName);
+                Log.Msg(LogLevel.Info, "View Selected Control: {0}", new object[] { e.Data.DisplayName });
                 _model.SelectionControl = e.Data;
             }
 
@@ -161,7 +161,7 @@ namespace ConfigurationUtility.Framework.Presenter
         {
             Log.Enter();
 
-            Log.Msg(LogLevel.Info, "View Changed Checked state: {0}", ischecked.Data);
+            Log.Msg(LogLevel.Info, "View Changed Checked state: {0}", new object[] { ischecked.Data });
             _model.IsFeatureChecked = ischecked.Data;
 
             Log.Exit();

@@ -40,7 +40,7 @@ namespace ConfigurationUtility.Framework.Presenter
             if (e != null)
             {
                 // let the view display the text value
-                Log.Msg(LogLevel.Verbose, "Setting EditableCombo to {0}", e.Data.ToString());
+                Log.Msg(LogLevel.Verbose, "Setting EditableCombo to {0}", new object[] { e.Data.ToString() });
 
                 (_view as CheckEditableComboUserControlView).TextValueChanged(e.Data.ToString());
             }

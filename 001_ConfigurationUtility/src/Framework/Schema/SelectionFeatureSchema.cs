@@ -18,7 +18,7 @@ namespace ConfigurationUtility.Framework.Schema
 
         public SelectionFeatureSchema(BaseData featurename)
         {
-            Log.Enter("SelectionFeatureSchema Ctor, featureName: {0}", featurename);
+            Log.Enter("SelectionFeatureSchema Ctor, featureName: {0}", new object[] { featurename });
             _featureName = featurename;
             Log.Exit();
         }

@@ -13,8 +13,8 @@ namespace ConfigurationUtility.Framework.Schema
         public SpinEditFeatureSchema(BaseData featurename)
             : base(featurename)
         {
-            Log.Enter("SpinEditFeatureSchema Ctor, featureName: {0}", featurename, this);
-            Log.Exit("", this);
+            Log.Enter("SpinEditFeatureSchema Ctor, featureName: {0}", new object[] { featurename, this });
+            Log.Exit("", new object[] { this });
         }
 
         #endregion

@@ -195,7 +195,7 @@ namespace ConfigurationUtility.Framework.View
       if(comboBox != null)
       {
         var selectedValue = (BaseData)comboBox.SelectedItem;
-        Log.Msg(LogLevel.Info, "Selected value='{0}'", selectedValue.DisplayName);
+        Log.Msg(LogLevel.Info, "Selected value='{0}'", new object[] { selectedValue.DisplayName });
         SelectionOptionChanged(this, new FeatureEventArgs<BaseData>(selectedValue));
 
         //Visibility Management of View based on selection of combobox value
@@ -240,7 +240,7 @@ namespace ConfigurationUtility.Framework.View
       if(comboBox != null)
       {
         var selectedValue = (BaseData)comboBox.SelectedItem;
-        Log.Msg(LogLevel.Info, "Selected value='{0}'", selectedValue.DisplayName);
+        Log.Msg(LogLevel.Info, "Selected value='{0}'", new object[] { selectedValue.DisplayName });
         SelectionControlChanged(this, new FeatureEventArgs<BaseData>(selectedValue));
       }
       Log.Exit();
@@ -254,7 +254,7 @@ namespace ConfigurationUtility.Framework.View
       if(!string.IsNullOrEmpty(selectedValue))
       {
         BaseData _selectionOption = new BaseData(selectedValue, selectedValue);
-        Log.Msg(LogLevel.Info, "Selected value='{0}'", _selectionOption.DisplayName);
+        Log.Msg(LogLevel.Info, "Selected value='{0}'", new object[] { _selectionOption.DisplayName });
         TextOptionChanged(this, new FeatureEventArgs<BaseData>(_selectionOption));
       }
       Log.Exit();

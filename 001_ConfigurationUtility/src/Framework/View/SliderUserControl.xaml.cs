@@ -53,7 +53,7 @@ namespace ConfigurationUtility.Framework.View
     {
       if(e.PropertyName.Equals("SelectionOption"))
       {
-        Log.Msg(LogLevel.Verbose, "PropertyName = {0} value={1}", "Selection", SelectionOption.Id);
+        Log.Msg(LogLevel.Verbose, "PropertyName = {0} value={1}", new object[] { "Selection", SelectionOption.Id });
 
         var value = Convert.ToDouble(SelectionOption.DisplayName , System.Globalization.CultureInfo.InvariantCulture);
 
@@ -66,7 +66,7 @@ namespace ConfigurationUtility.Framework.View
     {
       get
       {
-        Log.Msg(LogLevel.Verbose, "Get {0} - {1}", "SliderValue", _sliderValue);
+        Log.Msg(LogLevel.Verbose, "Get {0} - {1}", new object[] { "SliderValue", _sliderValue });
         return _sliderValue;
       }
       set
@@ -76,7 +76,7 @@ namespace ConfigurationUtility.Framework.View
           _sliderValue = value;
           UpdateSelection(this, _sliderValue);
 
-          Log.Msg(LogLevel.Verbose, "{0} Property set to {1} ", "SliderValue", _sliderValue);
+          Log.Msg(LogLevel.Verbose, "{0} Property set to {1} ", new object[] { "SliderValue", _sliderValue });
 
           NotifyPropertyChanged();
         }
@@ -124,7 +124,7 @@ namespace ConfigurationUtility.Framework.View
       }
       catch(Exception ex)
       {
-        Log.Exception(LogLevel.Error, ex, "Error while trying to Map SliderValue = {0} to Item", sliderValue);
+        Log.Exception(LogLevel.Error, ex, "Error while trying to Map SliderValue = {0} to Item", new object[] { sliderValue });
       }
       return value;
     }
@@ -137,7 +137,7 @@ namespace ConfigurationUtility.Framework.View
       if(sliderValue != null)
       {
         SelectionOption = sliderValue;
-        Log.Msg(LogLevel.Verbose, "Selected value='{0}'", sliderValue.DisplayName);
+        Log.Msg(LogLevel.Verbose, "Selected value='{0}'", new object[] { sliderValue.DisplayName });
         RaiseSelectionOptionChanged(this, new FeatureEventArgs<BaseData>(sliderValue));
       }
       Log.Exit();
@@ -146,7 +146,7 @@ namespace ConfigurationUtility.Framework.View
 
     protected override void SetAutomationId()
     {
-      Log.Enter("SpinEditUserControl SetAutomationId with AutomationId: {0}", AutomationId);
+      Log.Enter("SpinEditUserControl SetAutomationId with AutomationId: {0}", new object[] { AutomationId });
       AutomationProperties.SetAutomationId(CheckBoxCtrl, "CheckBox" + AutomationId);
       AutomationProperties.SetAutomationId(CheckBoxText, "CheckBoxText" + AutomationId);
       AutomationProperties.SetAutomationId(SliderControl, "OptionSliderCtrl" + AutomationId);

@@ -41,7 +41,7 @@ namespace ConfigurationUtility.Framework.View
 
             UpdateButtons(false); // We don't want to call focus just yet.
 
-            Log.Msg(LogLevel.Info, "Set default count: {0}", Count.ToString());
+            Log.Msg(LogLevel.Info, "Set default count: {0}", new object[] { Count.ToString() });
             SpinEditTextBoxCtrl.Text = Count.ToString();
         }
         #endregion
@@ -106,7 +106,7 @@ namespace ConfigurationUtility.Framework.View
         /// </summary>
         protected override void SetAutomationId()
         {
-            Log.Enter("SpinEditUserControl SetAutomationId with AutomationId: {0}", AutomationId);
+            Log.Enter("SpinEditUserControl SetAutomationId with AutomationId: {0}", new object[] { AutomationId });
             AutomationProperties.SetAutomationId(CheckBoxCtrl, "CheckBox" + AutomationId);
             AutomationProperties.SetAutomationId(CheckBoxText, "CheckBoxText" + AutomationId);
             AutomationProperties.SetAutomationId(SpinEditTextBoxCtrl, "OptionTextboxCtrl" + AutomationId);
@@ -283,7 +283,7 @@ namespace ConfigurationUtility.Framework.View
             if (String.IsNullOrEmpty(SpinEditTextBoxCtrl.Text))
             {
                 _lastValidCount = _minCount;
-                Log.Msg(LogLevel.Info, "Setting count to {0}", _lastValidCount.ToString());
+                Log.Msg(LogLevel.Info, "Setting count to {0}", new object[] { _lastValidCount.ToString() });
                 SpinEditTextBoxCtrl.Text = _lastValidCount.ToString();
                 BaseData data = new BaseData(_lastValidCount.ToString(), _lastValidCount.ToString());
                 TextOptionChanged(this, new FeatureEventArgs<BaseData>(data));
@@ -291,7 +291,7 @@ namespace ConfigurationUtility.Framework.View
             }
             else if (ValidateAndParseSpinEditCount(SpinEditTextBoxCtrl.Text, out value))
             {
-                Log.Msg(LogLevel.Info, "After validating count to {0}", _lastValidCount.ToString());
+                Log.Msg(LogLevel.Info, "After validating count to {0}", new object[] { _lastValidCount.ToString() });
                 Count = value;
                 BaseData data = new BaseData(_lastValidCount.ToString(), _lastValidCount.ToString());
                 TextOptionChanged(this, new FeatureEventArgs<BaseData>(data));

@@ -34,15 +34,15 @@ namespace ConfigurationUtility.Framework.View
 
         public TextBoxUserControl(int maxlength)
         {
-            Log.Enter("", this);
+            Log.Enter("", new object[] { this });
             InitializeComponent();
             EditBoxCtrl.MaxLength = maxlength;
-            Log.Exit("", this);
+            Log.Exit("", new object[] { this });
         }
 
         public void RegisterHotKey(string hotKey, TabItem currentTab)
         {
-            Log.Enter("", this);
+            Log.Enter("", new object[] { this });
             PopupTarget.Loaded += (o, e) =>
                                       {
                                           HotkeyManager.RegisterControl(HotkeyManager.CreateHotKeyTarget(CheckBoxCtrl, CheckBoxText, CheckBoxCtrl, null, null),
@@ -51,7 +51,7 @@ namespace ConfigurationUtility.Framework.View
                                             false,
                                             true);
                                       };
-            Log.Exit("", this);
+            Log.Exit("", new object[] { this });
         }
         /// <summary>
         /// Set Text into textbox
@@ -146,7 +146,7 @@ namespace ConfigurationUtility.Framework.View
         /// <param name="e">TextChangedEvent object</param>
         protected virtual void OnTextBoxPreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            Log.Enter("", this);
+            Log.Enter("", new object[] { this });
             if (_isNumber)
             {
                 var regex = new System.Text.RegularExpressions.Regex("[^0-9]+");
@@ -165,7 +165,7 @@ namespace ConfigurationUtility.Framework.View
                 var regex = new System.Text.RegularExpressions.Regex("^[0-9,()wW#*]*$");
                 e.Handled = !regex.IsMatch(e.Text);
             }
-            Log.Exit("", this);
+            Log.Exit("", new object[] { this });
         }
 
         /// <summary>
@@ -175,7 +175,7 @@ namespace ConfigurationUtility.Framework.View
         /// <param name="e">Event object</param>
         protected override void OnTextBoxTextChanged(object sender, TextChangedEventArgs e)
         {
-            Log.Enter("", this);
+            Log.Enter("", new object[] { this });
             var text = (sender as TextBox).Text;
             if (string.IsNullOrEmpty(text))
             {
@@ -220,7 +220,7 @@ namespace ConfigurationUtility.Framework.View
             Log.Msg(LogLevel.Verbose, "Updating model with text:" + text);
             TextOptionChanged(this, new FeatureEventArgs<BaseData>(tempdata));
 
-            Log.Exit("", this);
+            Log.Exit("", new object[] { this });
         }
 
         #endregion

@@ -1,0 +1,27 @@
+namespace PackagingUtility.App.Views
+{
+    using System.Windows;
+    using System.Windows.Controls;
+
+    /// <summary>
+    /// Interaction logic for StartView.xaml
+    /// </summary>
+    public partial class StartView : UserControl
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="StartView"/> class.
+        /// </summary>
+        public StartView()
+        {
+            this.InitializeComponent();
+        }
+
+        /// <summary>
+        /// Cancel closes the window, whose Closing asks the page to confirm (CancelApp).
+        /// </summary>
+        private void Cancel_Click(object sender, RoutedEventArgs e)
+        {
+            Window.GetWindow(this).Close();
+        }
+    }
+}

@@ -1,0 +1,255 @@
+using System;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Xml;
+using PackagingUtility.App.Common;
+using PackagingUtility.App.Models;
+using PackagingUtility.FrameworkProxy;
+using Xunit;
+
+namespace PackagingUtility.Tests
+{
+    /// <summary>
+    /// The WPF-free part of the wizard's jobs, through the program's own classes and the stand-ins
+    /// of its native modules.
+    /// </summary>
+    public class JobTests
+    {
+        private static readonly string dataDir_ = Path.Combine(AppContext.BaseDirectory, "data");
+
+        static JobTests()
+        {
+            Environment.SetEnvironmentVariable("PACKAGINGUTILITY_DISCOVERY_FILE", Path.Combine(dataDir_, "discovery.xml"));
+        }
+
+        private static MsiApplicationInfo ReadMsi(string file)
+        {
+            // as MsiApplicationModel scans the package's MSIs
+            string msiXmlstr = XmlStringParser.CreateXmlstr("1033", "Language");
+            msiXmlstr += XmlStringParser.CreateXmlstr(Path.Combine(dataDir_, file), "File");
+            MsiApplicationInfo msi = new MsiApplicationInfo(IJWProxy.Instance().Invoke("MsiModule.GetAllMsiProperty", msiXmlstr));
+            msi.FileName = Path.Combine(dataDir_, file);
+            return msi;
+        }
+
+        private static PrinterInfo Printer(string name, string driverId, bool isDefault)
+        {
+            PrinterInfo printer = new PrinterInfo();
+            printer.UserData = new PrinterUserInfo(XmlStringParser.set(XmlStringParser.set(name, "PRINTER_NAME"), "PRINTER_INFO"));
+            printer.Driver = ReadMsi("driver.msi");
+            printer.Port = new PortInfo(PortTypes.LOCAL) { PortName = "LPT1:" };
+            printer.IsDefault = isDefault;
+            return printer;
+        }
+
+        [Fact]
+        public void MsiScanReadsThePropertyTableOfAnMsi()
+        {
+            MsiApplicationInfo driver = ReadMsi("driver.msi");
+
+            Assert.Equal("Test Printer Driver", driver.ProductName);
+            Assert.Equal("{11111111-2222-3333-4444-555555555555}", driver.UpgradeCode);
+            Assert.Equal("2.1.0", driver.Version);
+            Assert.Equal("Driver & tools", driver.Description);
+            Assert.Equal("TEST_V4_COLOR", driver.DriverId);
+            Assert.True(driver.IsPrinterDriver);
+            Assert.True(driver.IsWillowSupported);
+            Assert.True(driver.IsDiscoveryRequired);
+        }
+
+        [Fact]
+        public void DiscoveryListsTheDevicesWithTheirColourAndTheMfpOnes()
+        {
+            ObservableCollection<DeviceInfo> devices = Discover("");
+
+            Assert.Equal(new[] { "127.0.0.10", "127.0.1.20" }, devices.Select(d => d.IpAddress));
+            Assert.Equal(new[] { "color", "mono" }, devices.Select(d => d.ColorType));
+            Assert.Equal("printer-a", devices[0].HostName);
+            Assert.Equal(new[] { "127.0.0.10" }, DeviceModel.Current.GetDevices("<MFP>true</MFP>").Select(d => d.IpAddress));
+        }
+
+        [Fact]
+        public void DiscoverySearchesTheAddressOrSubnetOfModifySearch()
+        {
+            Assert.Equal(new[] { "127.0.1.20" }, Discover("<DISCOVERY_PARAMS><UnicastAddress>printer-b</UnicastAddress></DISCOVERY_PARAMS>").Select(d => d.IpAddress));
+            Assert.Equal(new[] { "127.0.0.10" }, Discover("<DISCOVERY_PARAMS><RemoteSubnets>127.0.0.0:255.255.255.0;</RemoteSubnets></DISCOVERY_PARAMS>").Select(d => d.IpAddress));
+        }
+
+        private static ObservableCollection<DeviceInfo> Discover(string discoveryParam)
+        {
+            using (ManualResetEvent done = new ManualResetEvent(false))
+            {
+                EventHandler completed = (sender, e) => done.Set();
+                DeviceModel.Current.DiscoveryCompleted += completed;
+                try
+                {
+                    Assert.True(DeviceModel.Current.Discover(discoveryParam));
+                    Assert.True(done.WaitOne(10000));
+                }
+                finally
+                {
+                    DeviceModel.Current.DiscoveryCompleted -= completed;
+                }
+            }
+            return DeviceModel.Current.GetDevices();
+        }
+
+        [Fact]
+        public void LocalPortsComeFromTheSpoolerModule()
+        {
+            ObservableCollection<PortInfo> ports = PortInfoModel.Current.GetLocalPorts();
+
+            Assert.Equal(new[] { "LPT1:", "FILE:" }, ports.Select(p => p.PortName));
+            Assert.All(ports, p => Assert.Equal(PortTypes.LOCAL, p.PortType));
+            Assert.All(ports, p => Assert.Equal("Local Port", p.PortTypeTag));
+        }
+
+        [Fact]
+        public void AddedAndModifiedPrintersAreKeptAndNamesChecked()
+        {
+            PackageSettingsModel settings = PackageSettingsModel.Current;
+            settings.GetPrinterList().Clear();
+
+            settings.AddPrinterToList(Printer("First", "D1", false));
+            settings.AddPrinterToList(Printer("Second", "D1", true));
+
+            Assert.Equal(new[] { "Second", "First" }, settings.GetPrinterList().Select(p => p.UserData.PrinterName));
+            Assert.True(settings.IsDuplicatePrinter("First"));
+            Assert.False(settings.IsDuplicatePrinter("Third"));
+
+            // what the Add/Modify popup returns for a printer shared under another name
+            PrinterUserInfo modified = new PrinterUserInfo("<PRINTER_INFO><ADD_OR_MODIFY_PRINTER>Modify</ADD_OR_MODIFY_PRINTER><PRINTER_NAME>A &amp; B</PRINTER_NAME>"
+                + "<DEVICE_SHARED>true</DEVICE_SHARED><DEVICE_SHARE_NAME>AB</DEVICE_SHARE_NAME></PRINTER_INFO>");
+            settings.ModifyPrinterInList(1, modified);
+
+            Assert.Equal("A &amp; B", settings.GetPrinterList()[1].UserData.PrinterName);
+            Assert.True(settings.IsDuplicateShareName("AB"));
+            Assert.Contains("<DEVICE_SHARED>true</DEVICE_SHARED><DEVICE_SHARE_NAME>AB</DEVICE_SHARE_NAME>", settings.GetPrinterList()[1].UserData.ToXmlData());
+        }
+
+        [Fact]
+        public void DeletingTheDefaultPrinterMakesTheNextOneDefault()
+        {
+            PackageSettingsModel settings = PackageSettingsModel.Current;
+            settings.GetPrinterList().Clear();
+            settings.AddPrinterToList(Printer("C", "D1", false));
+            settings.AddPrinterToList(Printer("B", "D1", false));
+            settings.AddPrinterToList(Printer("A", "D1", true));
+
+            // the delete that RemovePrinterFromList runs once its animation is over
+            MethodInfo delete = typeof(PackageSettingsModel).GetMethod("ExecuteDeletePrinterOperation", BindingFlags.NonPublic | BindingFlags.Instance);
+            delete.Invoke(settings, new object[] { settings.GetPrinterList()[0] });
+            Assert.Equal(new[] { "B" }, settings.GetPrinterList().Where(p => p.IsDefault).Select(p => p.UserData.PrinterName));
+
+            // the last one deleted: the one before it becomes default
+            settings.GetPrinterList()[0].IsDefault = false;
+            settings.GetPrinterList()[1].IsDefault = true;
+            delete.Invoke(settings, new object[] { settings.GetPrinterList()[1] });
+            Assert.Equal(new[] { "B" }, settings.GetPrinterList().Where(p => p.IsDefault).Select(p => p.UserData.PrinterName));
+        }
+
+        [Fact]
+        public void SettingsFileHoldsTheSettingsAndPrintersAndReplacesAnOldFile()
+        {
+            PackageSettingsModel settings = PackageSettingsModel.Current;
+            settings.GetPrinterList().Clear();
+            settings.SetValue("HIDE_EULA", true);
+            settings.SetValue("SILENT_INSTALL", false);
+            settings.AddPrinterToList(Printer("Office", "D1", true));
+
+            string file = Path.Combine(Path.GetTempPath(), "p002-settings-" + Guid.NewGuid().ToString("N") + ".xml");
+            try
+            {
+                File.WriteAllText(file, new string('x', 10000));
+                Assert.True(settings.SaveSettingsToFile(file));
+
+                string[] lines = File.ReadAllLines(file);
+                Assert.Contains("<HIDE_EULA>True</HIDE_EULA>", lines);
+                Assert.Contains("<SILENT_INSTALL>False</SILENT_INSTALL>", lines);
+                string device = Assert.Single(lines, l => l.StartsWith("<DEVICE>"));
+                XmlDocument doc = new XmlDocument();
+                doc.LoadXml(device);
+                Assert.Equal("Office", doc.SelectSingleNode("DEVICE/PRINTER_NAME").InnerText);
+                Assert.Equal("true", doc.SelectSingleNode("DEVICE/SET_DEFAULT").InnerText);
+                Assert.Equal("LPT1:", doc.SelectSingleNode("DEVICE/PORT_NAME").InnerText);
+                Assert.DoesNotContain(lines, l => l.Contains("xxx"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void SummaryHtmlComesFromTheSummaryXslt()
+        {
+            PrinterInfo printer = Printer("Front &amp; Back", "D1", true);
+            // as ProgressViewModel.CreateSummaryFile builds SUMMARY_DATA
+            string data = printer.ToXmlData(true) + XmlStringParser.set(printer.Driver.DriverName, "DRIVER_NAME");
+            string htmlData = XmlStringParser.set(data, "DEVICE");
+            htmlData += XmlStringParser.set(ReadMsi("driver.msi").ToXmlData(), "APPLICATION");
+            htmlData += XmlStringParser.set("True", "HIDE_DISCOVERY") + XmlStringParser.set("False", "HIDE_EULA");
+            htmlData += XmlStringParser.set("TestPkgInstaller.exe", "PACKAGE_NAME") + XmlStringParser.set("Test Package", "TITLE_BAR");
+            htmlData = XmlStringParser.set(htmlData, "SUMMARY_DATA");
+
+            string html = Path.Combine(Path.GetTempPath(), "p002-summary-" + Guid.NewGuid().ToString("N") + ".html");
+            try
+            {
+                Assert.True(HtmlGenerator.GenerateHtmlFile(htmlData, Path.Combine(dataDir_, "PackageSummary.xslt"), html));
+                string text = File.ReadAllText(html);
+                Assert.Contains("<title>Test Package</title>", text);
+                Assert.Contains("Front &amp; Back", text);
+                Assert.Contains("Test Color Driver", text);
+                Assert.Contains("LPT1:", text);
+                Assert.Contains("Test Printer Driver", text);
+                Assert.Contains("Driver &amp; tools", text);
+                Assert.Contains("TestPkgInstaller.exe", text);
+            }
+            finally
+            {
+                File.Delete(html);
+            }
+        }
+
+        [Fact]
+        public void ChosenManufacturerIsWhatDiscoveryAndTheSettingsFileRead()
+        {
+            // what the Select manufacturer popup does on OK, before it stores MANUFACTURERS itself
+            ConfigDataModel.Current.SetSelectedManufacturer(new ManufacturerInfo { ManufacturerName = "Test", OemByte = "07" });
+
+            // DeviceModel.Discover filters by the series of SELECTED_MANUFACTURERS; the settings file saves MANUFACTURERS
+            Assert.Equal("Test", PackageSettingsModel.Current.GetValue("SELECTED_MANUFACTURERS"));
+            Assert.Equal("Test:07", PackageSettingsModel.Current.GetValue("MANUFACTURERS"));
+        }
+
+        [Fact]
+        public void PortAndSearchAddressesAreCheckedByTheirRules()
+        {
+            // the rules behind PortInfo and ModifySearchViewModel validation
+            Assert.True(Utility.IsValidIp("192.0.2.1"));
+            Assert.True(Utility.IsValidIp("255.255.255.0"));
+            Assert.True(Utility.IsValidIp("2001:db8::1"));
+            Assert.False(Utility.IsValidIp("192.0.2"));
+            Assert.False(Utility.IsValidIp("192.0.2.256"));
+
+            Assert.True(Utility.IsValidHostName("printer-a.example"));
+            Assert.False(Utility.IsValidHostName("-printer"));
+            Assert.False(Utility.IsValidHostName("printer a"));
+            Assert.False(Utility.IsValidHostName("192.0.2"));
+
+            Assert.True(Utility.IsValidUNCPath(@"\\server\share"));
+            Assert.True(Utility.IsValidUNCPath(@"\\server\share\printer"));
+            Assert.False(Utility.IsValidUNCPath(@"\\server"));
+            Assert.False(Utility.IsValidUNCPath(@"server\share"));
+            Assert.False(Utility.IsValidUNCPath(@"\\server\sh|are"));
+
+            // what the port page takes as valid: an address or a host name
+            PortInfo port = new PortInfo(PortTypes.STANDARD_TCP_IP) { PortName = "IP_192.0.2.1", PortIpAddress = "printer-a.example" };
+            Assert.Equal("", port["PortIpAddress"]);
+            Assert.Equal("", port["PortName"]);
+        }
+    }
+}
