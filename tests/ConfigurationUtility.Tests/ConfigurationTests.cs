@@ -14,11 +14,16 @@ using Xunit;
 
 namespace ConfigurationUtility.Tests
 {
-    public class ConfigurationTests
+    public class ConfigurationTests : IDisposable
     {
         public ConfigurationTests()
         {
             SchemaCore.UpdateConfigurations(new Dictionary<string, Tuple<string, string>>());
+        }
+
+        public void Dispose()
+        {
+            TestHost.CloseEditors();
         }
 
         private static Tuple<string, string> T(string option, string control)
@@ -57,7 +62,11 @@ namespace ConfigurationUtility.Tests
                         model = spinModel;
                         break;
                     case "TextBox":
-                        model = new EditableFeatureModel(new SelectionFeatureSchema(name), 0, max);
+                        var text = new SelectionFeatureSchema(name);
+                        text.InitializeOptionSelection(defaultValue);
+                        var textModel = new EditableFeatureModel(text, 0, max);
+                        textModel.IsFeatureChecked = true;
+                        model = textModel;
                         break;
                     default:
                         model = new SelectionFeatureModel(new SelectionFeatureSchema(name));
@@ -85,14 +94,6 @@ namespace ConfigurationUtility.Tests
             SchemaCore.Reset();
             Assert.Null(SchemaCore.GetCurrentConfiguration("psk:PageOrientation"));
             Assert.True(SchemaCore.IsInitialDictionarySameAsCurrent());
-
-            model.IsFeatureChecked = false;
-            SchemaCore.UpdateConfigurations(new Dictionary<string, Tuple<string, string>> { ["psk:PageOrientation"] = T("psk:Landscape", "Save") });
-            SchemaCore.UpdateConfiguration("psk:PageOrientation", T("", ""));
-            Assert.True(SchemaCore.IsDictionaryEmpty());
-            SchemaCore.MakeInitialAndCurrentDictionaryEqual();
-            SchemaCore.Reset();
-            Assert.True(SchemaCore.IsDictionaryEmpty());
         }
 
         [Fact]

@@ -58,6 +58,17 @@ namespace ConfigurationUtility.Tests
             return JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(File.ReadAllText(StoreFile));
         }
 
+        /// <summary>
+        /// Drops the feature models that listen to the configuration, as closing the main window does; a model
+        /// left listening would show or hide its WPF group on the next configuration change.
+        /// </summary>
+        internal static void CloseEditors()
+        {
+            object core = typeof(SchemaCore).GetField("_system", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            core.GetType().GetField("ConfigurationChanged", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(core, (EventHandler<ConfigurationUtility.Framework.FeatureEventArgs<bool>>)delegate { });
+        }
+
         internal static string Str(string key)
         {
             return Strings.GetString(key);
