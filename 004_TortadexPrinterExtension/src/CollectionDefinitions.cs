@@ -35,6 +35,9 @@ namespace Tortadex.PrinterExtension
                     Features =
                         new[]
                         {
+                            new FeatureDefinition {Id = FeatureStackId.FaxNumbers},
+                            new FeatureDefinition {Id = FeatureStackId.FaxNames},
+                            new FeatureDefinition {Id = FeatureStackId.FaxDialingPrefix},
                             new FeatureDefinition {Id = FeatureStackId.RecipientSelectionRoot},
                             new FeatureDefinition
                             {
@@ -68,13 +71,13 @@ namespace Tortadex.PrinterExtension
                     Features =
                         new[]
                         {
-                            new FeatureDefinition {Id = FeatureStackId.FaxCoverSheetRoot},
+                            new FeatureDefinition {Id = FeatureStackId.IncludeCoverPageWithFax},
                             new FeatureDefinition
                             {
-                                Id = FeatureStackId.FaxCoverRecipientRoot, 
+                                Id = FeatureStackId.IncludeRecipientsInfo, 
                                 SubFeatureIds = 
                                     new [] {
-                                               new [] { FeatureStackId.FaxCoverRecipientToRoot, FeatureStackId.FaxCoverRecipientFromRoot }
+                                               new [] { FeatureStackId.FaxCoverRecipientToRoot, FeatureStackId.FaxCoverRecipientFromRoot, FeatureStackId.RecipientsName }
                                 }
                             },
                             new FeatureDefinition
@@ -95,7 +98,14 @@ namespace Tortadex.PrinterExtension
                                             FeatureStackId.FaxCoverSenderFaxNumber
                                         }
                                     }
-                            }
+                            },
+                            new FeatureDefinition
+                            {
+                                Id = FeatureStackId.IncludeSendersInfo,
+                                SubFeatureIds = new[] { new[] { FeatureStackId.SendersName, FeatureStackId.SendersCompany, FeatureStackId.SendersAddressLine1, FeatureStackId.SendersAddressLine2,
+                                                                FeatureStackId.SendersVoice, FeatureStackId.SendersFax, FeatureStackId.SendersEmail, FeatureStackId.SendersImage } }
+                            },
+                            new FeatureDefinition { Id = FeatureStackId.FaxComments }
                         }
                 },
                 new CollectionDefinition
@@ -108,13 +118,13 @@ namespace Tortadex.PrinterExtension
                         {
                             new FeatureDefinition
                             {
-                                Id = FeatureStackId.WatermarkRoot,
+                                Id = FeatureStackId.Watermark,
                                 SubFeatureIds =
                                     new[]
                                     {
                                         new[] {FeatureStackId.WatermarkText},
-                                        new[] {FeatureStackId.WatermarkPage, FeatureStackId.WatermarkPartialPages},
-                                        new[] {FeatureStackId.WatermarkDuplex, FeatureStackId.WatermarkAllPages}
+                                        new[] {FeatureStackId.WatermarkPage, FeatureStackId.WatermarkPartialPages, FeatureStackId.WatermarkFirstPage, FeatureStackId.WatermarkOtherPages},
+                                        new[] {FeatureStackId.WatermarkDuplex, FeatureStackId.WatermarkAllPages, FeatureStackId.WatermarkOddPages, FeatureStackId.WatermarkEvenPages}
                                     }
                             }
                         }
@@ -129,11 +139,11 @@ namespace Tortadex.PrinterExtension
                         {
                             new FeatureDefinition
                             {
-                                Id = FeatureStackId.JobAccountingRoot,
+                                Id = FeatureStackId.JobAccounting,
                                 SubFeatureIds =
                                     new[]
                                     {
-                                        new[]{ FeatureStackId.JobAccountingAccount, FeatureStackId.JobAccountingPasswd, FeatureStackId.JobAccountingUser}
+                                        new[]{ FeatureStackId.JobAccountingAccountCode, FeatureStackId.JobAccountingPasswd, FeatureStackId.JobAccountingUserID, FeatureStackId.JobAccountingDeptCode}
                                     }
                             }
                         }
@@ -154,13 +164,15 @@ namespace Tortadex.PrinterExtension
                    Features =
                         new[]
                         {                        
+                            new FeatureDefinition { Id = FeatureStackId.Copies, SubFeatureIds = new[] { new[] { FeatureStackId.Collation } } },
+                            new FeatureDefinition { Id = FeatureStackId.PageOrientation },
                             new FeatureDefinition
                             {
-                                Id = FeatureStackId.MultiUp,
+                                Id = FeatureStackId.Nup,
                                 SubFeatureIds =
                                     new[]
                                     {
-                                        new[] { FeatureStackId.MpPagesPerSheet }
+                                        new[] { FeatureStackId.MpPagesPerSheet, FeatureStackId.NupBorders, FeatureStackId.NupOrder }
                                     }
                             },
                             new FeatureDefinition
@@ -180,7 +192,7 @@ namespace Tortadex.PrinterExtension
                                                new [] { FeatureStackId.PageOrderReverse }
                                     }
                             },
-                             new FeatureDefinition { Id = FeatureStackId.Duplex },
+                             new FeatureDefinition { Id = FeatureStackId.Duplex, SubFeatureIds = new[] { new[] { FeatureStackId.DuplexManualInstPg } } },
                             new FeatureDefinition
                             {
                                Id =  FeatureStackId.NonPrintableArea,                               
@@ -191,7 +203,7 @@ namespace Tortadex.PrinterExtension
                             },
                             new FeatureDefinition
                             {
-                                Id = FeatureStackId.Booklet,
+                                Id = FeatureStackId.AdvancedLayout,
                                 SubFeatureIds =
                                     new[]
                                     {
@@ -200,16 +212,27 @@ namespace Tortadex.PrinterExtension
                                             FeatureStackId.BookletType,
                                             FeatureStackId.BookletPaperSize,
                                             FeatureStackId.BookletCover,
-                                            FeatureStackId.BookletBindingEdge
+                                            FeatureStackId.BookletBindingEdge,
+                                            FeatureStackId.BookletCoverPaperSource,
+                                            FeatureStackId.BookletCoverPaperType,
+                                            FeatureStackId.BookletOutsideFrontCover,
+                                            FeatureStackId.BookletInsideFrontCover,
+                                            FeatureStackId.BookletInsideBackCover,
+                                            FeatureStackId.BookletOutsideBackCover
                                         },
                                         new[]
                                         {
                                             FeatureStackId.BookletCenterMargin,
                                             FeatureStackId.BookletCreep,
-                                            FeatureStackId.BookletFolding
-                                        }
+                                            FeatureStackId.BookletFolding,
+                                            FeatureStackId.BookletFoldmark,
+                                            FeatureStackId.BookletMaintain,
+                                            FeatureStackId.BookletSheetsPerBundle
+                                        },
+                                        new[] { FeatureStackId.PosterSize, FeatureStackId.PosterOverlap, FeatureStackId.PosterCropMarks }
                                     }
                             },
+                            new FeatureDefinition { Id = FeatureStackId.DocReadingOrder },
                             new FeatureDefinition
                             {
                                 Id = FeatureStackId.Margin,
@@ -240,20 +263,21 @@ namespace Tortadex.PrinterExtension
                         {
                             new FeatureDefinition { Id = FeatureStackId.FaxSenderSelectionRoot },
                             new FeatureDefinition { Id = FeatureStackId.PaperSource },
-                            new FeatureDefinition { Id = FeatureStackId.PaperSizesBase },
+                            new FeatureDefinition { Id = FeatureStackId.PaperSize },
+                            new FeatureDefinition { Id = FeatureStackId.Resize, SubFeatureIds = new[] { new[] { FeatureStackId.FitToPaperSizeOption, FeatureStackId.ScalingView, FeatureStackId.ScalingFactorView, FeatureStackId.ScalePositionHorizontal, FeatureStackId.ScalePositionVertical } } },
                             new FeatureDefinition
                             {
-                               Id =  FeatureStackId.CoverPageRoot,                               
+                               Id =  FeatureStackId.MIO_EnableFrontAndBackCover,                               
                                SubFeatureIds = 
                                     new [] {
                                                new []
                                                {
-                                                   FeatureStackId.CoverPageFrontCover,
-                                                   FeatureStackId.CoverPageFrontCoverTray,
-                                                   FeatureStackId.CoverPageFrontCoverMediaType,
-                                                   FeatureStackId.CoverPageBackCover,
-                                                   FeatureStackId.CoverPageBackCoverTray,
-                                                   FeatureStackId.CoverPageBackCoverMediaType
+                                                   FeatureStackId.MIOFrontCoverView,
+                                                   FeatureStackId.MIOFrontCoverInputBinView,
+                                                   FeatureStackId.MIOFrontCoverMediaTypeView,
+                                                   FeatureStackId.MIOBackCoverView,
+                                                   FeatureStackId.MIOBackCoverInputBinView,
+                                                   FeatureStackId.MIOBackCoverMediaTypeView
                                                }
                                 }
                             },
@@ -275,7 +299,13 @@ namespace Tortadex.PrinterExtension
                             },
                             new FeatureDefinition
                             {
-                                Id = FeatureStackId.MediaType,
+                                Id = FeatureStackId.MIO_EnableFirstAndLastPage,
+                                SubFeatureIds = new[] { new[] { FeatureStackId.MIOFirstPageView, FeatureStackId.MIOFirstPageInputBinView, FeatureStackId.MIOFirstPageMediaTypeView,
+                                                                FeatureStackId.MIOLastPageView, FeatureStackId.MIOLastPageInputBinView, FeatureStackId.MIOLastPageMediaTypeView } }
+                            },
+                            new FeatureDefinition
+                            {
+                                Id = FeatureStackId.PaperType,
                                 SubFeatureIds =
                                     new[]
                                     {
@@ -299,9 +329,10 @@ namespace Tortadex.PrinterExtension
                     Features =
                         new[]
                         {
-                            new FeatureDefinition { Id = FeatureStackId.Staple },
+                            new FeatureDefinition { Id = FeatureStackId.OutputBinDestination },
+                            new FeatureDefinition { Id = FeatureStackId.Stapling },
                             new FeatureDefinition { Id = FeatureStackId.SaddleStitch },
-                            new FeatureDefinition { Id = FeatureStackId.Punch },
+                            new FeatureDefinition { Id = FeatureStackId.HolePunch, SubFeatureIds = new[] { new[] { FeatureStackId.HolePunchLayout } } },
                             new FeatureDefinition
                             {
                                 Id = FeatureStackId.Fold,
@@ -327,8 +358,8 @@ namespace Tortadex.PrinterExtension
                             new FeatureDefinition { Id = FeatureStackId.PostScriptAdvanced },
                             new FeatureDefinition { Id = FeatureStackId.CSC },
                             new FeatureDefinition { Id = FeatureStackId.TextSettings },
-                            new FeatureDefinition { Id = FeatureStackId.ImageQuality },
-                            new FeatureDefinition { Id = FeatureStackId.ColorMode },
+                            new FeatureDefinition { Id = FeatureStackId.PrintQuality },
+                            new FeatureDefinition { Id = FeatureStackId.Color },
                             new FeatureDefinition
                             {
                                 Id = FeatureStackId.ColorSettings,
@@ -372,19 +403,27 @@ namespace Tortadex.PrinterExtension
                             },
                             new FeatureDefinition
                             {
-                                Id = FeatureStackId.ImageAdjust,
+                                Id = FeatureStackId.RgbCorrection,
                                 SubFeatureIds =
                                     new[]
                                     {
                                         new[]
                                         {
-                                            FeatureStackId.Brightness, 
-                                            FeatureStackId.Contrast,
-                                            FeatureStackId.Saturation, 
+                                            FeatureStackId.RgbCorrectionBrightness, 
+                                            FeatureStackId.RgbCorrectionContrast,
+                                            FeatureStackId.RgbCorrectionSaturation, 
                                             FeatureStackId.Density, 
                                         }
                                     }
-                            }
+                            },
+                            new FeatureDefinition { Id = FeatureStackId.TonerDarkness },
+                            new FeatureDefinition { Id = FeatureStackId.EnhanceFineLines },
+                            new FeatureDefinition { Id = FeatureStackId.AlwaysPrintTextAsBlack },
+                            new FeatureDefinition { Id = FeatureStackId.PixelBoost },
+                            new FeatureDefinition { Id = FeatureStackId.ColorSaver },
+                            new FeatureDefinition { Id = FeatureStackId.ColorCorrection, SubFeatureIds = new[] { new[] { FeatureStackId.ColorCorrectionText, FeatureStackId.ColorCorrectionGraphics } } },
+                            new FeatureDefinition { Id = FeatureStackId.GrayCorrection, SubFeatureIds = new[] { new[] { FeatureStackId.GrayCorrectionBrightness, FeatureStackId.GrayCorrectionContrast } } },
+                            new FeatureDefinition { Id = FeatureStackId.ColorBalance, SubFeatureIds = new[] { new[] { FeatureStackId.ColorBalanceCyan, FeatureStackId.ColorBalanceMagenta, FeatureStackId.ColorBalanceYellow, FeatureStackId.ColorBalanceBlack } } }
                         }
                 },
                 new CollectionDefinition
@@ -397,13 +436,13 @@ namespace Tortadex.PrinterExtension
                         {
                             new FeatureDefinition
                             {
-                                Id = FeatureStackId.WatermarkRoot,
+                                Id = FeatureStackId.Watermark,
                                 SubFeatureIds =
                                     new[]
                                     {
                                         new[] {FeatureStackId.WatermarkText},
-                                        new[] {FeatureStackId.WatermarkPage, FeatureStackId.WatermarkPartialPages},
-                                        new[] {FeatureStackId.WatermarkDuplex, FeatureStackId.WatermarkAllPages}
+                                        new[] {FeatureStackId.WatermarkPage, FeatureStackId.WatermarkPartialPages, FeatureStackId.WatermarkFirstPage, FeatureStackId.WatermarkOtherPages},
+                                        new[] {FeatureStackId.WatermarkDuplex, FeatureStackId.WatermarkAllPages, FeatureStackId.WatermarkOddPages, FeatureStackId.WatermarkEvenPages}
                                     }
                             }
                         }
@@ -418,7 +457,7 @@ namespace Tortadex.PrinterExtension
                         {
                             new FeatureDefinition
                             {
-                                Id = FeatureStackId.DocumentFilingRoot,
+                                Id = FeatureStackId.PrintHold,
                                 SubFeatureIds =
                                     new[]
                                     {
@@ -426,7 +465,10 @@ namespace Tortadex.PrinterExtension
                                         {
                                             FeatureStackId.DocumentFilingWizard, 
                                             FeatureStackId.DocumentFilingFolderSelect, 
-                                            FeatureStackId.DocumentFilingPrintIdentifier
+                                            FeatureStackId.DocumentFilingPrintIdentifier,
+                                            FeatureStackId.PrintHoldPIN,
+                                            FeatureStackId.PrintHoldUserName,
+                                            FeatureStackId.PrintHoldKeepDuplicateDocuments
                                         }
                                     }
                             }
@@ -442,11 +484,11 @@ namespace Tortadex.PrinterExtension
                         {
                             new FeatureDefinition
                             {
-                                Id = FeatureStackId.JobAccountingRoot,
+                                Id = FeatureStackId.JobAccounting,
                                 SubFeatureIds =
                                     new[]
                                     {
-                                        new[] {FeatureStackId.JobAccountingAccount, FeatureStackId.JobAccountingPasswd, FeatureStackId.JobAccountingUser}
+                                        new[] {FeatureStackId.JobAccountingAccountCode, FeatureStackId.JobAccountingPasswd, FeatureStackId.JobAccountingUserID, FeatureStackId.JobAccountingDeptCode}
                                     }
                             }
                         }

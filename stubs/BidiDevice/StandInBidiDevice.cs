@@ -15,7 +15,7 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using Tortadex.PrinterExtension.AskPrinter;
 
-namespace Tortadex.Stubs.BidiDevice
+namespace Stubs.BidiDevice
 {
     public sealed class StandInBidiDevice : IDisposable
     {

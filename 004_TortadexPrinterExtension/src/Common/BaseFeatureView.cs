@@ -637,10 +637,10 @@ namespace Tortadex.PrinterExtension.Common
         virtual protected void OnSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
             Log.Enter();
-            // Reacts only to Selector senders such as combo boxes; other senders fall through to
-            // the exit log.
+            // Reacts only to Selector senders such as combo boxes that hold an item (a selector emptied
+            // by new items or by typed text picks nothing); other senders fall through to the exit log.
             var combo = sender as Selector;
-            if (null != combo)
+            if (null != combo && null != combo.SelectedItem)
             {
                 // The cast requires the selector's items to be T. Selection itself is not set
                 // here; the event is raised with this view as sender, and the subscriber decides

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Tortadex.Common.Diagnostics;
-using Tortadex.Features;
-using Tortadex.UiElements;
 
 namespace Tortadex.PrinterExtension.Common
 {

@@ -7,7 +7,7 @@ namespace Tortadex.PrinterExtension.Common
 		public bool? ShowPopup { get; private set; }
 		public bool ShowOnRight { get; private set; }
 
-		public ConstraintIconEventArgs( bool? showPopup, bool showRightPopup = false )
+		public ConstraintIconEventArgs( bool? showPopup = null, bool showRightPopup = false )
 		{
 			ShowPopup = showPopup;
 			ShowOnRight = showRightPopup;

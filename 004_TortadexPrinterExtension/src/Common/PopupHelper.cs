@@ -6,7 +6,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Forms;
 using Tortadex.Common.Diagnostics;
 using Tortadex.Common.Features;
-using Tortadex.Common.Features.Constraint;
 using Tortadex.PrinterExtension.Common;
 
 namespace Tortadex.PrinterExtension.Common

@@ -108,7 +108,7 @@ namespace Tortadex.PrinterExtension.Common
             {
                 var suppressPopup = !PopupHelper.CanShowRightPopup(element);
                 PopupHelper.SetCursor(element);
-                ConstraintIconEnterLeave(sender, new ConstraintIconEventArgs(show: null, suppressInitialAutoPopup: suppressPopup));
+                ConstraintIconEnterLeave(sender, new ConstraintIconEventArgs(null, suppressPopup));
             }
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using Tortadex.Common.Features;
-using Tortadex.Common.Utils.StringExtensions;
 using Tortadex.Common.Diagnostics;
 
 namespace Tortadex.PrinterExtension.Common

@@ -38,7 +38,16 @@ namespace Tortadex.PrinterExtension.Common
             Log.Exit("", "SpinEditTextBox_TextChanged");
         }
 
-        public string FeatureDisplayName { get; set; }
+        private string _featureDisplayName;
+        public string FeatureDisplayName
+        {
+            get { return this._featureDisplayName; }
+            set
+            {
+                this._featureDisplayName = value;
+                this.NotifyPropertyChanged("FeatureDisplayName");
+            }
+        }
 
         /// <summary>
         /// Gets or sets the number of copies.

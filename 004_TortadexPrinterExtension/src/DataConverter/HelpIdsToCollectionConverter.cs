@@ -1,6 +1,5 @@
 using Tortadex.Common.Diagnostics;
 using Tortadex.Common.Features;
-using Tortadex.Features;
 using System;
 using System.Collections.Generic;
 using System.Windows.Data;

@@ -33,7 +33,7 @@ namespace Tortadex.PrinterExtension.DataConverter
                 return 0;
             }
 
-            return (totalValue * percentage) / 100;
+            return System.Convert.ToDouble((totalValue * percentage) / 100);
         }
 
         /// <summary>

@@ -8,18 +8,18 @@ using Diag = System.Diagnostics;
 namespace Tortadex.PrinterExtension.DataConverter
 {
     /// <summary>
-    /// Converts a toner color to its name, for use as a brush. 
+    /// Converts a toner color to the brush of that name. 
     /// </summary>
     public class TonerColorConverter : IValueConverter
     {
         /// <summary>
-        /// Return a converted string
+        /// Return a converted brush
         /// </summary>
         /// <param name="value">toner color for converting</param>
         /// <param name="targetType">type for converting</param>
         /// <param name="parameter">using in case of need more parameters for converting.don't used</param>
         /// <param name="culture">culture information</param>
-        /// <returns>converted string</returns>
+        /// <returns>converted brush</returns>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             if (targetType != typeof(Brush))
@@ -29,7 +29,7 @@ namespace Tortadex.PrinterExtension.DataConverter
             }
 
             TonerColor tc = (TonerColor)value;
-            return tc.ToString();
+            return new BrushConverter().ConvertFromInvariantString(tc.ToString());
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 using Tortadex.Common.Diagnostics;
-using Tortadex.Common.Help.HelpSystem;
+using Tortadex.Common.Help;
 using Tortadex.Common.Resources;
 using System;
 using System.IO;

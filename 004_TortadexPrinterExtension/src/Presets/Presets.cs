@@ -188,9 +188,9 @@ namespace Tortadex.PrinterExtension.Presets
             if (this.FindNamedVisualParent<Grid>("iconGrid") != null)
             {
                 IHotkeyTarget hotKeyTarget = HotkeyManager.CreateHotKeyTarget(
-                    hotkeyResponder: PresetsButton as FrameworkElement, 
-                    visualHost: PresetsImage as FrameworkElement,
-                    renderTarget: PresetsButton as FrameworkElement);
+                    visibilityTarget: PresetsButton as FrameworkElement, 
+                    popupTarget: PresetsImage as FrameworkElement,
+                    focusTarget: PresetsButton as FrameworkElement);
 
                 HotkeyManager.RegisterControl(hotKeyTarget, HotkeyDefs.Presets, "iconGrid");
             }

@@ -14,7 +14,7 @@ namespace Tortadex.PrinterExtension.Utils
         /// Updates the tool tip.
         /// </summary>
         /// <param name="textBlock">The text block.</param>
-        public static void UpdateToolTip(TextBlock textBlock)
+        public static void UpdateToolTip(this TextBlock textBlock)
         {
             // if textblock is not null and textblock has been updated
             if (textBlock != null && textBlock.IsArrangeValid)

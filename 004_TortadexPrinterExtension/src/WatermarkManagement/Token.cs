@@ -9,12 +9,12 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
 {
     public class Token
     {
-        public Token(string backing, string display, string preview, string readerText = null)
+        public Token(string backing, string display, string preview, string instructiveText = null)
         {
             Backing = backing;
             Display = display;
             Preview = preview;
-            AutomationName = string.IsNullOrWhiteSpace(readerText) ? display : readerText;
+            AutomationName = string.IsNullOrWhiteSpace(instructiveText) ? display : instructiveText;
         }
 
         public string Backing { get; private set; }

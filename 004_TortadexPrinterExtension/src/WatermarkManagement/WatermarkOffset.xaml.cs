@@ -10,7 +10,6 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
     using Tortadex.Common.Resources;
     using Tortadex.Common.WatermarkManagement;
     using Tortadex.Common.WatermarkManagement.Properties;
-    using Tortadex.Common.XFL.DataTypes;
     using Tortadex.PrinterExtension.Extensions;
     using Tortadex.PrinterExtension.Hotkeys;
 

@@ -1,4 +1,3 @@
-using Tortadex.Common.Constants;
 using Tortadex.Common.Diagnostics;
 using Tortadex.Common.Features;
 using Tortadex.Common.Features.AdvancedLayout;
@@ -24,8 +23,8 @@ namespace Tortadex.PrinterExtension.Features.AdvancedLayout
             // create list of items
             Items = new List<IAdvancedLayoutItem>();
             Items.Add(new NormalLayoutOption());
-            AddSubFeature(FeatureStackId.BookletLayout);
-            AddSubFeature(FeatureStackId.HDPlusLayout);
+            AddSubFeature(FeatureStackId.BookletEnabled);
+            AddSubFeature(FeatureStackId.PosterEnabled);
             if (Items.Count == 1 ) // if only contains Normal layout option
             {
                 // this shouldn't ever happen as this class doesn't show-up if doesn't contain subfeatures
@@ -38,7 +37,7 @@ namespace Tortadex.PrinterExtension.Features.AdvancedLayout
             {
                 for (int i = 1; i < itemsSelected.Count; i++)
                 {
-                    Items[i+1].IsSelected = false;
+                    itemsSelected[i].IsSelected = false;
                 }
             }
             UpdateHelpIds();

@@ -1,4 +1,3 @@
-using Tortadex.Common.Constants;
 using Tortadex.Common.Diagnostics;
 using Tortadex.Common.Features;
 using Tortadex.Common.Resources;

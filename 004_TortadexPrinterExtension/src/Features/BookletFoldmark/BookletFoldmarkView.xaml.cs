@@ -1,6 +1,5 @@
 using Tortadex.Common.Features;
 using Tortadex.PrinterExtension.Common;
-using Tortadex.Features;
 using System.Windows.Controls;
 
 namespace Tortadex.PrinterExtension.Features.BookletFoldmark

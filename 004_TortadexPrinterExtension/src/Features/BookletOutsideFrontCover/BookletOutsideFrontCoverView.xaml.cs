@@ -11,7 +11,7 @@ namespace Tortadex.PrinterExtension.Features.BookletOutsideFrontCover
     /// <summary>
     /// Interaction logic for BookletOutsideFrontCoverView.xaml
     /// </summary>
-    [FeatureStackIdAttribute(FeatureStackId.BookletCover, FeatureStackLevel.InputFeature)]
+    [FeatureStackIdAttribute(FeatureStackId.BookletOutsideFrontCover, FeatureStackLevel.InputFeature)]
     public partial class BookletOutsideFrontCoverView : SelectionFeatureView<ToggleData>
     {
         public BookletOutsideFrontCoverView()

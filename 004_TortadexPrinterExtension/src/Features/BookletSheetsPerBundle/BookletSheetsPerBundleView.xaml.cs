@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Tortadex.PrinterExtension.Common;
 using Tortadex.Common.Features;
 using System.Timers;
-using Tortadex.PrinterExtension.Common.Xml;
 
 namespace Tortadex.PrinterExtension.Features.BookletSheetsPerBundle
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Tortadex.PrinterExtension.Common;
 using Tortadex.Common.Features;
-using Tortadex.PrinterExtension.Printing;
 
 namespace Tortadex.PrinterExtension.Features.ColorCorrection
 {		

@@ -8,7 +8,7 @@ namespace Tortadex.PrinterExtension.Features.DocumentReadingOrder
     /// <summary>
     /// Interaction logic for DocumentReadingOrderView.xaml
     /// </summary>
-    [FeatureStackId(FeatureStackId.DocumentReadingOrderView)]    
+    [FeatureStackId(FeatureStackId.DocReadingOrder)]    
     public sealed partial class DocumentReadingOrderView : SelectionFeatureView<BaseData>
     {
         #region Constructors and Destructors

@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using Tortadex.Common.Features;
 using Tortadex.Common.Resources;
 using Tortadex.PrinterExtension.Common;
-using Tortadex.PrinterExtension.DataType;
-using Tortadex.PrinterExtension.Model;
 
 namespace Tortadex.PrinterExtension.Features.FaxComments
 {

@@ -3,6 +3,7 @@ using Tortadex.Common.Diagnostics;
 using Tortadex.Common.Features;
 using System.Windows.Controls;
 using System.Windows;
+using Tortadex.PrinterExtension.Common;
 
 namespace Tortadex.PrinterExtension.Features.FaxNames
 {

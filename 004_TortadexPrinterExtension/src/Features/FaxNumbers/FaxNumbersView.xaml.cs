@@ -14,18 +14,13 @@ namespace Tortadex.PrinterExtension.Features.FaxNumbers
 
   using Tortadex.Common.Diagnostics;
   using Tortadex.Common.Features;
-  using Tortadex.Common.Printers;
   using Tortadex.Common.Resources;
-  using Tortadex.Common.Visuals;
   using Tortadex.PrinterExtension.Common;
-  using Tortadex.PrinterExtension.ViewModels;
   using Microsoft.Win32;
   using System.Runtime.InteropServices;
 
   using Tortadex.Common.Properties;
-  using Tortadex.PrinterExtension.Commands;
   using Tortadex.PrinterExtension.Hotkeys;
-  using val = Tortadex.Common.Diagnostics.Validation;
 
   /// <summary>
   /// Interaction logic for FaxNumbersView.xaml

@@ -6,7 +6,6 @@
 using System.Windows;
 using Tortadex.Common.Features;
 using Tortadex.Common.Features.PaperSize;
-using Tortadex.Common.Features.TrayMap;
 using Tortadex.Common.Diagnostics;
 using Tortadex.Common.Resources;
 using Tortadex.PrinterExtension.Common;

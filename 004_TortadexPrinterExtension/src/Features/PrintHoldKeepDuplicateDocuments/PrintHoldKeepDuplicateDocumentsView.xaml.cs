@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using Tortadex.Common.Features;
-using Tortadex.Common.HelpSystem;
 using Tortadex.PrinterExtension.Common;
 using Tortadex.PrinterExtension.Hotkeys;
 

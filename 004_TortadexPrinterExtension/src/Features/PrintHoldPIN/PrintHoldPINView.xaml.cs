@@ -156,7 +156,7 @@ namespace Tortadex.PrinterExtension.Features.PrintHoldPIN
             else
             {
                 // We can recover, revert to the last known content value
-                entry.Password = _content.Id;
+                entry.Password = (_content != null) ? _content.Id : string.Empty;
 
                 // select the last character to be deleted 
                 entry.GetType()

@@ -9,7 +9,6 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using Tortadex.Common.Diagnostics;
 using Tortadex.Common.Features;
-using Tortadex.Common.HelpSystem;
 using Tortadex.Common.Resources;
 using Tortadex.PrinterExtension.Common;
 using Tortadex.PrinterExtension.Hotkeys;

@@ -3,7 +3,6 @@ using Tortadex.PrinterExtension.Framework;
 using Tortadex.PrinterExtension.Hotkeys;
 using Tortadex.Common.Features;
 using Tortadex.PrinterExtension.Framework;
-using Tortadex.PrinterExtension.Framework.Configuration;
 
 using System.Windows;
 using System.Windows.Controls;

@@ -1,0 +1,10 @@
+namespace Tortadex.Common.BidiAdapter
+{
+    public enum TonerType
+    {
+        Black,
+        Cyan,
+        Magenta,
+        Yellow
+    }
+}

@@ -1,0 +1,26 @@
+namespace Tortadex.Common.WatermarkManagement.Properties
+{
+    /// <summary>
+    /// Angle of a watermark with manual orientation, in degrees counter-clockwise.
+    /// </summary>
+    public static class WatermarkAngle
+    {
+        public const int Minimum = -90;
+        public const int Maximum = 90;
+
+        public static int Default
+        {
+            get { return 0; }
+        }
+
+        public static bool IsValid(int value)
+        {
+            return value >= Minimum && value <= Maximum;
+        }
+
+        public static bool IsValidObject(object value)
+        {
+            return value is int && IsValid((int)value);
+        }
+    }
+}
