@@ -91,7 +91,7 @@ namespace Tortadex.Common.Presets
             }
             catch (Exception ex)
             {
-                Log.Exception(LogLevel.Warning, ex, "Cannot read presets from " + file);
+                Log.Exception(LogLevel.Warning, ex, "Cannot read presets from {0}", file);
                 return new List<PresetData>();
             }
         }
@@ -122,7 +122,7 @@ namespace Tortadex.Common.Presets
             }
             catch (Exception ex)
             {
-                Log.Exception(LogLevel.Error, ex, "Cannot load preset " + preset.Name);
+                Log.Exception(LogLevel.Error, ex, "Cannot load preset {0}", preset.Name);
                 return false;
             }
         }
@@ -155,7 +155,7 @@ namespace Tortadex.Common.Presets
             }
             catch (Exception ex)
             {
-                Log.Exception(LogLevel.Error, ex, "Cannot save preset " + name);
+                Log.Exception(LogLevel.Error, ex, "Cannot save preset {0}", name);
                 return false;
             }
             OnPresetsChanged();
@@ -185,7 +185,7 @@ namespace Tortadex.Common.Presets
             }
             catch (Exception ex)
             {
-                Log.Exception(LogLevel.Error, ex, "Cannot delete preset " + preset.Name);
+                Log.Exception(LogLevel.Error, ex, "Cannot delete preset {0}", preset.Name);
                 return false;
             }
             OnPresetsChanged();
@@ -218,7 +218,7 @@ namespace Tortadex.Common.Presets
             }
             catch (Exception ex)
             {
-                Log.Exception(LogLevel.Error, ex, "Cannot rename preset " + preset.Name);
+                Log.Exception(LogLevel.Error, ex, "Cannot rename preset {0}", preset.Name);
                 return;
             }
             OnPresetsChanged();
@@ -252,7 +252,7 @@ namespace Tortadex.Common.Presets
             }
             catch (Exception ex)
             {
-                Log.Exception(LogLevel.Error, ex, "Cannot export presets to " + file);
+                Log.Exception(LogLevel.Error, ex, "Cannot export presets to {0}", file);
                 return false;
             }
         }
@@ -434,7 +434,7 @@ namespace Tortadex.Common.Presets
                     }
                     catch (Exception ex)
                     {
-                        Log.Exception(LogLevel.Warning, ex, "Cannot read presets from " + file);
+                        Log.Exception(LogLevel.Warning, ex, "Cannot read presets from {0}", file);
                     }
                 }
             }

@@ -184,7 +184,7 @@ namespace Tortadex.Common.WatermarkManagement
             }
             catch (Exception ex)
             {
-                Log.Exception(LogLevel.Error, ex, "Cannot save watermark " + name);
+                Log.Exception(LogLevel.Error, ex, "Cannot save watermark {0}", name);
                 lock (_lock)
                 {
                     _user = null;
@@ -217,7 +217,7 @@ namespace Tortadex.Common.WatermarkManagement
             }
             catch (Exception ex)
             {
-                Log.Exception(LogLevel.Error, ex, "Cannot delete watermark " + wm.TicketDisplayName);
+                Log.Exception(LogLevel.Error, ex, "Cannot delete watermark {0}", wm.TicketDisplayName);
                 lock (_lock)
                 {
                     _user = null;
@@ -252,7 +252,7 @@ namespace Tortadex.Common.WatermarkManagement
             }
             catch (Exception ex)
             {
-                Log.Exception(LogLevel.Error, ex, "Cannot rename watermark " + wm.TicketDisplayName);
+                Log.Exception(LogLevel.Error, ex, "Cannot rename watermark {0}", wm.TicketDisplayName);
                 lock (_lock)
                 {
                     _user = null;
