@@ -114,8 +114,8 @@ namespace Tortadex.PrinterExtension
                 return;
             }
 
-            // Get the current foreground window handle
-            IntPtr ForegroundWindowHandle = IntPtr.Zero;
+            // The user's foreground lock timeout, read before it is set to 0 and restored after
+            uint foregroundLockTimeout = 0;
             IntPtr hCurrWnd = NativeMethods.GetForegroundWindow();
 
             // we need to attach our thread input to the current foreground window thread input so we can run
@@ -126,7 +126,7 @@ namespace Tortadex.PrinterExtension
             {
                 // attach on a different thread id
                 NativeMethods.AttachThreadInput(dwMyID, dwCurrID, true);
-                NativeMethods.SystemParametersInfo(NativeMethods.SPI_GETFOREGROUNDLOCKTIMEOUT, 0, ForegroundWindowHandle, 0);
+                NativeMethods.SystemParametersInfo(NativeMethods.SPI_GETFOREGROUNDLOCKTIMEOUT, 0, out foregroundLockTimeout, 0);
                 NativeMethods.SystemParametersInfo(NativeMethods.SPI_SETFOREGROUNDLOCKTIMEOUT, 0, IntPtr.Zero, NativeMethods.SPIF_SENDWININICHANGE | NativeMethods.SPIF_UPDATEINIFILE);
                 NativeMethods.AllowSetForegroundWindow(AllowForegroundProcessId);
             }
@@ -135,7 +135,7 @@ namespace Tortadex.PrinterExtension
             // we detach our thread input
             if (dwMyID != dwCurrID)
             {
-                NativeMethods.SystemParametersInfo(NativeMethods.SPI_SETFOREGROUNDLOCKTIMEOUT, 0, ForegroundWindowHandle, NativeMethods.SPIF_SENDWININICHANGE | NativeMethods.SPIF_UPDATEINIFILE);
+                NativeMethods.SystemParametersInfo(NativeMethods.SPI_SETFOREGROUNDLOCKTIMEOUT, 0, (IntPtr)foregroundLockTimeout, NativeMethods.SPIF_SENDWININICHANGE | NativeMethods.SPIF_UPDATEINIFILE);
                 NativeMethods.AttachThreadInput(dwMyID, dwCurrID, false);
             }
         }

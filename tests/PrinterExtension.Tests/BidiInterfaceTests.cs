@@ -140,6 +140,19 @@ namespace PrinterExtension.Tests
         }
 
         [Fact]
+        public void TonerLevels_KeepAnEmptyCartridge_SoAColourPrinterStillReportsFour()
+        {
+            _device.Color = true;
+            SetToner(cyan: 0, magenta: 150, yellow: 333, black: 1000, capacity: new[] { 200, 300, 1000, 1000 });
+            _device.Connect(_context.Queue.Handle);
+
+            Dictionary<TonerType, int> levels = BidiInterface.GetTonerLevelValues();
+
+            Assert.Equal(4, levels.Count);
+            Assert.Equal(0, levels[TonerType.Cyan]);
+        }
+
+        [Fact]
         public void TonerLevels_OfAMonoPrinter_AreBlackOnly()
         {
             _device.Color = false;

@@ -1055,7 +1055,7 @@ namespace Tortadex.PrinterExtension.AskPrinter
             {
                 int to = System.Runtime.InteropServices.Marshal.ReadInt32(pCyanLevel);
                 int tn = System.Runtime.InteropServices.Marshal.ReadInt32(pCyanLevelCapacity);
-                if (tn > 0 && to > 0)
+                if (tn > 0 && to >= 0)
                 {
                     to = Convert.ToInt32((Convert.ToDouble(to) / Convert.ToDouble(tn)) * 100);
                     m_dicTonerValues.Add(TonerType.Cyan, to);
@@ -1063,7 +1063,7 @@ namespace Tortadex.PrinterExtension.AskPrinter
 
                 to = System.Runtime.InteropServices.Marshal.ReadInt32(pMagentaLevel);
                 tn = System.Runtime.InteropServices.Marshal.ReadInt32(pMagentaLevelCapacity);
-                if (tn > 0 && to > 0)
+                if (tn > 0 && to >= 0)
                 {
                     to = Convert.ToInt32((Convert.ToDouble(to) / Convert.ToDouble(tn)) * 100);
                     m_dicTonerValues.Add(TonerType.Magenta, to);
@@ -1071,7 +1071,7 @@ namespace Tortadex.PrinterExtension.AskPrinter
 
                 to = System.Runtime.InteropServices.Marshal.ReadInt32(pYellowLevel);
                 tn = System.Runtime.InteropServices.Marshal.ReadInt32(pYellowLevelCapacity);
-                if (tn > 0 && to > 0)
+                if (tn > 0 && to >= 0)
                 {
                     to = Convert.ToInt32((Convert.ToDouble(to) / Convert.ToDouble(tn)) * 100);
                     m_dicTonerValues.Add(TonerType.Yellow, to);
@@ -1079,7 +1079,7 @@ namespace Tortadex.PrinterExtension.AskPrinter
 
                 to = System.Runtime.InteropServices.Marshal.ReadInt32(pBlackLevel);
                 tn = System.Runtime.InteropServices.Marshal.ReadInt32(pBlackLevelCapacity);
-                if (tn > 0 && to > 0)
+                if (tn > 0 && to >= 0)
                 {
                     to = Convert.ToInt32((Convert.ToDouble(to) / Convert.ToDouble(tn)) * 100);
                     m_dicTonerValues.Add(TonerType.Black, to);
@@ -1090,7 +1090,7 @@ namespace Tortadex.PrinterExtension.AskPrinter
                 int to = System.Runtime.InteropServices.Marshal.ReadInt32(pBlackLevel);
 
                 int tn = System.Runtime.InteropServices.Marshal.ReadInt32(pBlackLevelCapacity);
-                if (tn > 0 && to > 0)
+                if (tn > 0 && to >= 0)
                 {
                     to = Convert.ToInt32((Convert.ToDouble(to) / Convert.ToDouble(tn)) * 100);
                     m_dicTonerValues.Add(TonerType.Black, to);

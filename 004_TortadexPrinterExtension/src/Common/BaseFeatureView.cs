@@ -379,9 +379,11 @@ namespace Tortadex.PrinterExtension.Common
             set
             {
                 // The value is not compared with the old one, and no PropertyChanged is raised.
-                // Every set calls ModifyView, which is empty here and is overridden by views that
-                // adjust their controls.
+                // Every set enables or disables the view (a setting the Configuration Utility
+                // locked) and calls ModifyView, which is empty here and is overridden by views
+                // that adjust their controls.
                 _isFeatureEnabled = value;
+                IsEnabled = value;
                 ModifyView();
             }
         }

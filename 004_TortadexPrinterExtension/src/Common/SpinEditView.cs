@@ -12,7 +12,7 @@ namespace Tortadex.PrinterExtension.Common
     public class SpinEditView : ConstrainableView, ISpinEditView
     {
         public static readonly DependencyProperty CountProperty =
-                                    DependencyProperty.Register("Count", typeof(int), typeof(SpinEditView), new PropertyMetadata(0));
+                                    DependencyProperty.Register("Count", typeof(int), typeof(SpinEditView), new PropertyMetadata(0, OnCountPropertyChanged));
 
         public static readonly DependencyProperty SpinEditDecrementTextProperty = DependencyProperty.Register("SpinEditDecrementText", typeof(string), typeof(SpinEditUserControl));
         public static readonly DependencyProperty SpinEditIncrementTextProperty = DependencyProperty.Register("SpinEditIncrementText", typeof(string), typeof(SpinEditUserControl));
@@ -28,6 +28,19 @@ namespace Tortadex.PrinterExtension.Common
             // Initial the error icon
             this.SpinEditErrorIconDesc = ResourceSystem.GetString("ErrorIcon");
             this.SpinEditErrorText = string.Format(ResourceSystem.GetString("SpinEditErrorText"), this._minCount.ToString(), this._maxCount.ToString());
+        }
+
+        // A count set on the view (by the feature's model) goes to the view's spin edit, within the view's limits.
+        private static void OnCountPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var view = (SpinEditView)d;
+            var spinEdit = view.Content as SpinEditUserControl;
+            if (spinEdit != null)
+            {
+                spinEdit.MinCount = view.MinCount;
+                spinEdit.MaxCount = view.MaxCount;
+                spinEdit.SpinEditTextBoxCtrl.Text = view.Count.ToString();
+            }
         }
 
         protected virtual void SpinEditTextBox_TextChanged(object sender, FeatureEventArgs<int> e)

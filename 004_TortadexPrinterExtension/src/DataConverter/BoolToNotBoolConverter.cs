@@ -15,7 +15,7 @@ namespace Tortadex.PrinterExtension.DataConverter
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (targetType != typeof (bool))
+            if (targetType != typeof (bool) && targetType != typeof (bool?))
             {
                 Log.Msg(LogLevel.Warn, "Target type is not bool");
                 throw new InvalidOperationException("BoolToNotBoolConverter: The target must be a boolean");

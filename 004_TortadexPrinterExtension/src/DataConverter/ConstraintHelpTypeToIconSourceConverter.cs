@@ -52,6 +52,7 @@ namespace Tortadex.PrinterExtension.DataConverter
                     {
                         return System.Windows.Application.Current.Resources["warnIcon16Source"];
                     }
+                case ConstraintHelpType.Info:
                 case ConstraintHelpType.Eco:
                     if (iconSize == defaultIconSize)
                     {

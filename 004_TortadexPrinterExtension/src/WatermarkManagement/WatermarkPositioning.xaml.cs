@@ -33,6 +33,9 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
         {
             InitializeComponent();
 
+            // The change callbacks do not run for the defaults, so the VM is given them here.
+            _positioningVM.HorizontalAlignment = WmkHorizontalAlignment;
+            _positioningVM.VerticalAlignment = WmkVerticalAlignment;
             _positioningVM.PropertyChanged += VM_PropertyChanged;
             // Sets the context on the inner grid rather than on the control, so bindings a parent
             // places on this control's own properties still resolve against the parent's context.
@@ -105,7 +108,7 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
         /// <summary>
         /// Starts at WatermarkHorizontalAlignment.Default, and WPF rejects any value that fails
         /// IsValidObject by throwing ArgumentException from SetValue. The change callback does not
-        /// run for the default, so the VM hears nothing until the property is actually set.
+        /// run for the default, so the constructor hands the default to the VM.
         /// </summary>
         public static readonly DependencyProperty WmkHorizontalAlignmentProperty =
             DependencyProperty.Register("WmkHorizontalAlignment",

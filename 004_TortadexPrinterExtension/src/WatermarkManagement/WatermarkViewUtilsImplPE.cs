@@ -137,19 +137,19 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
                 string defaultDescription = string.Empty;
 
                 // The owner label follows the watermark's source, and any other source leaves it
-                // empty. Only JDF adds the locked description.
+                // empty. Only the shipped (System) ones add the locked description.
                 switch (wm.Source)
                 {
-                    case WatermarkType.JDF://system
+                    case WatermarkType.System://system
                         owner = ResourceSystem.GetString("WatermarkOwnerSystemLabel");
                         defaultDescription = ResourceSystem.GetString("WatermarkLockedAccessibleText");
                         break;
 
-                    case WatermarkType.User://admin
+                    case WatermarkType.Admin://admin
                         owner = ResourceSystem.GetString("WatermarkOwnerAdminLabel");
                         break;
 
-                    case WatermarkType.Client://user
+                    case WatermarkType.User://user
                         owner = ResourceSystem.GetString("WatermarkOwnerUserLabel");
                         break;
                 }

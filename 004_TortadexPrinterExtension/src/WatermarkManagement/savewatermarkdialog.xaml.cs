@@ -42,9 +42,10 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
 			// this shouldn't even run as the button would be disabled.
 			var name = NameTxt.Text.Trim();
 			// Exact, case-sensitive match on the trimmed name; entries flagged IsUnknown are
-			// skipped, so they never block a name.
+			// skipped, so they never block a name, and so is the user's own watermark being
+			// edited, which is saved in place under its name.
 			var exists = WatermarkManager.GetManageableWatermarks()
-				.Where(w => { return w.TicketDisplayName == name && !w.IsUnknown; })
+				.Where(w => { return w.TicketDisplayName == name && !w.IsUnknown && !(w.Source == WatermarkType.User && w.Id == _editorVM.Id); })
 				.FirstOrDefault();
 			if (exists == null)
 			{

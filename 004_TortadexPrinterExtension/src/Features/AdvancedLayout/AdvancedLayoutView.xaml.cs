@@ -40,6 +40,8 @@ namespace Tortadex.PrinterExtension.Features.AdvancedLayout
                     itemsSelected[i].IsSelected = false;
                 }
             }
+            // with no booklet or poster chosen the normal layout is the chosen one
+            SelectItem(Selection);
             UpdateHelpIds();
         }
 

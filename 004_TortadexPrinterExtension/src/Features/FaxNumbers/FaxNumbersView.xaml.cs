@@ -113,7 +113,7 @@ namespace Tortadex.PrinterExtension.Features.FaxNumbers
     {
       if (value == false)
       {
-        if (inlineErrorMessage.Visibility == Visibility.Collapsed)
+        if (inlineErrorMessage.Visibility != Visibility.Visible)
         {
           inlineErrorMessage.Opacity = 100;
           inlineErrorMessage.Visibility = Visibility.Visible;
@@ -395,6 +395,8 @@ namespace Tortadex.PrinterExtension.Features.FaxNumbers
 
       set
       {
+        // the numbers given with FeatureContent are checked against it before the view loads
+        maxfaxnumberlength = value;
         if (this._requiredPINLength != value)
         {
           this._requiredPINLength = value;

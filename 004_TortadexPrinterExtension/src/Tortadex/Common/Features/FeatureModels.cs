@@ -715,7 +715,8 @@ namespace Tortadex.Common.Features
             {
                 content.MaximumLength = definition.MaxLength.Value;
             }
-            string value = ReadValue();
+            // the views read FeatureContent when they load: a text the ticket does not set shows its default
+            string value = ReadValue() ?? (definition != null ? definition.DefaultValue : null) ?? string.Empty;
             if (value != null && (content.FeatureContent == null || content.FeatureContent.Id != value))
             {
                 content.FeatureContent = new BaseData(value, value);
@@ -751,6 +752,8 @@ namespace Tortadex.Common.Features
                     (constrainable == null || constrainable.IsFeatureVisible) && !validatable.IsValid)
                 {
                     valid = false;
+                    // the view shows its error and takes the focus
+                    validatable.IsValid = false;
                 }
             }
             return valid;
