@@ -255,11 +255,12 @@ namespace PrinterExtension.Tests
             Assert.Equal("555", fax.FeatureContent.Id);
             Assert.Equal(40, fax.MaximumLength);
 
-            fax.Type("555;777");
-            fax.IsValid = false;
+            fax.Type(new string('5', 41));
             Assert.False(FeatureStackFactory.GetValidatables().All(v => v.Validate()));
-            fax.IsValid = true;
+            Assert.False(fax.IsValid);
+            fax.Type("555;777");
             Assert.True(FeatureStackFactory.GetValidatables().All(v => v.Validate()));
+            Assert.True(fax.IsValid);
 
             foreach (IDelayedWritable writable in FeatureStackFactory.GetDelayedWritables())
             {

@@ -15,7 +15,8 @@ namespace PrinterExtension.Tests
 {
     /// <summary>
     /// Print settings jobs from the views' side: the advanced layout's booklet and poster items as
-    /// the program makes them, and the fax texts (a text the ticket leaves unset, the check on OK).
+    /// the program makes them, constraint help ids, and the fax texts (a text the ticket leaves
+    /// unset, the length check on OK).
     /// </summary>
     public class PrintSettingsJobTests : IDisposable
     {
@@ -36,10 +37,19 @@ namespace PrinterExtension.Tests
                    properties + "</psf:ParameterDef>";
         }
 
+        private static string HelpIdProperty(string name, long id)
+        {
+            return "<psf:Property name=\"ns0000:" + name + "\"><psf:Value xsi:type=\"xsd:integer\">" + id + "</psf:Value></psf:Property>";
+        }
+
         private static readonly string Capabilities =
             "<psf:PrintCapabilities " + Namespaces + " version=\"1\">" + OnOff("JobBooklet") + OnOff("JobPoster") +
-            Text("JobFaxDialingPrefixID", "<psf:Property name=\"psf:DefaultValue\"><psf:Value xsi:type=\"xsd:string\">9</psf:Value></psf:Property>") +
+            Text("JobFaxDialingPrefixID", "<psf:Property name=\"psf:DefaultValue\"><psf:Value xsi:type=\"xsd:string\">9</psf:Value></psf:Property>" +
+                 "<psf:Property name=\"psf:MaxLength\"><psf:Value xsi:type=\"xsd:integer\">4</psf:Value></psf:Property>") +
             Text("JobFaxNameID", string.Empty) +
+            "<psf:Feature name=\"ns0000:JobFold\">" + HelpIdProperty("InfoHelpId", 7100) +
+            "<psf:Option name=\"ns0000:None\" constrained=\"psk:DeviceSettings\">" + HelpIdProperty("ConstraintHelpId", 7101) + "</psf:Option>" +
+            "<psf:Option name=\"ns0000:Half\" constrained=\"psk:AdminSettings\">" + HelpIdProperty("ConstraintHelpId", 7102) + "</psf:Option></psf:Feature>" +
             "</psf:PrintCapabilities>";
 
         private static readonly string Ticket =
@@ -113,57 +123,59 @@ namespace PrinterExtension.Tests
         }
 
         [Fact]
-        public void AFaxTextTheTicketLeavesUnsetShowsItsDefaultAndAnInvalidOneStopsOkAndIsShownByItsView()
+        public void AFeatureWhoseOptionsAreAllRestrictedIsRestrictedAndShowsTheReasonsAndItsInfoEntries()
+        {
+            var fold = (FoldTestView)FeatureStackFactory.Make(FeatureStackId.Fold);
+
+            Assert.True(fold.IsFeatureRestricted);
+            Assert.Equal(new long[] { 7101, 7102 }, fold.HelpIds.GetRestricteds().Select(h => h.Id));
+            Assert.Equal(new long[] { 7100 }, fold.HelpIds.GetInfos().Select(h => h.Id));
+            Assert.Empty(fold.HelpIds.GetWarnings());
+        }
+
+        [Fact]
+        public void AFaxTextTheTicketLeavesUnsetShowsItsDefaultAndOnOkItsLengthIsCheckedAndToldToItsView()
         {
             var prefix = (FaxDialingPrefixTestView)FeatureStackFactory.Make(FeatureStackId.FaxDialingPrefix);
             var name = (FaxNameTestView)FeatureStackFactory.Make(FeatureStackId.FaxNames);
             Assert.Equal("9", prefix.FeatureContent.Id);
             Assert.Equal(string.Empty, name.FeatureContent.Id);
 
-            prefix.Type("9x", valid: false);
-            Assert.False(FeatureStackFactory.GetValidatables().All(v => v.Validate()));
-            Assert.Equal(1, prefix.ToldInvalid);
+            // untouched (the view never marked itself valid): OK passes
+            Assert.True(FeatureStackFactory.GetValidatables().All(v => v.Validate()));
+            Assert.True(prefix.IsValid);
 
-            prefix.Type("0", valid: true);
+            prefix.Type("12345");
+            Assert.False(FeatureStackFactory.GetValidatables().All(v => v.Validate()));
+            Assert.False(prefix.IsValid);
+
+            prefix.Type(string.Empty);
             Assert.True(FeatureStackFactory.GetValidatables().All(v => v.Validate()));
             WriteOnOk();
-            Assert.Equal("0", TicketValue("ns0000:JobFaxDialingPrefixID"));
+            Assert.Equal(string.Empty, TicketValue("ns0000:JobFaxDialingPrefixID"));
         }
     }
 
-    #region Views with the interfaces of 004's fax text views
+    #region Views with the interfaces of 004's views
+    /// <summary>Like 004's FaxDialingPrefixView: not valid until told or typed into.</summary>
     [FeatureStackId(FeatureStackId.FaxDialingPrefix)]
     public class FaxDialingPrefixTestView : TestConstrainableView, IContentFeatureView<BaseData>, IValidatableView
     {
-        private bool _isValid = true;
-
         public string FeatureDisplayName { get; set; }
         public BaseData FeatureContent { get; set; }
         public int MinimumLength { get; set; }
         public int MaximumLength { get; set; }
-        public int ToldInvalid { get; private set; }
+        public bool IsValid { get; set; }
         public event EventHandler<FeatureEventArgs<BaseData>> FeatureContentChanged;
 
-        public bool IsValid
+        public void Type(string text)
         {
-            get { return _isValid; }
-            set
-            {
-                _isValid = value;
-                if (!value)
-                {
-                    ToldInvalid++;
-                }
-            }
-        }
-
-        /// <summary>Typing: the view checks the text itself and passes it on.</summary>
-        public void Type(string text, bool valid)
-        {
-            _isValid = valid;
             FeatureContentChanged(this, new FeatureEventArgs<BaseData>(new BaseData(text, text)));
         }
     }
+
+    [FeatureStackId(FeatureStackId.Fold)]
+    public class FoldTestView : TestSelectionView<BaseData> { }
 
     [FeatureStackId(FeatureStackId.FaxNames)]
     public class FaxNameTestView : TestConstrainableView, IContentFeatureView<BaseData>

@@ -55,7 +55,8 @@ namespace PrinterExtension.Tests
             WatermarkManager.UserWatermarkFolder = Path.Combine(_dir, "user");
             WatermarkManager.SharedWatermarkFolder = Path.Combine(_dir, "shared");
 
-            _context = new MemoryPrinterExtensionContext("Printer");
+            // WatermarkTokens keeps the printer name of its first use: the same queue as WatermarkTextAndOffsetTests.
+            _context = new MemoryPrinterExtensionContext("Office printer");
             ((MemoryPrintSchemaTicket)_context.Ticket).Xml = Ticket;
             ((MemoryPrintSchemaTicket)_context.Ticket).CapabilitiesXml = Capabilities;
             AppSpecificFactory.SetFactory<IPrinterExtensionContext>(() => _context);

@@ -9,6 +9,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.ComponentModel;
+using System.Windows.Data;
+using Tortadex.PrinterExtension.DataConverter;
 
 namespace Tortadex.PrinterExtension.WatermarkManagement
 {
@@ -31,6 +33,12 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
             // Get a Watermark Manager VM and set as Datacontext
             watermarkList.DataContext = _watermarkManagerVM;
             missingUserWm.DataContext = _watermarkManagerVM;
+
+            // The list shows all watermarks, or the user's own while "my watermarks" is checked.
+            MultiBinding userFilter = new MultiBinding { Converter = new WatermarksFilterUserDefinedMultiConverter() };
+            userFilter.Bindings.Add(new Binding("Watermarks"));
+            userFilter.Bindings.Add(new Binding("IsChecked") { Source = showUserWatermarks });
+            watermarkList.SetBinding(ItemsControl.ItemsSourceProperty, userFilter);
 
             // Set the SampleText to null so that the default can be filled in by the loaded control
             SampleText = null;

@@ -661,7 +661,7 @@ namespace Tortadex.Common.Features
 
     /// <summary>
     /// A text (a text parameter). The edits are kept until OK (IDelayedWritable), when they are
-    /// written into the ticket; the views that check their input are asked on OK (IValidatable).
+    /// written into the ticket; on OK their length is checked and the views that show errors are told (IValidatable).
     /// </summary>
     internal class ContentFeatureModel : FeatureModel, IDelayedWritable, IValidatable
     {
@@ -741,19 +741,29 @@ namespace Tortadex.Common.Features
             }
         }
 
+        /// <summary>
+        /// On OK: the text of a used, shown parameter must have the length its definition allows
+        /// (a PIN of the required length; an empty dialing prefix is fine). Each view is told the
+        /// result: an invalid one shows its error and takes the focus, a valid one clears a stale
+        /// error. The views keep out wrong characters themselves while the text is typed.
+        /// </summary>
         public bool Validate()
         {
             bool valid = true;
+            SchemaParameter definition = PrintSchemaCore.GetParameterDef(SchemaName);
+            string value = ReadValue() ?? (definition != null ? definition.DefaultValue : null) ?? string.Empty;
+            bool lengthValid = definition == null ||
+                ((!definition.MinLength.HasValue || value.Length >= definition.MinLength.Value) &&
+                 (!definition.MaxLength.HasValue || value.Length <= definition.MaxLength.Value));
             foreach (object view in Views)
             {
                 var validatable = view as IValidatableView;
                 var constrainable = view as IConstrainableView;
                 if (validatable != null && PrintSchemaCore.IsParameterInUse(SchemaName) &&
-                    (constrainable == null || constrainable.IsFeatureVisible) && !validatable.IsValid)
+                    (constrainable == null || constrainable.IsFeatureVisible))
                 {
-                    valid = false;
-                    // the view shows its error and takes the focus
-                    validatable.IsValid = false;
+                    validatable.IsValid = lengthValid;
+                    valid = valid && lengthValid;
                 }
             }
             return valid;
