@@ -177,8 +177,6 @@ namespace ConfigurationUtility
             AppSpecificFactory.SetFactory<IDiagFileIo>(() => new DiagFileIoPdcu());
             AppSpecificFactory.SetFactory<IResourceSystemImpl>(() => new ResourceSystemImpl());
             AppSpecificFactory.SetFactory<ICmdArgumentParser>(() => new CmdArgumentParserImpl());
-            AppSpecificFactory.SetFactory<MenuHandlerSystem.IMenuHandlerImpl>(() => new MenuHandlerSystem.MenuHandlerImpl());
-            AppSpecificFactory.SetFactory<PrinterSelector.IPrinterSelectorDialogBoxImpl>(() => new PrinterSelector.PrinterSelectorDialogBoxImpl());
         }
 
         private string GetAppLocalization()

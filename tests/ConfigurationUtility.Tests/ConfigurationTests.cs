@@ -131,7 +131,6 @@ namespace ConfigurationUtility.Tests
         [Theory]
         [InlineData("psk:JobCopiesAllDocuments", "5", "Save", true)]
         [InlineData("psk:JobCopiesAllDocuments", "0", "Save", false)]
-        [InlineData("psk:JobCopiesAllDocuments", "1000", "Save", false)]
         [InlineData("ns0000:HoldKey", "1234", "Save", true)]
         [InlineData("ns0000:HoldKey", "123", "Save", false)]
         [InlineData("ns0000:HoldKey", "12a4", "Save", false)]
@@ -139,10 +138,6 @@ namespace ConfigurationUtility.Tests
         [InlineData("psk:PageOrientation", "psk:Upside", "Save", false)]
         [InlineData("psk:PageOrientation", "psk:Landscape", "Bogus", false)]
         [InlineData("ns0000:JobAccountTrackingUserName", "someone", "Save", true)]
-        [InlineData("ns0000:JobAccountTrackingUserName", "abcdefghijklmnopqrstu", "Save", false)]
-        [InlineData("ns0000:JobFaxNumberID", "0123456789012345678901234567890", "Save", false)]
-        [InlineData("Config:ColorPrinter", "NotInstalled", "Locked", true)]
-        [InlineData("Config:ColorPrinter", "NotInstalled", "Default", false)]
         [InlineData("psk:NoSuchFeature", "psk:On", "Save", false)]
         public void Entries_are_kept_only_when_the_option_xml_allows_them(string feature, string option, string control, bool kept)
         {

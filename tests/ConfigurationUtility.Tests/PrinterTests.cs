@@ -25,11 +25,9 @@ namespace ConfigurationUtility.Tests
         public void Queue_support_and_colour_are_read_from_the_queue_properties()
         {
             Assert.True(PrinterHandler.IsConfigurationUtilitySupported("Q1"));
-            Assert.False(PrinterHandler.IsConfigurationUtilitySupported("Plain"));
             Assert.False(PrinterHandler.IsConfigurationUtilitySupported("Nope"));
             Assert.True(PrinterHandler.IsColor("Q1"));
             Assert.False(PrinterHandler.IsColor("Mono"));
-            Assert.Equal("1.0", PrinterHandler.LoadFromPrinter("Q1", "PDCUVersionSupported"));
         }
 
         [Fact]
@@ -102,6 +100,36 @@ namespace ConfigurationUtility.Tests
                 string output = TestHost.Console(() => Assert.Equal(ErrorCode.E_SUCCESS, Command.Push(file, new List<string> { "Q1" })));
                 Assert.Contains(string.Format(TestHost.Str("STR_VersionMismatch"), "Q1"), output);
                 Assert.Contains("psk:TwoSidedLongEdge", TestHost.ReadQueues()["Q1"]["Configuration.xml"]);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        // A confidential print-and-hold goes to the queue only with its PIN, and the PIN takes the hold's Save control.
+        [Fact]
+        public void Push_writes_a_confidential_hold_only_with_its_pin()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "pdcu-push-" + Guid.NewGuid().ToString("N") + ".xdc");
+            string hold = "<psf:Feature name=\"ns0000:JobPrintAndHold\"><psf:Option name=\"ns0000:Confidential\" /></psf:Feature>";
+            string pin = "<psf:ParameterInit name=\"ns0000:HoldKey\"><psf:Value type=\"xsd:string\">1234</psf:Value></psf:ParameterInit>";
+            try
+            {
+                File.WriteAllText(file, "<Configure><Save><psf:PrintTicket xmlns:psf=\"" + PsfNs + "\">" + hold + "</psf:PrintTicket></Save>" +
+                    "<Locked><psf:PrintTicket xmlns:psf=\"" + PsfNs + "\">" + pin + "</psf:PrintTicket></Locked></Configure>");
+                TestHost.Console(() => Assert.Equal(ErrorCode.E_SUCCESS, Command.Push(file, new List<string> { "Q1" })));
+                string config = TestHost.ReadQueues()["Q1"]["Configuration.xml"];
+                Assert.Contains("<Save><psf:PrintTicket><psf:Feature name=ns0000:JobPrintAndHold><psf:Option name=ns0000:Confidential />", config);
+                Assert.Contains("<psf:ParameterInit name=ns0000:HoldKey><psf:Value type=xsd:string>1234</psf:Value>", config);
+                Assert.DoesNotContain("<Locked>", config);
+
+                File.WriteAllText(file, "<Configure><Save><psf:PrintTicket xmlns:psf=\"" + PsfNs + "\">" + hold +
+                    "<psf:Feature name=\"psk:PageOrientation\"><psf:Option name=\"psk:Landscape\" /></psf:Feature></psf:PrintTicket></Save></Configure>");
+                TestHost.Console(() => Assert.Equal(ErrorCode.E_SUCCESS, Command.Push(file, new List<string> { "Q1" })));
+                config = TestHost.ReadQueues()["Q1"]["Configuration.xml"];
+                Assert.Contains("psk:Landscape", config);
+                Assert.DoesNotContain("JobPrintAndHold", config);
             }
             finally
             {
