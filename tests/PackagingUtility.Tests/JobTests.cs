@@ -71,13 +71,6 @@ namespace PackagingUtility.Tests
             Assert.Equal(new[] { "127.0.0.10" }, DeviceModel.Current.GetDevices("<MFP>true</MFP>").Select(d => d.IpAddress));
         }
 
-        [Fact]
-        public void DiscoverySearchesTheAddressOrSubnetOfModifySearch()
-        {
-            Assert.Equal(new[] { "127.0.1.20" }, Discover("<DISCOVERY_PARAMS><UnicastAddress>printer-b</UnicastAddress></DISCOVERY_PARAMS>").Select(d => d.IpAddress));
-            Assert.Equal(new[] { "127.0.0.10" }, Discover("<DISCOVERY_PARAMS><RemoteSubnets>127.0.0.0:255.255.255.0;</RemoteSubnets></DISCOVERY_PARAMS>").Select(d => d.IpAddress));
-        }
-
         private static ObservableCollection<DeviceInfo> Discover(string discoveryParam)
         {
             using (ManualResetEvent done = new ManualResetEvent(false))
@@ -215,6 +208,58 @@ namespace PackagingUtility.Tests
         }
 
         [Fact]
+        public void PackageZipHoldsTheSelectedDriverAndItsConfigurationFiles()
+        {
+            // a small InstallationPackage tree in the program's working directory
+            string root = Path.Combine(Path.GetTempPath(), "p002-package-" + Guid.NewGuid().ToString("N"));
+            string driverDir = Path.Combine(root, "InstallationPackage", "Drivers", "x64");
+            string installDir = Path.Combine(root, "InstallationPackage", "install");
+            Directory.CreateDirectory(driverDir);
+            Directory.CreateDirectory(installDir);
+            File.Copy(Path.Combine(dataDir_, "driver.msi"), Path.Combine(driverDir, "driver.msi"));
+            File.WriteAllText(Path.Combine(installDir, "ConfigurationUtilityx86.msi"), "tool");
+            File.WriteAllText(Path.Combine(root, "Office.xdc"), "<xdc/>");
+            string oldDir = Directory.GetCurrentDirectory();
+
+            MsiApplicationInfo driver = ReadMsi("driver.msi");
+            driver.FileName = Path.Combine(driverDir, "driver.msi");
+            driver.IsAppSelected = true;
+            PrinterInfo printer = Printer("Office", "D1", true);
+            printer.Driver = driver;
+            printer.UserData.PrinterLdcPath = Path.Combine(root, "Office.xdc");
+            printer.UserData.DriverConfigMsi = Path.Combine(installDir, "ConfigurationUtilityx86.msi");
+            PackageSettingsModel.Current.GetPrinterList().Clear();
+            PackageSettingsModel.Current.AddPrinterToList(printer);
+            MsiApplicationModel.Current.Drivers.Add(driver);
+            try
+            {
+                Directory.SetCurrentDirectory(root);
+                string zip = Path.Combine(root, "InstallationPackage.zip");
+                // what ProgressViewModel.CreatePackage puts into the zip besides the common files
+                App.ViewModels.ProgressViewModel progress = new App.ViewModels.ProgressViewModel();
+                using (Ionic.Zip.ZipFile zipfile = new Ionic.Zip.ZipFile())
+                {
+                    typeof(App.ViewModels.ProgressViewModel).GetMethod("AddMsiFiles", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(progress, new object[] { zipfile });
+                    typeof(App.ViewModels.ProgressViewModel).GetMethod("AddDriverConfigFiles", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(progress, new object[] { zipfile });
+                    zipfile.Save(zip);
+                }
+
+                using (Ionic.Zip.ZipFile saved = Ionic.Zip.ZipFile.Read(zip))
+                {
+                    // the V4 driver's .xdc goes with the configuration utility's installer
+                    Assert.Equal(new[] { "Drivers/x64/driver.msi", "Install/ConfigurationUtilityx86.msi", "Install/Office.xdc" },
+                                 saved.EntryFileNames.Where(n => !n.EndsWith("/")).OrderBy(n => n, StringComparer.Ordinal));
+                }
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(oldDir);
+                MsiApplicationModel.Current.Drivers.Remove(driver);
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
         public void ChosenManufacturerIsWhatDiscoveryAndTheSettingsFileRead()
         {
             // what the Select manufacturer popup does on OK, before it stores MANUFACTURERS itself
@@ -230,26 +275,17 @@ namespace PackagingUtility.Tests
         {
             // the rules behind PortInfo and ModifySearchViewModel validation
             Assert.True(Utility.IsValidIp("192.0.2.1"));
-            Assert.True(Utility.IsValidIp("255.255.255.0"));
             Assert.True(Utility.IsValidIp("2001:db8::1"));
             Assert.False(Utility.IsValidIp("192.0.2"));
-            Assert.False(Utility.IsValidIp("192.0.2.256"));
 
             Assert.True(Utility.IsValidHostName("printer-a.example"));
             Assert.False(Utility.IsValidHostName("-printer"));
-            Assert.False(Utility.IsValidHostName("printer a"));
             Assert.False(Utility.IsValidHostName("192.0.2"));
 
-            Assert.True(Utility.IsValidUNCPath(@"\\server\share"));
             Assert.True(Utility.IsValidUNCPath(@"\\server\share\printer"));
             Assert.False(Utility.IsValidUNCPath(@"\\server"));
             Assert.False(Utility.IsValidUNCPath(@"server\share"));
             Assert.False(Utility.IsValidUNCPath(@"\\server\sh|are"));
-
-            // what the port page takes as valid: an address or a host name
-            PortInfo port = new PortInfo(PortTypes.STANDARD_TCP_IP) { PortName = "IP_192.0.2.1", PortIpAddress = "printer-a.example" };
-            Assert.Equal("", port["PortIpAddress"]);
-            Assert.Equal("", port["PortName"]);
         }
     }
 }

@@ -124,23 +124,7 @@ namespace PrinterExtension.Tests
         }
 
         [Fact]
-        public void TonerLevels_ArePercentagesOfTheCapacity_AllFourOnAColourPrinter()
-        {
-            _device.Color = true;
-            SetToner(cyan: 50, magenta: 150, yellow: 333, black: 1000, capacity: new[] { 200, 300, 1000, 1000 });
-            _device.Connect(_context.Queue.Handle);
-
-            Dictionary<TonerType, int> levels = BidiInterface.GetTonerLevelValues();
-
-            Assert.Equal(4, levels.Count);
-            Assert.Equal(25, levels[TonerType.Cyan]);
-            Assert.Equal(50, levels[TonerType.Magenta]);
-            Assert.Equal(33, levels[TonerType.Yellow]);
-            Assert.Equal(100, levels[TonerType.Black]);
-        }
-
-        [Fact]
-        public void TonerLevels_KeepAnEmptyCartridge_SoAColourPrinterStillReportsFour()
+        public void TonerLevels_ArePercentagesOfTheCapacity_AllFourOnAColourPrinter_AnEmptyCartridgeToo()
         {
             _device.Color = true;
             SetToner(cyan: 0, magenta: 150, yellow: 333, black: 1000, capacity: new[] { 200, 300, 1000, 1000 });
@@ -150,6 +134,9 @@ namespace PrinterExtension.Tests
 
             Assert.Equal(4, levels.Count);
             Assert.Equal(0, levels[TonerType.Cyan]);
+            Assert.Equal(50, levels[TonerType.Magenta]);
+            Assert.Equal(33, levels[TonerType.Yellow]);
+            Assert.Equal(100, levels[TonerType.Black]);
         }
 
         [Fact]

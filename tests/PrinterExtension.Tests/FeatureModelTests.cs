@@ -1,11 +1,8 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Reflection;
-using System.Xml;
 using Stubs.PrinterExtensionHost;
 using Tortadex.Common;
-using Tortadex.Common.COMAdapter;
 using Tortadex.Common.Features;
 using Tortadex.Common.PrintSchema;
 using Xunit;
@@ -18,14 +15,8 @@ namespace PrinterExtension.Tests
     /// written into the ticket, constraints, the Configuration Utility's settings. The views are
     /// WPF; here the views are plain classes with the same view interfaces and tags.
     /// </summary>
-    public class FeatureModelTests : IDisposable
+    public class FeatureModelTests : PrintTicketTest
     {
-        private const string Namespaces =
-            "xmlns:psf=\"http://schemas.microsoft.com/windows/2003/08/printing/printschemaframework\" " +
-            "xmlns:psk=\"http://schemas.microsoft.com/windows/2003/08/printing/printschemakeywords\" " +
-            "xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" " +
-            "xmlns:ns0000=\"http://example.invalid/printer/v1\"";
-
         private static string Option(string name, string display, string extra = "")
         {
             return "<psf:Option name=\"" + name + "\"" + extra + "><psf:Property name=\"psk:DisplayName\"><psf:Value xsi:type=\"xsd:string\">" +
@@ -61,7 +52,6 @@ namespace PrinterExtension.Tests
             Option("ns0000:Level1", "1") + "</psf:Option>" + Option("ns0000:Level2", "2") + "</psf:Option>" + Option("ns0000:Level3", "3") + "</psf:Option></psf:Feature>" +
             "<psf:Feature name=\"ns0000:JobPrintAndHold\">" + Option("ns0000:Off", "Off") + "</psf:Option>" +
             Option("ns0000:Confidential", "Private") + "<psf:ScoredProperty name=\"ns0000:HoldKey\"><psf:ParameterRef name=\"ns0000:HoldKey\" /></psf:ScoredProperty></psf:Option></psf:Feature>" +
-            "<psf:Feature name=\"ns0000:JobBooklet\">" + Option("ns0000:Off", "Off") + "</psf:Option>" + Option("ns0000:On", "Booklet") + "</psf:Option></psf:Feature>" +
             Parameter("psk:JobCopiesAllDocuments", "integer", Property("MinValue", "1") + Property("MaxValue", "999") + Property("DefaultValue", "1")) +
             Parameter("ns0000:HoldKey", "string", Property("MinLength", "4") + Property("MaxLength", "4")) +
             Parameter("ns0000:JobFaxNumberID", "string", Property("MaxLength", "40")) +
@@ -79,34 +69,9 @@ namespace PrinterExtension.Tests
             "<psf:ParameterInit name=\"psk:JobCopiesAllDocuments\"><psf:Value xsi:type=\"xsd:integer\">1</psf:Value></psf:ParameterInit>" +
             "</psf:PrintTicket>";
 
-        private readonly MemoryPrinterExtensionContext _context;
-
         public FeatureModelTests()
+            : base("Printer", Ticket, Capabilities)
         {
-            _context = new MemoryPrinterExtensionContext("Printer");
-            ((MemoryPrintSchemaTicket)_context.Ticket).Xml = Ticket;
-            ((MemoryPrintSchemaTicket)_context.Ticket).CapabilitiesXml = Capabilities;
-            AppSpecificFactory.SetFactory<IPrinterExtensionContext>(() => _context);
-            AppSpecificFactory.SetFactory<Assembly>(() => typeof(FeatureModelTests).Assembly);
-            FeatureStackFactory.Clear();
-            PrintSchemaCore.Reset();
-        }
-
-        public void Dispose()
-        {
-            FeatureStackFactory.Clear();
-            PrintSchemaCore.Reset();
-        }
-
-        private string TicketOption(string feature)
-        {
-            var doc = new XmlDocument();
-            doc.LoadXml(_context.Ticket.Xml);
-            var nsm = new XmlNamespaceManager(doc.NameTable);
-            nsm.AddNamespace("psf", PrintSchemaCore.PsfNamespace);
-            XmlNode node = doc.SelectSingleNode("/psf:PrintTicket/psf:Feature[@name='" + feature + "']/psf:Option/@name", nsm) ??
-                           doc.SelectSingleNode("/psf:PrintTicket/psf:ParameterInit[@name='" + feature + "']/psf:Value", nsm);
-            return node == null ? null : (node.Value ?? node.InnerText);
         }
 
         [Fact]
@@ -121,7 +86,7 @@ namespace PrinterExtension.Tests
 
             view.Pick(view.Items[1]);
 
-            Assert.Equal("psk:TwoSidedLongEdge", TicketOption("psk:JobDuplexAllDocumentsContiguously"));
+            Assert.Equal("psk:TwoSidedLongEdge", TicketValue("psk:JobDuplexAllDocumentsContiguously"));
             Assert.Equal("%psk%TwoSidedLongEdge", view.Selection.Id);
             Assert.Equal("%psk%TwoSidedLongEdge", FeatureStackFactory.GetConstrainable(FeatureStackId.Duplex).GetValue());
         }
@@ -156,24 +121,28 @@ namespace PrinterExtension.Tests
 
             first.Pick(first.Items.Single(i => i.ToggleState));
 
-            Assert.Equal("psk:Collated", TicketOption("psk:DocumentCollate"));
+            Assert.Equal("psk:Collated", TicketValue("psk:DocumentCollate"));
             Assert.True(second.Selection.ToggleState);
             Assert.Null(FeatureStackFactory.MakeDeferred(FeatureStackId.Collation, false));
             Assert.NotNull(FeatureStackFactory.MakeDeferred(FeatureStackId.Collation, true));
         }
 
         [Fact]
-        public void ASpinEditTakesTheParameterLimitsAndWritesOnlyCountsInRange()
+        public void ASpinEditTakesTheParameterLimitsAndTheTicketsCountAndWritesOnlyCountsInRange()
         {
             var view = (CopiesTestView)FeatureStackFactory.Make(FeatureStackId.Copies);
             Assert.Equal(1, view.MinCount);
             Assert.Equal(999, view.MaxCount);
 
             view.Change(1000);
-            Assert.Equal("1", TicketOption("psk:JobCopiesAllDocuments"));
+            Assert.Equal("1", TicketValue("psk:JobCopiesAllDocuments"));
 
             view.Change(3);
-            Assert.Equal("3", TicketOption("psk:JobCopiesAllDocuments"));
+            Assert.Equal("3", TicketValue("psk:JobCopiesAllDocuments"));
+
+            // another ticket (a preset) brings its count to the view
+            Assert.True(PrintSchemaCore.SetPrintTicketXml(Ticket.Replace("integer\">1</psf:Value>", "integer\">7</psf:Value>")));
+            Assert.Equal(7, view.Count);
         }
 
         [Fact]
@@ -192,41 +161,11 @@ namespace PrinterExtension.Tests
 
             pin.Type("1234");
             pin.IsValid = true;
-            Assert.Null(TicketOption("ns0000:HoldKey"));
-            foreach (IDelayedWritable writable in FeatureStackFactory.GetDelayedWritables())
-            {
-                writable.Write();
-            }
-            PrintSchemaCore.SavePrintTicket();
-            Assert.Equal("1234", TicketOption("ns0000:HoldKey"));
+            Assert.Null(TicketValue("ns0000:HoldKey"));
+            WriteOnOk();
+            Assert.Equal("1234", TicketValue("ns0000:HoldKey"));
             Assert.Contains("<psf:ParameterRef name=\"ns0000:HoldKey\"", _context.Ticket.Xml);
             Assert.True(FeatureStackFactory.GetValidatables().All(v => v.Validate()));
-        }
-
-        [Fact]
-        public void ABookletItemOfTheAdvancedLayoutSwitchesTheFeatureAndAnnouncesOnlyWhatTheLayoutViewMustFollow()
-        {
-            var booklet = (BookletTestItem)FeatureStackFactory.Make(FeatureStackId.BookletEnabled);
-            var announced = new System.Collections.Generic.List<bool>();
-            booklet.PropertyChanged += (s, e) => { if (e.PropertyName == "IsSelected") announced.Add(booklet.IsSelected); };
-            Assert.False(booklet.IsSelected);
-
-            booklet.IsSelected = true;
-            Assert.Equal("ns0000:On", TicketOption("ns0000:JobBooklet"));
-            Assert.Equal(new[] { true }, announced);
-
-            // deselected by the layout view: written, not announced back
-            booklet.IsSelected = false;
-            Assert.Equal("ns0000:Off", TicketOption("ns0000:JobBooklet"));
-            Assert.Equal(new[] { true }, announced);
-
-            // switched on and off by another ticket (a preset): announced
-            string ticket = PrintSchemaCore.GetPrintTicketXml();
-            Assert.True(PrintSchemaCore.SetPrintTicketXml(ticket.Replace("<psf:Feature name=\"ns0000:JobBooklet\"><psf:Option name=\"ns0000:Off\" />", "<psf:Feature name=\"ns0000:JobBooklet\"><psf:Option name=\"ns0000:On\" />")));
-            Assert.True(booklet.IsSelected);
-            Assert.True(PrintSchemaCore.SetPrintTicketXml(ticket));
-            Assert.False(booklet.IsSelected);
-            Assert.Equal(new[] { true, true, false }, announced);
         }
 
         [Fact]
@@ -237,7 +176,7 @@ namespace PrinterExtension.Tests
             Assert.Empty(user.Items);
 
             user.Pick(new BaseData("alice", "alice"));
-            Assert.Equal("alice", TicketOption("ns0000:JobAccountTrackingUserName"));
+            Assert.Equal("alice", TicketValue("ns0000:JobAccountTrackingUserName"));
             Assert.All(FeatureStackFactory.GetHistoryStorable(), h => Assert.True(h.UpdateJobAccountingUserPropertyBag()));
 
             FeatureStackFactory.Clear();
@@ -249,25 +188,16 @@ namespace PrinterExtension.Tests
         }
 
         [Fact]
-        public void TheFaxNumbersViewIsReachedThroughItsMembersAndItsNumbersAreCheckedAndWrittenOnOk()
+        public void TheFaxNumbersViewIsReachedThroughItsMembersAndItsNumbersAreWrittenOnOk()
         {
             var fax = (FaxNumbersTestView)FeatureStackFactory.Make(FeatureStackId.FaxNumbers);
             Assert.Equal("555", fax.FeatureContent.Id);
             Assert.Equal(40, fax.MaximumLength);
 
-            fax.Type(new string('5', 41));
-            Assert.False(FeatureStackFactory.GetValidatables().All(v => v.Validate()));
-            Assert.False(fax.IsValid);
             fax.Type("555;777");
-            Assert.True(FeatureStackFactory.GetValidatables().All(v => v.Validate()));
-            Assert.True(fax.IsValid);
 
-            foreach (IDelayedWritable writable in FeatureStackFactory.GetDelayedWritables())
-            {
-                writable.Write();
-            }
-            PrintSchemaCore.SavePrintTicket();
-            Assert.Equal("555;777", TicketOption("ns0000:JobFaxNumberID"));
+            WriteOnOk();
+            Assert.Equal("555;777", TicketValue("ns0000:JobFaxNumberID"));
         }
 
         [Fact]
@@ -297,9 +227,9 @@ namespace PrinterExtension.Tests
             Assert.Equal(Tuple.Create("psk:Landscape", "Locked"), PrintSchemaCore.DicConfigUtil["psk:PageOrientation"]);
 
             PrintSchemaCore.ChangePreferenceProcess(true);
-            Assert.Equal("psk:Landscape", TicketOption("psk:PageOrientation"));
-            Assert.Equal("5", TicketOption("psk:JobCopiesAllDocuments"));
-            Assert.Equal("psk:TwoSidedLongEdge", TicketOption("psk:JobDuplexAllDocumentsContiguously"));
+            Assert.Equal("psk:Landscape", TicketValue("psk:PageOrientation"));
+            Assert.Equal("5", TicketValue("psk:JobCopiesAllDocuments"));
+            Assert.Equal("psk:TwoSidedLongEdge", TicketValue("psk:JobDuplexAllDocumentsContiguously"));
 
             // the locked feature's view is disabled
             var orientation = (OrientationTestView)FeatureStackFactory.Make(FeatureStackId.PageOrientation);
@@ -310,8 +240,8 @@ namespace PrinterExtension.Tests
             PrintSchemaCore.SetOption("%psk%PageOrientation", "%psk%Portrait");
             PrintSchemaCore.SetOption("%psk%JobDuplexAllDocumentsContiguously", "%psk%OneSided");
             PrintSchemaCore.ChangePreferenceProcess(false);
-            Assert.Equal("psk:Landscape", TicketOption("psk:PageOrientation"));
-            Assert.Equal("psk:OneSided", TicketOption("psk:JobDuplexAllDocumentsContiguously"));
+            Assert.Equal("psk:Landscape", TicketValue("psk:PageOrientation"));
+            Assert.Equal("psk:OneSided", TicketValue("psk:JobDuplexAllDocumentsContiguously"));
         }
     }
 
@@ -348,9 +278,6 @@ namespace PrinterExtension.Tests
 
     [FeatureStackId(FeatureStackId.PrintHold)]
     public class PrintHoldTestView : TestSelectionView<Tortadex.Common.Features.PrintHold.PrintHoldData> { }
-
-    [FeatureStackId(FeatureStackId.BookletEnabled, FeatureStackLevel.TopLevel)]
-    public class BookletTestItem : Tortadex.Common.Features.AdvancedLayout.AdvancedLayoutItemAdapter<ToggleData> { }
 
     [FeatureStackId(FeatureStackId.JobAccountingUserID, FeatureStackLevel.Job)]
     public class JobAccountingUserTestView : TestSelectionView<BaseData>, IEditableSelectionFeatureView

@@ -1,10 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Xml;
-using Stubs.PrinterExtensionHost;
 using Tortadex.Common;
-using Tortadex.Common.COMAdapter;
 using Tortadex.Common.Features;
 using Tortadex.Common.Features.AdvancedLayout;
 using Tortadex.Common.PrintSchema;
@@ -15,17 +13,11 @@ namespace PrinterExtension.Tests
 {
     /// <summary>
     /// Print settings jobs from the views' side: the advanced layout's booklet and poster items as
-    /// the program makes them, constraint help ids, and the fax texts (a text the ticket leaves
+    /// the program makes them (and when they tell the layout view of a change), constraint help ids, and the fax texts (a text the ticket leaves
     /// unset, the length check on OK).
     /// </summary>
-    public class PrintSettingsJobTests : IDisposable
+    public class PrintSettingsJobTests : PrintTicketTest
     {
-        private const string Namespaces =
-            "xmlns:psf=\"http://schemas.microsoft.com/windows/2003/08/printing/printschemaframework\" " +
-            "xmlns:psk=\"http://schemas.microsoft.com/windows/2003/08/printing/printschemakeywords\" " +
-            "xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" " +
-            "xmlns:ns0000=\"http://example.invalid/printer/v1\"";
-
         private static string OnOff(string feature)
         {
             return "<psf:Feature name=\"ns0000:" + feature + "\"><psf:Option name=\"ns0000:Off\" /><psf:Option name=\"ns0000:On\" /></psf:Feature>";
@@ -58,43 +50,9 @@ namespace PrinterExtension.Tests
             "<psf:Feature name=\"ns0000:JobPoster\"><psf:Option name=\"ns0000:Off\" /></psf:Feature>" +
             "</psf:PrintTicket>";
 
-        private readonly MemoryPrinterExtensionContext _context;
-
         public PrintSettingsJobTests()
+            : base("Printer", Ticket, Capabilities)
         {
-            _context = new MemoryPrinterExtensionContext("Printer");
-            ((MemoryPrintSchemaTicket)_context.Ticket).Xml = Ticket;
-            ((MemoryPrintSchemaTicket)_context.Ticket).CapabilitiesXml = Capabilities;
-            AppSpecificFactory.SetFactory<IPrinterExtensionContext>(() => _context);
-            AppSpecificFactory.SetFactory<Assembly>(() => typeof(PrintSettingsJobTests).Assembly);
-            FeatureStackFactory.Clear();
-            PrintSchemaCore.Reset();
-        }
-
-        public void Dispose()
-        {
-            FeatureStackFactory.Clear();
-            PrintSchemaCore.Reset();
-        }
-
-        private string TicketValue(string name)
-        {
-            var doc = new XmlDocument();
-            doc.LoadXml(_context.Ticket.Xml);
-            var nsm = new XmlNamespaceManager(doc.NameTable);
-            nsm.AddNamespace("psf", PrintSchemaCore.PsfNamespace);
-            XmlNode node = doc.SelectSingleNode("/psf:PrintTicket/psf:Feature[@name='" + name + "']/psf:Option/@name", nsm) ??
-                           doc.SelectSingleNode("/psf:PrintTicket/psf:ParameterInit[@name='" + name + "']/psf:Value", nsm);
-            return node == null ? null : (node.Value ?? node.InnerText);
-        }
-
-        private static void WriteOnOk()
-        {
-            foreach (IDelayedWritable writable in FeatureStackFactory.GetDelayedWritables())
-            {
-                writable.Write();
-            }
-            PrintSchemaCore.SavePrintTicket();
         }
 
         [Fact]
@@ -110,16 +68,28 @@ namespace PrinterExtension.Tests
             Assert.IsType<PosterEnabledView>(poster);
             Assert.False(booklet.IsSelected);
             Assert.False(poster.IsSelected);
+            var announced = new List<bool>();
+            poster.PropertyChanged += (s, e) => { if (e.PropertyName == "IsSelected") announced.Add(poster.IsSelected); };
 
             poster.IsSelected = true;
             Assert.Equal("ns0000:On", TicketValue("ns0000:JobPoster"));
             Assert.True(poster.IsSelected);
+            Assert.Equal(new[] { true }, announced);
 
-            // the layout view deselects the other item when the booklet is chosen
+            // the layout view deselects the other item when the booklet is chosen: written, not announced back
             booklet.IsSelected = true;
             poster.IsSelected = false;
             Assert.Equal("ns0000:On", TicketValue("ns0000:JobBooklet"));
             Assert.Equal("ns0000:Off", TicketValue("ns0000:JobPoster"));
+            Assert.Equal(new[] { true }, announced);
+
+            // switched on and off by another ticket (a preset): announced
+            string ticket = PrintSchemaCore.GetPrintTicketXml();
+            Assert.True(PrintSchemaCore.SetPrintTicketXml(ticket.Replace("<psf:Feature name=\"ns0000:JobPoster\"><psf:Option name=\"ns0000:Off\" />", "<psf:Feature name=\"ns0000:JobPoster\"><psf:Option name=\"ns0000:On\" />")));
+            Assert.True(poster.IsSelected);
+            Assert.True(PrintSchemaCore.SetPrintTicketXml(ticket));
+            Assert.False(poster.IsSelected);
+            Assert.Equal(new[] { true, true, false }, announced);
         }
 
         [Fact]
@@ -130,6 +100,7 @@ namespace PrinterExtension.Tests
             Assert.True(fold.IsFeatureRestricted);
             Assert.Equal(new long[] { 7101, 7102 }, fold.HelpIds.GetRestricteds().Select(h => h.Id));
             Assert.Equal(new long[] { 7100 }, fold.HelpIds.GetInfos().Select(h => h.Id));
+            Assert.Equal(ConstraintHelpType.Info, fold.HelpIds.GetInfos().Single().HelpType);
             Assert.Empty(fold.HelpIds.GetWarnings());
         }
 

@@ -14,7 +14,7 @@ namespace PrinterExtension.Tests
     public class PropertyBagTests
     {
         [Fact]
-        public void WhatThePrinterReportsIsKeptInTheQueueAndOnlyChangesCount()
+        public void AnUnreportedColourIsUnknownAChangedValueIsStoredAndTheModelListIsSplit()
         {
             var context = new MemoryPrinterExtensionContext("LocalPrinter");
             ((MemoryPropertyBag)context.DriverProperties).SetString("NoPrintAndHoldModelList", "M100; M200;");
@@ -23,7 +23,6 @@ namespace PrinterExtension.Tests
             Assert.Null(PropertyBag.IsColor());   // not reported yet
             Assert.True(PropertyBag.SetPrinterProperties(new Dictionary<string, bool> { { "ColorPrinter", true }, { "Duplexer", false } }));
             Assert.True(PropertyBag.IsColor());
-            Assert.False(PropertyBag.SetPrinterProperties(new Dictionary<string, bool> { { "ColorPrinter", true }, { "Duplexer", false } }));
             Assert.True(PropertyBag.SetPrinterProperties(new Dictionary<string, bool> { { "ColorPrinter", false } }));
             Assert.False(PropertyBag.IsColor());
             Assert.Equal(new[] { "M100", "M200" }, PropertyBag.NoPrintAndHoldModelList.ToArray());

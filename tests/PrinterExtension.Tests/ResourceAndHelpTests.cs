@@ -1,11 +1,14 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using Tortadex.Common;
 using Tortadex.Common.Help;
 using Tortadex.Common.Resources;
 using Tortadex.Common.Utils;
 using Tortadex.PrinterExtension.Help;
+using Tortadex.PrinterExtension.Hotkeys;
 using Tortadex.PrinterExtension.Resources;
 using Xunit;
 
@@ -13,7 +16,7 @@ namespace PrinterExtension.Tests
 {
     /// <summary>
     /// Strings, files and help topics as Startup registers them (ResourceSystemImplPE, HelpSystemImplPE),
-    /// with the strings of 003's Resources.dll.
+    /// with the strings of 003's Resources.dll; the PIN rule and the hotkey letters that rest on them.
     /// </summary>
     public class ResourceAndHelpTests : IDisposable
     {
@@ -76,6 +79,16 @@ namespace PrinterExtension.Tests
             Assert.False(PINHelper.IsValid(null));
             Assert.Equal("The PIN may contain only the digits 0 to 9.",
                 string.Format(ResourceSystem.GetString("PrintHoldPINErrorText"), PINHelper.MinimumPINCharacter, PINHelper.MaximumPINCharacter));
+        }
+
+        [Fact]
+        public void EveryHotkeyIsOneLetterFromTheResources()
+        {
+            string[] letters = typeof(HotkeyDefs).GetFields(BindingFlags.Public | BindingFlags.Static)
+                .Select(f => (string)f.GetValue(null)).ToArray();
+
+            Assert.True(letters.Length > 100);
+            Assert.All(letters, letter => Assert.Equal(1, letter.Length));
         }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using Stubs.PrinterExtensionHost;
+using Tortadex.Common;
 using Tortadex.Common.COMAdapter;
 using Tortadex.PrinterExtension;
 using Xunit;
@@ -7,8 +9,8 @@ namespace PrinterExtension.Tests
 {
     /// <summary>
     /// The start's argument check (Startup.Start): the print system passes the driver's id and one
-    /// more argument; anything else quits before registering for driver events. The timer and the
-    /// window that follow are WPF.
+    /// more argument; anything else quits before registering for driver events. The driver's event
+    /// becomes the context the program works on; the timer and the window that follow are WPF.
     /// </summary>
     public class StartupTests
     {
@@ -19,6 +21,11 @@ namespace PrinterExtension.Tests
             public override void EnableEvents(Guid printerDriverId)
             {
                 EnabledFor = printerDriverId;
+            }
+
+            public void Raise(IPrinterExtensionEventArgs e)
+            {
+                RaiseDriverEvent(e);
             }
         }
 
@@ -39,14 +46,17 @@ namespace PrinterExtension.Tests
         }
 
         [Fact]
-        public void DriverIdAndOneMoreArgumentRegisterForTheDriversEvents()
+        public void DriverIdAndOneMoreArgumentRegisterForTheDriversEventsWhoseContextTheProgramWorksOn()
         {
             var startup = new TestStartup();
             Guid driverId = Guid.NewGuid();
 
             startup.Start(new[] { driverId.ToString(), "queue" });
-
             Assert.Equal(driverId, startup.Manager.EnabledFor);
+
+            var fromHost = new MemoryPrinterExtensionContext("Queue of the event") { ReasonId = PrinterExtensionReason.PrintPreferences };
+            startup.Manager.Raise(fromHost);
+            Assert.Same(fromHost, AppSpecificFactory.Make<IPrinterExtensionContext>());
         }
 
         [Fact]

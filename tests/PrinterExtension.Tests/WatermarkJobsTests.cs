@@ -1,11 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Xml;
-using Stubs.PrinterExtensionHost;
 using Tortadex.Common;
-using Tortadex.Common.COMAdapter;
 using Tortadex.Common.Features;
 using Tortadex.Common.Features.Watermark;
 using Tortadex.Common.PrintSchema;
@@ -24,14 +20,8 @@ namespace PrinterExtension.Tests
     /// the document's reading order), saving an edited watermark, and the owner the watermark's
     /// spoken description names (WatermarkViewUtilsImplPE).
     /// </summary>
-    public class WatermarkJobsTests : IDisposable
+    public class WatermarkJobsTests : PrintTicketTest
     {
-        private const string Namespaces =
-            "xmlns:psf=\"http://schemas.microsoft.com/windows/2003/08/printing/printschemaframework\" " +
-            "xmlns:psk=\"http://schemas.microsoft.com/windows/2003/08/printing/printschemakeywords\" " +
-            "xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" " +
-            "xmlns:ns0000=\"http://example.invalid/printer/v1\"";
-
         private const string Capabilities =
             "<psf:PrintCapabilities " + Namespaces + " version=\"1\">" +
             "<psf:Feature name=\"ns0000:JobDocumentReadingOrder\"><psf:Option name=\"ns0000:LeftToRight\" /><psf:Option name=\"ns0000:RightToLeft\" /></psf:Feature>" +
@@ -46,29 +36,20 @@ namespace PrinterExtension.Tests
             "</psf:PrintTicket>";
 
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "watermark-jobs-" + Guid.NewGuid().ToString("N"));
-        private readonly MemoryPrinterExtensionContext _context;
 
+        // WatermarkTokens keeps the printer name of its first use: the same queue as WatermarkTextAndOffsetTests.
         public WatermarkJobsTests()
+            : base("Office printer", Ticket, Capabilities)
         {
             AppSpecificFactory.SetFactory<IResourceSystemImpl>(() => new ResourceSystemImplPE());
             AppSpecificFactory.SetFactory<WatermarkViewUtilsImplBase>(() => new WatermarkViewUtilsImplPE());
             WatermarkManager.UserWatermarkFolder = Path.Combine(_dir, "user");
             WatermarkManager.SharedWatermarkFolder = Path.Combine(_dir, "shared");
-
-            // WatermarkTokens keeps the printer name of its first use: the same queue as WatermarkTextAndOffsetTests.
-            _context = new MemoryPrinterExtensionContext("Office printer");
-            ((MemoryPrintSchemaTicket)_context.Ticket).Xml = Ticket;
-            ((MemoryPrintSchemaTicket)_context.Ticket).CapabilitiesXml = Capabilities;
-            AppSpecificFactory.SetFactory<IPrinterExtensionContext>(() => _context);
-            AppSpecificFactory.SetFactory<Assembly>(() => typeof(WatermarkJobsTests).Assembly);
-            FeatureStackFactory.Clear();
-            PrintSchemaCore.Reset();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            FeatureStackFactory.Clear();
-            PrintSchemaCore.Reset();
+            base.Dispose();
             if (Directory.Exists(_dir))
             {
                 Directory.Delete(_dir, true);
@@ -98,11 +79,7 @@ namespace PrinterExtension.Tests
             view.Pick(item);
             PrintSchemaCore.SavePrintTicket();
 
-            var doc = new XmlDocument();
-            doc.LoadXml(_context.Ticket.Xml);
-            var nsm = new XmlNamespaceManager(doc.NameTable);
-            nsm.AddNamespace("psf", PrintSchemaCore.PsfNamespace);
-            string written = doc.SelectSingleNode("/psf:PrintTicket/psf:ParameterInit[@name='ns0000:JobWatermarkFirstPageID']/psf:Value", nsm).InnerText;
+            string written = TicketValue("ns0000:JobWatermarkFirstPageID");
             Assert.Equal(mine.Id, written);
             Assert.Equal(written, view.Selection.Id);
             Assert.Equal("Mine", WatermarkManager.FindWatermark(view.Selection.Id).TicketDisplayName);

@@ -14,11 +14,11 @@ namespace Tortadex.PrinterExtension.Common
         public static readonly DependencyProperty CountProperty =
                                     DependencyProperty.Register("Count", typeof(int), typeof(SpinEditView), new PropertyMetadata(0, OnCountPropertyChanged));
 
-        public static readonly DependencyProperty SpinEditDecrementTextProperty = DependencyProperty.Register("SpinEditDecrementText", typeof(string), typeof(SpinEditUserControl));
-        public static readonly DependencyProperty SpinEditIncrementTextProperty = DependencyProperty.Register("SpinEditIncrementText", typeof(string), typeof(SpinEditUserControl));
+        public static readonly DependencyProperty SpinEditDecrementTextProperty = DependencyProperty.Register("SpinEditDecrementText", typeof(string), typeof(SpinEditView));
+        public static readonly DependencyProperty SpinEditIncrementTextProperty = DependencyProperty.Register("SpinEditIncrementText", typeof(string), typeof(SpinEditView));
 
-        public static readonly DependencyProperty SpinEditErrorIconProperty = DependencyProperty.Register("SpinEditErrorIconDesc", typeof(string), typeof(SpinEditUserControl));
-        public static readonly DependencyProperty SpinEditErrorTextProperty = DependencyProperty.Register("SpinEditErrorText", typeof(string), typeof(SpinEditUserControl));
+        public static readonly DependencyProperty SpinEditErrorIconProperty = DependencyProperty.Register("SpinEditErrorIconDesc", typeof(string), typeof(SpinEditView));
+        public static readonly DependencyProperty SpinEditErrorTextProperty = DependencyProperty.Register("SpinEditErrorText", typeof(string), typeof(SpinEditView));
 
         protected int _maxCount = 999;
         protected int _minCount = 1;

@@ -717,7 +717,7 @@ namespace Tortadex.Common.Features
             }
             // the views read FeatureContent when they load: a text the ticket does not set shows its default
             string value = ReadValue() ?? (definition != null ? definition.DefaultValue : null) ?? string.Empty;
-            if (value != null && (content.FeatureContent == null || content.FeatureContent.Id != value))
+            if (content.FeatureContent == null || content.FeatureContent.Id != value)
             {
                 content.FeatureContent = new BaseData(value, value);
             }

@@ -138,7 +138,7 @@ namespace Tortadex.Common.Presets
             {
                 return false;
             }
-            try
+            return ChangeUserPresets(user =>
             {
                 string settings = Impl.GetCurrentSettings();
                 if (string.IsNullOrEmpty(settings))
@@ -146,20 +146,9 @@ namespace Tortadex.Common.Presets
                     Log.Msg(LogLevel.Warning, "No current settings to save as preset {0}.", name);
                     return false;
                 }
-                lock (_lock)
-                {
-                    List<PresetData> user = ReadUserPresets();
-                    StoreUserPreset(user, name, settings);
-                    WriteUserPresets(user);
-                }
-            }
-            catch (Exception ex)
-            {
-                Log.Exception(LogLevel.Error, ex, "Cannot save preset {0}", name);
-                return false;
-            }
-            OnPresetsChanged();
-            return true;
+                StoreUserPreset(user, name, settings);
+                return true;
+            }, "Cannot save preset {0}", name);
         }
 
         /// <summary>
@@ -171,25 +160,7 @@ namespace Tortadex.Common.Presets
             {
                 return false;
             }
-            try
-            {
-                lock (_lock)
-                {
-                    List<PresetData> user = ReadUserPresets();
-                    if (user.RemoveAll(p => p.Name == preset.Name) == 0)
-                    {
-                        return false;
-                    }
-                    WriteUserPresets(user);
-                }
-            }
-            catch (Exception ex)
-            {
-                Log.Exception(LogLevel.Error, ex, "Cannot delete preset {0}", preset.Name);
-                return false;
-            }
-            OnPresetsChanged();
-            return true;
+            return ChangeUserPresets(user => user.RemoveAll(p => p.Name == preset.Name) > 0, "Cannot delete preset {0}", preset.Name);
         }
 
         /// <summary>
@@ -202,26 +173,15 @@ namespace Tortadex.Common.Presets
             {
                 return;
             }
-            try
+            ChangeUserPresets(user =>
             {
-                lock (_lock)
+                PresetData stored = user.FirstOrDefault(p => p.Name == preset.Name);
+                if (stored != null)
                 {
-                    List<PresetData> user = ReadUserPresets();
-                    PresetData stored = user.FirstOrDefault(p => p.Name == preset.Name);
-                    if (stored == null)
-                    {
-                        return;
-                    }
                     stored.Name = newName;
-                    WriteUserPresets(user);
                 }
-            }
-            catch (Exception ex)
-            {
-                Log.Exception(LogLevel.Error, ex, "Cannot rename preset {0}", preset.Name);
-                return;
-            }
-            OnPresetsChanged();
+                return stored != null;
+            }, "Cannot rename preset {0}", preset.Name);
         }
 
         /// <summary>
@@ -264,40 +224,25 @@ namespace Tortadex.Common.Presets
         /// </summary>
         public static void ImportPresets(List<ImportInfo> importList)
         {
-            bool changed = false;
-            try
+            ChangeUserPresets(user =>
             {
-                lock (_lock)
+                bool changed = false;
+                foreach (ImportInfo info in importList.Where(i => i != null && i.Preset != null))
                 {
-                    List<PresetData> user = ReadUserPresets();
-                    foreach (ImportInfo info in importList.Where(i => i != null && i.Preset != null))
+                    if (info.Action == ImportAction.DoNotImport || string.IsNullOrEmpty(info.Preset.Settings))
                     {
-                        if (info.Action == ImportAction.DoNotImport || string.IsNullOrEmpty(info.Preset.Settings))
-                        {
-                            continue;
-                        }
-                        string name = TrimName((info.Action == ImportAction.KeepBoth) ? info.NewPresetName : info.Preset.Name);
-                        if (string.IsNullOrEmpty(name))
-                        {
-                            continue;
-                        }
-                        StoreUserPreset(user, name, info.Preset.Settings);
-                        changed = true;
+                        continue;
                     }
-                    if (changed)
+                    string name = TrimName((info.Action == ImportAction.KeepBoth) ? info.NewPresetName : info.Preset.Name);
+                    if (string.IsNullOrEmpty(name))
                     {
-                        WriteUserPresets(user);
+                        continue;
                     }
+                    StoreUserPreset(user, name, info.Preset.Settings);
+                    changed = true;
                 }
-            }
-            catch (Exception ex)
-            {
-                Log.Exception(LogLevel.Error, ex, "Cannot import presets");
-            }
-            if (changed)
-            {
-                OnPresetsChanged();
-            }
+                return changed;
+            }, "Cannot import presets");
         }
 
         /// <summary>
@@ -375,6 +320,33 @@ namespace Tortadex.Common.Presets
                 name = name.Remove(MaxPresetNameLength);
             }
             return name;
+        }
+
+        /// <summary>
+        /// Makes a change to the user's presets under the lock and writes them when the change
+        /// reports one, then raises PresetsChanged. A failure is logged and reported as false.
+        /// </summary>
+        private static bool ChangeUserPresets(Func<List<PresetData>, bool> change, string failure, params object[] args)
+        {
+            try
+            {
+                lock (_lock)
+                {
+                    List<PresetData> user = ReadUserPresets();
+                    if (!change(user))
+                    {
+                        return false;
+                    }
+                    WriteUserPresets(user);
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Exception(LogLevel.Error, ex, failure, args);
+                return false;
+            }
+            OnPresetsChanged();
+            return true;
         }
 
         private static void StoreUserPreset(List<PresetData> user, string name, string settings)

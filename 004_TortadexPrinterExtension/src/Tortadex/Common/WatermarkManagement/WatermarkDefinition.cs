@@ -41,20 +41,12 @@ namespace Tortadex.Common.WatermarkManagement
         /// </summary>
         public WatermarkDefinition(IReadOnlyWatermark source)
         {
-            CopyFrom(source);
-        }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        /// <summary>
-        /// Takes over every setting of another watermark.
-        /// </summary>
-        public void CopyFrom(IReadOnlyWatermark source)
-        {
             Id = source.Id;
             Source = source.Source;
             CopySettingsFrom(source);
         }
+
+        public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
         /// Takes over every setting of another watermark except its Id and owner.

@@ -155,44 +155,26 @@ namespace Tortadex.Common.WatermarkManagement
             {
                 return false;
             }
-            try
+            return ChangeUserWatermarks(() =>
             {
-                lock (_lock)
+                WatermarkDefinition stored = UserWatermarks().FirstOrDefault(w => wm.Id != null && w.Id == wm.Id);
+                if (AllWatermarks().Any(w => w != stored && !w.IsUnknown && w.TicketDisplayName == name))
                 {
-                    WatermarkDefinition stored = UserWatermarks().FirstOrDefault(w => wm.Id != null && w.Id == wm.Id);
-                    if (AllWatermarks().Any(w => w != stored && !w.IsUnknown && w.TicketDisplayName == name))
-                    {
-                        Log.Msg(LogLevel.Warning, "A watermark named {0} exists already.", name);
-                        return false;
-                    }
-                    if (stored == null)
-                    {
-                        stored = new WatermarkDefinition();
-                        stored.Id = Guid.NewGuid().ToString("B");
-                        stored.Source = WatermarkType.User;
-                        stored.CopySettingsFrom(wm);
-                        _user.Add(stored);
-                    }
-                    else
-                    {
-                        stored.CopySettingsFrom(wm);
-                    }
-                    stored.TicketDisplayName = name;
-                    stored.IsUnknown = false;
-                    WriteUserWatermarks();
+                    Log.Msg(LogLevel.Warning, "A watermark named {0} exists already.", name);
+                    return false;
                 }
-            }
-            catch (Exception ex)
-            {
-                Log.Exception(LogLevel.Error, ex, "Cannot save watermark {0}", name);
-                lock (_lock)
+                if (stored == null)
                 {
-                    _user = null;
+                    stored = new WatermarkDefinition();
+                    stored.Id = Guid.NewGuid().ToString("B");
+                    stored.Source = WatermarkType.User;
+                    _user.Add(stored);
                 }
-                return false;
-            }
-            OnWatermarksChanged();
-            return true;
+                stored.CopySettingsFrom(wm);
+                stored.TicketDisplayName = name;
+                stored.IsUnknown = false;
+                return true;
+            }, "Cannot save watermark {0}", name);
         }
 
         /// <summary>
@@ -204,27 +186,7 @@ namespace Tortadex.Common.WatermarkManagement
             {
                 return;
             }
-            try
-            {
-                lock (_lock)
-                {
-                    if (UserWatermarks().RemoveAll(w => w.Id == wm.Id) == 0)
-                    {
-                        return;
-                    }
-                    WriteUserWatermarks();
-                }
-            }
-            catch (Exception ex)
-            {
-                Log.Exception(LogLevel.Error, ex, "Cannot delete watermark {0}", wm.TicketDisplayName);
-                lock (_lock)
-                {
-                    _user = null;
-                }
-                return;
-            }
-            OnWatermarksChanged();
+            ChangeUserWatermarks(() => UserWatermarks().RemoveAll(w => w.Id == wm.Id) > 0, "Cannot delete watermark {0}", wm.TicketDisplayName);
         }
 
         /// <summary>
@@ -237,32 +199,49 @@ namespace Tortadex.Common.WatermarkManagement
             {
                 return;
             }
+            ChangeUserWatermarks(() =>
+            {
+                WatermarkDefinition stored = UserWatermarks().FirstOrDefault(w => w.Id == wm.Id);
+                if (stored != null)
+                {
+                    stored.TicketDisplayName = newName;
+                }
+                return stored != null;
+            }, "Cannot rename watermark {0}", wm.TicketDisplayName);
+        }
+
+        #region Store
+
+        /// <summary>
+        /// Makes a change to the user's watermarks under the lock and writes them when the change
+        /// reports one, then raises WatermarksChanged. When it fails, the user's watermarks are read
+        /// again from the file on next use.
+        /// </summary>
+        private static bool ChangeUserWatermarks(Func<bool> change, string failure, string name)
+        {
             try
             {
                 lock (_lock)
                 {
-                    WatermarkDefinition stored = UserWatermarks().FirstOrDefault(w => w.Id == wm.Id);
-                    if (stored == null)
+                    if (!change())
                     {
-                        return;
+                        return false;
                     }
-                    stored.TicketDisplayName = newName;
                     WriteUserWatermarks();
                 }
             }
             catch (Exception ex)
             {
-                Log.Exception(LogLevel.Error, ex, "Cannot rename watermark {0}", wm.TicketDisplayName);
+                Log.Exception(LogLevel.Error, ex, failure, name);
                 lock (_lock)
                 {
                     _user = null;
                 }
-                return;
+                return false;
             }
             OnWatermarksChanged();
+            return true;
         }
-
-        #region Store
 
         private static IEnumerable<WatermarkDefinition> AllWatermarks()
         {
@@ -407,25 +386,25 @@ namespace Tortadex.Common.WatermarkManagement
             {
                 wm.FontName = fontName;
             }
-            wm.FontSize = ReadInt(e, "FontSize", WatermarkFontSize.IsValid, wm.FontSize);
+            wm.FontSize = ReadInt(e, "FontSize", WatermarkFontSize.IsValidObject, wm.FontSize);
             wm.FontColor = WatermarkFontColor.FromId((string)e.Attribute("FontColor")) ?? wm.FontColor;
-            wm.Transparency = ReadInt(e, "Transparency", WatermarkTransparency.IsValid, wm.Transparency);
+            wm.Transparency = ReadInt(e, "Transparency", WatermarkTransparency.IsValidObject, wm.Transparency);
             wm.IsBold = (bool?)e.Attribute("Bold") ?? false;
             wm.IsItalic = (bool?)e.Attribute("Italic") ?? false;
             wm.IsStrikeout = (bool?)e.Attribute("Strikeout") ?? false;
             wm.IsUnderline = (bool?)e.Attribute("Underline") ?? false;
             wm.IsOutline = (bool?)e.Attribute("Outline") ?? false;
             wm.HorizontalAlignment = WatermarkHorizontalAlignment.FromId((string)e.Attribute("HorizontalAlignment")) ?? wm.HorizontalAlignment;
-            wm.HorizontalOffset = ReadInt(e, "HorizontalOffset", WatermarkHorizontalOffset.IsValid, wm.HorizontalOffset);
+            wm.HorizontalOffset = ReadInt(e, "HorizontalOffset", WatermarkHorizontalOffset.IsValidObject, wm.HorizontalOffset);
             wm.VerticalAlignment = WatermarkVerticalAlignment.FromId((string)e.Attribute("VerticalAlignment")) ?? wm.VerticalAlignment;
-            wm.VerticalOffset = ReadInt(e, "VerticalOffset", WatermarkVerticalOffset.IsValid, wm.VerticalOffset);
+            wm.VerticalOffset = ReadInt(e, "VerticalOffset", WatermarkVerticalOffset.IsValidObject, wm.VerticalOffset);
             wm.Orientation = WatermarkOrientation.FromId((string)e.Attribute("Orientation")) ?? wm.Orientation;
-            wm.Angle = ReadInt(e, "Angle", WatermarkAngle.IsValid, wm.Angle);
+            wm.Angle = ReadInt(e, "Angle", WatermarkAngle.IsValidObject, wm.Angle);
             wm.Layering = WatermarkLayering.FromId((string)e.Attribute("Layering")) ?? wm.Layering;
             return wm;
         }
 
-        private static int ReadInt(XElement e, string attribute, Func<int, bool> isValid, int defaultValue)
+        private static int ReadInt(XElement e, string attribute, Func<object, bool> isValid, int defaultValue)
         {
             int value;
             if (int.TryParse((string)e.Attribute(attribute), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) && isValid(value))

@@ -15,12 +15,12 @@ namespace Tortadex.Common.WatermarkManagement.Properties
 
         public static bool IsValid(int value)
         {
-            return value >= Minimum && value <= Maximum;
+            return IsValidObject(value);
         }
 
         public static bool IsValidObject(object value)
         {
-            return value is int && IsValid((int)value);
+            return WatermarkValues.IsInRange(value, Minimum, Maximum);
         }
     }
 }

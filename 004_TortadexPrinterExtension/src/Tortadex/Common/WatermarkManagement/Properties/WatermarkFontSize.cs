@@ -22,14 +22,9 @@ namespace Tortadex.Common.WatermarkManagement.Properties
             get { return _options; }
         }
 
-        public static bool IsValid(int value)
-        {
-            return value >= Minimum && value <= Maximum;
-        }
-
         public static bool IsValidObject(object value)
         {
-            return value is int && IsValid((int)value);
+            return WatermarkValues.IsInRange(value, Minimum, Maximum);
         }
     }
 }

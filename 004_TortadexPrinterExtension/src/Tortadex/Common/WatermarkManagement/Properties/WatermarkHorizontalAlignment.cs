@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using Tortadex.Common.Features;
 using Tortadex.Common.Resources;
 
@@ -17,6 +14,8 @@ namespace Tortadex.Common.WatermarkManagement.Properties
         public static readonly BaseData Near = new BaseData("Near", ResourceSystem.GetString("WatermarkHorizontalAlignmentNearName"));
         public static readonly BaseData Far = new BaseData("Far", ResourceSystem.GetString("WatermarkHorizontalAlignmentFarName"));
 
+        private static readonly BaseData[] _options = { Left, Center, Right, Near, Far };
+
         /// <summary>
         /// The value of a new watermark.
         /// </summary>
@@ -25,33 +24,14 @@ namespace Tortadex.Common.WatermarkManagement.Properties
             get { return Center; }
         }
 
-        public static IEnumerable<BaseData> Options
-        {
-            get
-            {
-                yield return Left;
-                yield return Center;
-                yield return Right;
-                yield return Near;
-                yield return Far;
-            }
-        }
-
-        /// <summary>
-        /// The option with this id, or null.
-        /// </summary>
         public static BaseData FromId(string id)
         {
-            return Options.FirstOrDefault(o => string.Equals(o.Id, id, StringComparison.OrdinalIgnoreCase));
+            return WatermarkValues.FromId(_options, id);
         }
 
-        /// <summary>
-        /// Accepts one of the options (by id).
-        /// </summary>
         public static bool IsValidObject(object value)
         {
-            BaseData data = value as BaseData;
-            return data != null && FromId(data.Id) != null;
+            return WatermarkValues.IsOption(_options, value);
         }
     }
 }

@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using Tortadex.Common.Features;
 using Tortadex.Common.Resources;
 
@@ -14,6 +11,8 @@ namespace Tortadex.Common.WatermarkManagement.Properties
         public static readonly BaseData Overlay = new BaseData("Overlay", ResourceSystem.GetString("WatermarkLayeringOverlayName"));
         public static readonly BaseData Underlay = new BaseData("Underlay", ResourceSystem.GetString("WatermarkLayeringUnderlayName"));
 
+        private static readonly BaseData[] _options = { Overlay, Underlay };
+
         /// <summary>
         /// The value of a new watermark.
         /// </summary>
@@ -22,30 +21,14 @@ namespace Tortadex.Common.WatermarkManagement.Properties
             get { return Overlay; }
         }
 
-        public static IEnumerable<BaseData> Options
-        {
-            get
-            {
-                yield return Overlay;
-                yield return Underlay;
-            }
-        }
-
-        /// <summary>
-        /// The option with this id, or null.
-        /// </summary>
         public static BaseData FromId(string id)
         {
-            return Options.FirstOrDefault(o => string.Equals(o.Id, id, StringComparison.OrdinalIgnoreCase));
+            return WatermarkValues.FromId(_options, id);
         }
 
-        /// <summary>
-        /// Accepts one of the options (by id).
-        /// </summary>
         public static bool IsValidObject(object value)
         {
-            BaseData data = value as BaseData;
-            return data != null && FromId(data.Id) != null;
+            return WatermarkValues.IsOption(_options, value);
         }
     }
 }

@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using Tortadex.Common.Features;
 using Tortadex.Common.Resources;
 
@@ -15,6 +12,8 @@ namespace Tortadex.Common.WatermarkManagement.Properties
         public static readonly BaseData Center = new BaseData("Center", ResourceSystem.GetString("WatermarkVerticalAlignmentCenterName"));
         public static readonly BaseData Bottom = new BaseData("Bottom", ResourceSystem.GetString("WatermarkVerticalAlignmentBottomName"));
 
+        private static readonly BaseData[] _options = { Top, Center, Bottom };
+
         /// <summary>
         /// The value of a new watermark.
         /// </summary>
@@ -23,31 +22,14 @@ namespace Tortadex.Common.WatermarkManagement.Properties
             get { return Center; }
         }
 
-        public static IEnumerable<BaseData> Options
-        {
-            get
-            {
-                yield return Top;
-                yield return Center;
-                yield return Bottom;
-            }
-        }
-
-        /// <summary>
-        /// The option with this id, or null.
-        /// </summary>
         public static BaseData FromId(string id)
         {
-            return Options.FirstOrDefault(o => string.Equals(o.Id, id, StringComparison.OrdinalIgnoreCase));
+            return WatermarkValues.FromId(_options, id);
         }
 
-        /// <summary>
-        /// Accepts one of the options (by id).
-        /// </summary>
         public static bool IsValidObject(object value)
         {
-            BaseData data = value as BaseData;
-            return data != null && FromId(data.Id) != null;
+            return WatermarkValues.IsOption(_options, value);
         }
     }
 }
