@@ -67,9 +67,9 @@ namespace ConfigurationUtility
                 DataContext = this;
                 LoadUIFactory();
                 AddTabinUI();
+                RegisterEvent();
                 LoadControls();                
                 LoadLogo();
-                RegisterEvent();
 
                 if (configFiles != null && configFiles.Count > 0)
                 {

@@ -149,6 +149,7 @@ namespace ConfigurationUtility.Tests
         [Fact]
         public void Fax_numbers_with_their_dialing_prefix_must_fit_the_fax_number_length()
         {
+            var copies = new SpinEditFeatureModel(new SpinEditFeatureSchema(new BaseData("psk:JobCopiesAllDocuments", "Copies")), 1, 3);
             var prefix = new EditableFeatureModel(new SelectionFeatureSchema(new BaseData("ns0000:JobFaxDialingPrefixID", "Prefix")), 0, 10);
             var number = new EditableFeatureModel(new SelectionFeatureSchema(new BaseData("ns0000:JobFaxNumberID", "Number")), 1, 30);
             var errors = new List<string>();
@@ -159,12 +160,14 @@ namespace ConfigurationUtility.Tests
             number.SelectionOption = new BaseData("1234567890;1234567890", "1234567890;1234567890");
             number.IsFeatureChecked = true;
 
-            // the window validates the features in the order of the option xml: prefix first
-            Assert.True(prefix.Validate());
+            // both fax models check the combined length, whichever the window validates first
+            Assert.False(prefix.Validate());
             Assert.False(number.Validate());
             Assert.Contains("FaxNumberTotalLengthError", errors);
 
+            // corrected, every feature validates again, Copies (first tab) first
             prefix.SelectionOption = new BaseData("9", "9");
+            Assert.True(copies.Validate());
             Assert.True(prefix.Validate());
             Assert.True(number.Validate());
         }

@@ -1,6 +1,7 @@
 using System;
 using ConfigurationUtility.Framework.Schema;
 using ConfigurationUtility.LoggingSystem;
+using ConfigurationUtility.SchemaCoreData;
 using System.Linq;
 
 namespace ConfigurationUtility.Framework.Model
@@ -13,7 +14,7 @@ namespace ConfigurationUtility.Framework.Model
         protected int _minLength;
         protected int _maxLength;
         private static string faxNumber;      
-        private static string faxDialingPrefix;
+        private string faxDialingPrefix;
         private static int maxFaxNumbersLength;
 
         /// <summary>
@@ -71,6 +72,10 @@ namespace ConfigurationUtility.Framework.Model
         {
             _minLength = minLength;
             _maxLength = maxLength;
+            if (schema.GetFeatureName().Id.Contains("ns0000:JobFaxNumberID"))
+            {
+                maxFaxNumbersLength = maxLength;
+            }
         }
 
         /// <summary>
@@ -237,15 +242,11 @@ namespace ConfigurationUtility.Framework.Model
             }
             if (returnValue)
             {
-                if (featureName.Id.Contains("ns0000:JobFaxDialingPrefixID") && _selectionOption != null)
+                //Only the two fax models read both values, as they are in the configuration now
+                if (featureName.Id.Contains("ns0000:JobFaxDialingPrefixID") || featureName.Id.Contains("ns0000:JobFaxNumberID"))
                 {
-                    faxDialingPrefix = _selectionOption.Id.ToString();
-                }
-
-                if (featureName.Id.Contains("ns0000:JobFaxNumberID") && _selectionOption != null)
-                {
-                    faxNumber = _selectionOption.Id.ToString();
-                    maxFaxNumbersLength = _maxLength;
+                    faxDialingPrefix = SchemaCore.GetCurrentConfiguration("ns0000:JobFaxDialingPrefixID")?.Item1;
+                    faxNumber = SchemaCore.GetCurrentConfiguration("ns0000:JobFaxNumberID")?.Item1;
                 }
 
                 if (faxNumber != null && faxDialingPrefix != null)
