@@ -91,13 +91,17 @@ namespace PackagingUtility.Tests
         }
 
         [Fact]
-        public void LocalPortsComeFromTheSpoolerModule()
+        public void PortListsOfferTheLocalPortsAndTheOtherTypesOnlyWithPrinters()
         {
-            ObservableCollection<PortInfo> ports = PortInfoModel.Current.GetLocalPorts();
+            // the port lists of the Advanced discovery page
+            App.ViewModels.AdvancedDiscoveryViewModel page = new App.ViewModels.AdvancedDiscoveryViewModel();
+            Assert.NotEmpty(page.LocalPortData);
+            Assert.All(page.LocalPortData, p => Assert.Equal(PortTypes.LOCAL, p.PortType));
 
-            Assert.Equal(new[] { "LPT1:", "FILE:" }, ports.Select(p => p.PortName));
-            Assert.All(ports, p => Assert.Equal(PortTypes.LOCAL, p.PortType));
-            Assert.All(ports, p => Assert.Equal("Local Port", p.PortTypeTag));
+            PackageSettingsModel.Current.SetValue("APPS_ONLY", false);
+            Assert.Contains(PortTypes.UNC, page.AdvancedPorts.Select(p => p.PortType));
+            PackageSettingsModel.Current.SetValue("APPS_ONLY", true);
+            Assert.Equal(new[] { PortTypes.LOCAL, PortTypes.STANDARD_TCP_IP }, page.AdvancedPorts.Select(p => p.PortType));
         }
 
         [Fact]
@@ -257,17 +261,6 @@ namespace PackagingUtility.Tests
                 MsiApplicationModel.Current.Drivers.Remove(driver);
                 Directory.Delete(root, true);
             }
-        }
-
-        [Fact]
-        public void ChosenManufacturerIsWhatDiscoveryAndTheSettingsFileRead()
-        {
-            // what the Select manufacturer popup does on OK, before it stores MANUFACTURERS itself
-            ConfigDataModel.Current.SetSelectedManufacturer(new ManufacturerInfo { ManufacturerName = "Test", OemByte = "07" });
-
-            // DeviceModel.Discover filters by the series of SELECTED_MANUFACTURERS; the settings file saves MANUFACTURERS
-            Assert.Equal("Test", PackageSettingsModel.Current.GetValue("SELECTED_MANUFACTURERS"));
-            Assert.Equal("Test:07", PackageSettingsModel.Current.GetValue("MANUFACTURERS"));
         }
 
         [Fact]

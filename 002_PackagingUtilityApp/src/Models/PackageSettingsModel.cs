@@ -329,7 +329,9 @@ namespace PackagingUtility.App.Models
                 {
                     PrinterInfo itemToDelete = currentPrinter;
                     itemToDelete.IsDeleting = true;
-                    Timer deleteWaitTimer = new Timer(OnAnimationTimerExpired, itemToDelete, 300, Timeout.Infinite);                    
+                    // the callback holds the timer, so it is not collected before it fires
+                    Timer deleteWaitTimer = null;
+                    deleteWaitTimer = new Timer(state => { deleteWaitTimer.Dispose(); OnAnimationTimerExpired(state); }, itemToDelete, 300, Timeout.Infinite);
                 }
                 catch (System.ArgumentOutOfRangeException)
                 {
@@ -355,7 +357,9 @@ namespace PackagingUtility.App.Models
                 {
                     itemToDelete = printerList_.ElementAt(index);
                     itemToDelete.IsDeleting = true;
-                    Timer deleteWaitTimer = new Timer(OnAnimationTimerExpired, itemToDelete, 300, Timeout.Infinite);
+                    // the callback holds the timer, so it is not collected before it fires
+                    Timer deleteWaitTimer = null;
+                    deleteWaitTimer = new Timer(state => { deleteWaitTimer.Dispose(); OnAnimationTimerExpired(state); }, itemToDelete, 300, Timeout.Infinite);
                 }
                 catch (System.ArgumentOutOfRangeException)
                 {

@@ -53,13 +53,13 @@ namespace PackagingUtility.App.Popups
             
             if( printerUserInfo_ != null)
             {
-                prevPrinterName_ = printerUserInfo_.PrinterName;
                 if (printerUserInfo_.AddOrModify == "Add")
                 {
                     printerUserInfo_.ShareName = printerUserInfo_.PrinterName;
                }
                 else
                 {
+                    prevPrinterName_ = printerUserInfo_.PrinterName;
                     if (printerUserInfo_.ShareName == "" && !printerUserInfo_.IsShared)
                     {
                         printerUserInfo_.ShareName = printerUserInfo_.PrinterName;
