@@ -5,6 +5,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Tortadex.Common;
 using Tortadex.Common.BidiAdapter;
 using Tortadex.Common.COMAdapter;
@@ -150,6 +151,27 @@ namespace PrinterExtension.Tests
 
             Assert.Single(levels);
             Assert.Equal(75, levels[TonerType.Black]);
+        }
+
+        [Fact]
+        public void TonerLevels_OfTheWindowsBidiInterface_AreTakenFromTonerEntriesOnly()
+        {
+            // \Printer.Consumables as GetAll answers it: an imaging unit listed before the black toner
+            var values = new Dictionary<string, object>
+            {
+                { @"\Printer.Consumables.ImagingUnit:Type", "Other" },
+                { @"\Printer.Consumables.ImagingUnit:Color", "Black" },
+                { @"\Printer.Consumables.ImagingUnit:Level", 90 },
+                { @"\Printer.Consumables.BlackToner:Type", "Toner" },
+                { @"\Printer.Consumables.BlackToner:Color", "Black" },
+                { @"\Printer.Consumables.BlackToner:Level", 20 },
+            };
+            MethodInfo toTonerLevels = typeof(Bidi).Assembly.GetType("Tortadex.Common.BidiAdapter.BidiSplAdapter")
+                .GetMethod("ToTonerLevels", BindingFlags.NonPublic | BindingFlags.Static);
+
+            var levels = (Dictionary<TonerType, int>)toTonerLevels.Invoke(null, new object[] { values });
+
+            Assert.Equal(new Dictionary<TonerType, int> { { TonerType.Black, 20 } }, levels);
         }
 
         private void SetToner(int cyan, int magenta, int yellow, int black, int[] capacity)

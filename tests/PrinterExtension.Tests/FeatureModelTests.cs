@@ -188,7 +188,7 @@ namespace PrinterExtension.Tests
         }
 
         [Fact]
-        public void TheFaxNumbersViewIsReachedThroughItsMembersAndItsNumbersAreWrittenOnOk()
+        public void TheFaxNumbersAreWrittenOnOk()
         {
             var fax = (FaxNumbersTestView)FeatureStackFactory.Make(FeatureStackId.FaxNumbers);
             Assert.Equal("555", fax.FeatureContent.Id);
@@ -286,9 +286,8 @@ namespace PrinterExtension.Tests
         public bool IsTextEditable { get; set; } = true;
     }
 
-    /// <summary>Like 004's FaxNumbersView: the text view's members without IContentFeatureView.</summary>
     [FeatureStackId(FeatureStackId.FaxNumbers)]
-    public class FaxNumbersTestView : TestConstrainableView, IValidatableView
+    public class FaxNumbersTestView : TestConstrainableView, IContentFeatureView<BaseData>, IValidatableView
     {
         public string FeatureDisplayName { get; set; }
         public BaseData FeatureContent { get; set; }

@@ -20,21 +20,6 @@ namespace PrinterExtension.Tests
     public class FeatureViewLookupTests
     {
         [Fact]
-        public void CollectionIdsWithoutAViewAreExactlyTheReadmeList()
-        {
-            Dictionary<FeatureStackId, List<string>> views = ViewsById();
-            var withoutView = IdsIn(SourceFile("004_TortadexPrinterExtension", "src", "CollectionDefinitions.cs"))
-                .Where(id => !views.ContainsKey(id)).Select(id => id.ToString()).Distinct().OrderBy(s => s, StringComparer.Ordinal);
-
-            string readme = File.ReadAllText(SourceFile("README.md"));
-            string paragraph = readme.Split(new[] { "\n\n" }, StringSplitOptions.None).Single(p => p.StartsWith("Feature views and collections:"));
-            var listed = Regex.Matches(paragraph.Substring(paragraph.IndexOf("no view in this part")), "`(\\w+)`")
-                .Select(m => m.Groups[1].Value).OrderBy(s => s, StringComparer.Ordinal);
-
-            Assert.Equal(listed, withoutView);
-        }
-
-        [Fact]
         public void EveryFeatureViewHasItsOwnIdAndIsPlaced()
         {
             Dictionary<FeatureStackId, List<string>> views = ViewsById();

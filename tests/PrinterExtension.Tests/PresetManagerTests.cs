@@ -64,17 +64,23 @@ namespace PrinterExtension.Tests
         }
 
         [Fact]
-        public void SavingUnderANameThatDiffersInCaseOverwritesThePreset()
+        public void NamesAreStoredAsTypedAndMatchedAsTheDialogsCompareThem()
         {
-            Assert.True(PresetManager.SavePreset("Office"));
-            _host.Ticket = Ticket("psk", ("PageOutputQuality", "Draft"));
-            Assert.True(PresetManager.SavePreset("OFFICE"));
+            // Presets.cs looks the saved preset up by the typed name
+            Assert.True(PresetManager.SavePreset("Mine "));
+            Assert.Single(PresetManager.GetPresets(true), p => p.Name.Equals("Mine ") && p.Source == PresetType.PRESET_USER);
 
-            PresetData preset = PresetManager.GetPresets(true).Single();
-            Assert.Equal("OFFICE", preset.Name);
-            _host.Ticket = Ticket("psk", ("PageOutputQuality", "High"));
-            Assert.True(PresetManager.LoadPreset(preset));
-            Assert.Equal("Draft", Option(_host.Ticket, "PageOutputQuality"));
+            // ManagePresetsDialog sees no collision between "office" and "Office" and imports "office" as it is
+            _host.Ticket = Ticket("psk", ("PageOutputQuality", "Draft"));
+            Assert.True(PresetManager.SavePreset("Office"));
+            string file = Path.Combine(_dir, "import.preset");
+            new XDocument(new XElement("Presets", new XElement("Preset", new XAttribute("Name", "office"),
+                XElement.Parse(Ticket("psk", ("PageOutputQuality", "High")))))).Save(file);
+            PresetManager.ImportPresets(PresetManager.GetPresetInfo(file).Select(p => new ImportInfo(ImportAction.NoOp, p, string.Empty)).ToList());
+
+            List<PresetData> presets = PresetManager.GetPresets(true).ToList();
+            Assert.Equal(new[] { "Mine ", "Office", "office" }, presets.Select(p => p.Name));
+            Assert.Equal(new[] { "Draft", "High" }, presets.Skip(1).Select(p => LoadedQuality(p)));
         }
 
         [Fact]

@@ -20,7 +20,7 @@ namespace PrinterExtension.Tests
     {
         private static string OnOff(string feature)
         {
-            return "<psf:Feature name=\"ns0000:" + feature + "\"><psf:Option name=\"ns0000:Off\" /><psf:Option name=\"ns0000:On\" /></psf:Feature>";
+            return "<psf:Feature name=\"" + feature + "\"><psf:Option name=\"ns0000:Off\" /><psf:Option name=\"ns0000:On\" /></psf:Feature>";
         }
 
         private static string Text(string name, string properties)
@@ -35,7 +35,7 @@ namespace PrinterExtension.Tests
         }
 
         private static readonly string Capabilities =
-            "<psf:PrintCapabilities " + Namespaces + " version=\"1\">" + OnOff("JobBooklet") + OnOff("JobPoster") +
+            "<psf:PrintCapabilities " + Namespaces + " version=\"1\">" + OnOff("ns0000:JobBooklet") + OnOff("psk:PagePoster") +
             Text("JobFaxDialingPrefixID", "<psf:Property name=\"psf:DefaultValue\"><psf:Value xsi:type=\"xsd:string\">9</psf:Value></psf:Property>" +
                  "<psf:Property name=\"psf:MaxLength\"><psf:Value xsi:type=\"xsd:integer\">4</psf:Value></psf:Property>") +
             Text("JobFaxNameID", string.Empty) +
@@ -47,7 +47,7 @@ namespace PrinterExtension.Tests
         private static readonly string Ticket =
             "<psf:PrintTicket " + Namespaces + " version=\"1\">" +
             "<psf:Feature name=\"ns0000:JobBooklet\"><psf:Option name=\"ns0000:Off\" /></psf:Feature>" +
-            "<psf:Feature name=\"ns0000:JobPoster\"><psf:Option name=\"ns0000:Off\" /></psf:Feature>" +
+            "<psf:Feature name=\"psk:PagePoster\"><psf:Option name=\"ns0000:Off\" /></psf:Feature>" +
             "</psf:PrintTicket>";
 
         public PrintSettingsJobTests()
@@ -72,7 +72,7 @@ namespace PrinterExtension.Tests
             poster.PropertyChanged += (s, e) => { if (e.PropertyName == "IsSelected") announced.Add(poster.IsSelected); };
 
             poster.IsSelected = true;
-            Assert.Equal("ns0000:On", TicketValue("ns0000:JobPoster"));
+            Assert.Equal("ns0000:On", TicketValue("psk:PagePoster"));
             Assert.True(poster.IsSelected);
             Assert.Equal(new[] { true }, announced);
 
@@ -80,12 +80,12 @@ namespace PrinterExtension.Tests
             booklet.IsSelected = true;
             poster.IsSelected = false;
             Assert.Equal("ns0000:On", TicketValue("ns0000:JobBooklet"));
-            Assert.Equal("ns0000:Off", TicketValue("ns0000:JobPoster"));
+            Assert.Equal("ns0000:Off", TicketValue("psk:PagePoster"));
             Assert.Equal(new[] { true }, announced);
 
             // switched on and off by another ticket (a preset): announced
             string ticket = PrintSchemaCore.GetPrintTicketXml();
-            Assert.True(PrintSchemaCore.SetPrintTicketXml(ticket.Replace("<psf:Feature name=\"ns0000:JobPoster\"><psf:Option name=\"ns0000:Off\" />", "<psf:Feature name=\"ns0000:JobPoster\"><psf:Option name=\"ns0000:On\" />")));
+            Assert.True(PrintSchemaCore.SetPrintTicketXml(ticket.Replace("<psf:Feature name=\"psk:PagePoster\"><psf:Option name=\"ns0000:Off\" />", "<psf:Feature name=\"psk:PagePoster\"><psf:Option name=\"ns0000:On\" />")));
             Assert.True(poster.IsSelected);
             Assert.True(PrintSchemaCore.SetPrintTicketXml(ticket));
             Assert.False(poster.IsSelected);

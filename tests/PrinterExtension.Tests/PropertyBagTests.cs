@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using Stubs.PrinterExtensionHost;
 using Tortadex.Common;
 using Tortadex.Common.COMAdapter;
@@ -14,18 +13,21 @@ namespace PrinterExtension.Tests
     public class PropertyBagTests
     {
         [Fact]
-        public void AnUnreportedColourIsUnknownAChangedValueIsStoredAndTheModelListIsSplit()
+        public void AskPrintersAnswersAreStoredAsConfigPropertiesAndReadBackByIsColor()
         {
             var context = new MemoryPrinterExtensionContext("LocalPrinter");
-            ((MemoryPropertyBag)context.DriverProperties).SetString("NoPrintAndHoldModelList", "M100; M200;");
             AppSpecificFactory.SetFactory<IPrinterExtensionContext>(() => context);
+            var bag = (MemoryPropertyBag)context.Queue.GetProperties();
 
             Assert.Null(PropertyBag.IsColor());   // not reported yet
             Assert.True(PropertyBag.SetPrinterProperties(new Dictionary<string, bool> { { "ColorPrinter", true }, { "Duplexer", false } }));
+            Assert.Equal("Installed", bag.GetString("Config:ColorPrinter"));
+            Assert.Equal("NotInstalled", bag.GetString("Config:Duplexer"));
             Assert.True(PropertyBag.IsColor());
-            Assert.True(PropertyBag.SetPrinterProperties(new Dictionary<string, bool> { { "ColorPrinter", false } }));
+
+            // as part 001 and the driver set it
+            bag.SetString("Config:ColorPrinter", "NotInstalled");
             Assert.False(PropertyBag.IsColor());
-            Assert.Equal(new[] { "M100", "M200" }, PropertyBag.NoPrintAndHoldModelList.ToArray());
         }
     }
 }

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
+using System.Windows.Input;
 using Diag = System.Diagnostics;
 
 namespace Tortadex.PrinterExtension.Features.AdvancedLayout
@@ -137,6 +138,29 @@ namespace Tortadex.PrinterExtension.Features.AdvancedLayout
         protected override IEnumerable<long> GetWarningConstraint()
         {
             return Selection.WarningHelpIds;
+        }
+
+        protected void OnConstraintIconMouseEnter(object sender, MouseEventArgs e)
+        {
+            OnConstraintIconEnterLeave(sender, new ConstraintIconEventArgs(true));
+        }
+
+        protected void OnConstraintIconMouseLeave(object sender, MouseEventArgs e)
+        {
+            OnConstraintIconEnterLeave(sender, new ConstraintIconEventArgs(false));
+        }
+
+        protected void OnConstraintIconKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e != null && e.Key == Key.Space)
+            {
+                OnConstraintIconEnterLeave(sender, new ConstraintIconEventArgs(null));
+            }
+        }
+
+        protected void OnConstraintIconLostFocus(object sender, RoutedEventArgs e)
+        {
+            OnConstraintIconEnterLeave(sender, new ConstraintIconEventArgs(false));
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace Tortadex.PrinterExtension.Features.FaxNumbers
   /// Interaction logic for FaxNumbersView.xaml
   /// </summary>
   [FeatureStackId(FeatureStackId.FaxNumbers)]
-  public partial class FaxNumbersView : ConstrainableView, IValidatableView
+  public partial class FaxNumbersView : ConstrainableView, IValidatableView, IContentFeatureView<BaseData>
   {
     #region Properties
 

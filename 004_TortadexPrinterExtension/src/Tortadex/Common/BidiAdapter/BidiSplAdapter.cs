@@ -1,6 +1,6 @@
 /*
  * Reads the consumables of a printer through the Windows bidi interface IBidiSpl (bidispl.h):
- * "GetAll" on \Printer.Consumables gives, per consumable, :Level (percent) and :Color.
+ * "GetAll" on \Printer.Consumables gives, per consumable, :Type, :Level (percent) and :Color.
  */
 using System;
 using System.Collections.Generic;
@@ -74,7 +74,8 @@ namespace Tortadex.Common.BidiAdapter
 
         /// <summary>
         /// Picks the toner levels out of the consumables' values (schema path → value): a consumable
-        /// counts when its :Level is known (0..100) and its :Color (or else its name) names a toner color.
+        /// counts when its :Type is Toner, its :Level is known (0..100) and its :Color (or else its name)
+        /// names a toner color.
         /// </summary>
         internal static Dictionary<TonerType, int> ToTonerLevels(Dictionary<string, object> values)
         {
@@ -95,6 +96,12 @@ namespace Tortadex.Common.BidiAdapter
                 }
 
                 string consumable = value.Key.Substring(0, value.Key.Length - levelSuffix.Length);
+                object type;
+                if (!values.TryGetValue(consumable + ":Type", out type) || !"Toner".Equals(type as string, StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
+
                 object color;
                 string colorName = values.TryGetValue(consumable + ":Color", out color) && color is string ? (string)color : consumable;
 

@@ -51,7 +51,7 @@ namespace Tortadex.Common.Features
             { FeatureStackId.BookletInsideFrontCover, "%lps%JobBookletInsideFrontCover" },
             { FeatureStackId.BookletInsideBackCover, "%lps%JobBookletInsideBackCover" },
             { FeatureStackId.BookletOutsideBackCover, "%lps%JobBookletOutsideBackCover" },
-            { FeatureStackId.PosterEnabled, "%lps%JobPoster" },
+            { FeatureStackId.PosterEnabled, "%psk%PagePoster" },
             { FeatureStackId.PosterSize, "%lps%JobPosterSize" },
             { FeatureStackId.PosterOverlap, "%lps%JobPosterOverlap" },
             { FeatureStackId.PosterCropMarks, "%lps%JobPosterCropMarks" },
@@ -114,7 +114,7 @@ namespace Tortadex.Common.Features
 
             // print and hold
             { FeatureStackId.PrintHold, "%lps%JobPrintAndHold" },
-            { FeatureStackId.PrintHoldUserName, "%lps%JobPrintAndHoldUserName" },
+            { FeatureStackId.PrintHoldUserName, "%lps%JobUserName" },
             { FeatureStackId.PrintHoldPIN, "%lps%HoldKey" },
             { FeatureStackId.PrintHoldKeepDuplicateDocuments, "%lps%JobPrintAndHoldKeepDuplicates" },
 

@@ -12,7 +12,6 @@ namespace Tortadex.Common.Features
     using System.Collections.ObjectModel;
     using System.Globalization;
     using System.Linq;
-    using System.Reflection;
     using Tortadex.Common.COMAdapter;
     using Tortadex.Common.Constraints;
     using Tortadex.Common.Diagnostics;
@@ -684,7 +683,7 @@ namespace Tortadex.Common.Features
 
         protected override void Bind(object view, bool subscribe)
         {
-            IContentFeatureView<BaseData> content = ContentView.From(view);
+            IContentFeatureView<BaseData> content = view as IContentFeatureView<BaseData>;
             if (content != null)
             {
                 if (subscribe)
@@ -700,7 +699,7 @@ namespace Tortadex.Common.Features
 
         protected override void Push(object view)
         {
-            IContentFeatureView<BaseData> content = ContentView.From(view);
+            IContentFeatureView<BaseData> content = view as IContentFeatureView<BaseData>;
             if (content == null)
             {
                 return;
@@ -796,81 +795,6 @@ namespace Tortadex.Common.Features
 
         protected override void Push(object view)
         {
-        }
-    }
-
-    /// <summary>
-    /// A text view that has the members of IContentFeatureView without declaring it (the fax
-    /// numbers view), reached through its public members.
-    /// </summary>
-    internal class ContentView : IContentFeatureView<BaseData>
-    {
-        private readonly object _view;
-        private readonly Type _type;
-
-        private ContentView(object view)
-        {
-            _view = view;
-            _type = view.GetType();
-        }
-
-        public static IContentFeatureView<BaseData> From(object view)
-        {
-            var content = view as IContentFeatureView<BaseData>;
-            if (content != null)
-            {
-                return content;
-            }
-            if (view != null && view.GetType().GetProperty("FeatureContent") != null && view.GetType().GetEvent("FeatureContentChanged") != null)
-            {
-                return new ContentView(view);
-            }
-            return null;
-        }
-
-        public string FeatureDisplayName
-        {
-            get { return (string)Get("FeatureDisplayName"); }
-            set { Set("FeatureDisplayName", value); }
-        }
-
-        public BaseData FeatureContent
-        {
-            get { return (BaseData)Get("FeatureContent"); }
-            set { Set("FeatureContent", value); }
-        }
-
-        public int MinimumLength
-        {
-            get { return (int)(Get("MinimumLength") ?? 0); }
-            set { Set("MinimumLength", value); }
-        }
-
-        public int MaximumLength
-        {
-            get { return (int)(Get("MaximumLength") ?? 0); }
-            set { Set("MaximumLength", value); }
-        }
-
-        public event EventHandler<FeatureEventArgs<BaseData>> FeatureContentChanged
-        {
-            add { _type.GetEvent("FeatureContentChanged").AddEventHandler(_view, value); }
-            remove { _type.GetEvent("FeatureContentChanged").RemoveEventHandler(_view, value); }
-        }
-
-        private object Get(string name)
-        {
-            PropertyInfo property = _type.GetProperty(name);
-            return property != null && property.CanRead ? property.GetValue(_view) : null;
-        }
-
-        private void Set(string name, object value)
-        {
-            PropertyInfo property = _type.GetProperty(name);
-            if (property != null && property.CanWrite)
-            {
-                property.SetValue(_view, value);
-            }
         }
     }
 }

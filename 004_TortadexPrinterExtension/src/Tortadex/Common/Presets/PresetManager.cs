@@ -128,12 +128,10 @@ namespace Tortadex.Common.Presets
         }
 
         /// <summary>
-        /// Saves the current print settings as the user preset of that name. A user preset whose
-        /// name differs only in case is overwritten and takes the new spelling.
+        /// Saves the current print settings as the user preset of that name.
         /// </summary>
         public static bool SavePreset(string name)
         {
-            name = TrimName(name);
             if (string.IsNullOrEmpty(name))
             {
                 return false;
@@ -168,7 +166,6 @@ namespace Tortadex.Common.Presets
         /// </summary>
         public static void RenamePreset(PresetData preset, string newName)
         {
-            newName = TrimName(newName);
             if (preset == null || preset.Source != PresetType.PRESET_USER || string.IsNullOrEmpty(newName))
             {
                 return;
@@ -233,7 +230,7 @@ namespace Tortadex.Common.Presets
                     {
                         continue;
                     }
-                    string name = TrimName((info.Action == ImportAction.KeepBoth) ? info.NewPresetName : info.Preset.Name);
+                    string name = (info.Action == ImportAction.KeepBoth) ? info.NewPresetName : info.Preset.Name;
                     if (string.IsNullOrEmpty(name))
                     {
                         continue;
@@ -308,20 +305,6 @@ namespace Tortadex.Common.Presets
 
         #region Storage
 
-        private static string TrimName(string name)
-        {
-            if (name == null)
-            {
-                return null;
-            }
-            name = name.Trim();
-            if (name.Length > MaxPresetNameLength)
-            {
-                name = name.Remove(MaxPresetNameLength);
-            }
-            return name;
-        }
-
         /// <summary>
         /// Makes a change to the user's presets under the lock and writes them when the change
         /// reports one, then raises PresetsChanged. A failure is logged and reported as false.
@@ -351,13 +334,12 @@ namespace Tortadex.Common.Presets
 
         private static void StoreUserPreset(List<PresetData> user, string name, string settings)
         {
-            PresetData stored = user.FirstOrDefault(p => p.Name.Equals(name, StringComparison.CurrentCultureIgnoreCase));
+            PresetData stored = user.FirstOrDefault(p => p.Name == name);
             if (stored == null)
             {
                 stored = new PresetData(name, PresetType.PRESET_USER);
                 user.Add(stored);
             }
-            stored.Name = name;
             stored.Settings = settings;
         }
 

@@ -1199,7 +1199,6 @@ namespace Tortadex.Common.PrintSchema
                         }
                         break;
                     case "ParameterInit":
-                    case "ScoredProperty":
                         valueOwner = closing ? null : name;
                         break;
                     case "Value":

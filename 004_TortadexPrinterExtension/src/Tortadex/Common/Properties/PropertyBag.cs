@@ -8,8 +8,8 @@ namespace Tortadex.Common.Properties
     /// <summary>
     /// The printer's named values in the print system's property bags, through the printer extension
     /// context: the driver's bag (set by the driver package: Manufacturer, DriverName, DriverVersion,
-    /// Copyright, NoPrintAndHoldModelList), the queue's bag (what the printer reported, e.g. ColorPrinter)
-    /// and the user's bag (WindowPlacement). A value the bag does not hold reads as empty / unknown.
+    /// Copyright, NoPrintAndHoldModelList), the queue's bag (what the printer reported, e.g. Config:ColorPrinter
+    /// as Installed or NotInstalled) and the user's bag (WindowPlacement). A value the bag does not hold reads as empty / unknown.
     /// </summary>
     public static class PropertyBag
     {
@@ -18,7 +18,9 @@ namespace Tortadex.Common.Properties
         public const string DriverVersionName = "DriverVersion";
         public const string CopyrightName = "Copyright";
         public const string NoPrintAndHoldModelListName = "NoPrintAndHoldModelList";
-        public const string ColorPrinterName = "ColorPrinter";
+        public const string ColorPrinterName = "Config:ColorPrinter";
+        public const string Installed = "Installed";
+        public const string NotInstalled = "NotInstalled";
         public const string WindowPlacementName = "WindowPlacement";
 
         /// <summary>
@@ -93,7 +95,7 @@ namespace Tortadex.Common.Properties
         {
             try
             {
-                return Context.Queue.GetProperties().GetBool(ColorPrinterName);
+                return Context.Queue.GetProperties().GetString(ColorPrinterName) == Installed;
             }
             catch (Exception ex)
             {
@@ -103,7 +105,8 @@ namespace Tortadex.Common.Properties
         }
 
         /// <summary>
-        /// Stores what the printer reported in the queue's bag; returns true when a value is new or changed.
+        /// Stores what the printer reported in the queue's bag as Config:&lt;name&gt; = Installed or NotInstalled;
+        /// returns true when a value is new or changed.
         /// </summary>
         public static bool SetPrinterProperties(Dictionary<string, bool> properties)
         {
@@ -113,19 +116,21 @@ namespace Tortadex.Common.Properties
             IPrinterPropertyBag bag = Context.Queue.GetProperties();
             foreach (KeyValuePair<string, bool> property in properties)
             {
-                bool? stored;
+                string name = "Config:" + property.Key;
+                string value = property.Value ? Installed : NotInstalled;
+                string stored;
                 try
                 {
-                    stored = bag.GetBool(property.Key);
+                    stored = bag.GetString(name);
                 }
                 catch (Exception)
                 {
                     stored = null;
                 }
 
-                if (stored != property.Value)
+                if (stored != value)
                 {
-                    bag.SetBool(property.Key, property.Value);
+                    bag.SetString(name, value);
                     changed = true;
                 }
             }
