@@ -329,9 +329,7 @@ namespace PackagingUtility.App.Models
                 {
                     PrinterInfo itemToDelete = currentPrinter;
                     itemToDelete.IsDeleting = true;
-                    // the callback holds the timer, so it is not collected before it fires
-                    Timer deleteWaitTimer = null;
-                    deleteWaitTimer = new Timer(state => { deleteWaitTimer.Dispose(); OnAnimationTimerExpired(state); }, itemToDelete, 300, Timeout.Infinite);
+                    StartDeleteWaitTimer(itemToDelete);
                 }
                 catch (System.ArgumentOutOfRangeException)
                 {
@@ -357,9 +355,7 @@ namespace PackagingUtility.App.Models
                 {
                     itemToDelete = printerList_.ElementAt(index);
                     itemToDelete.IsDeleting = true;
-                    // the callback holds the timer, so it is not collected before it fires
-                    Timer deleteWaitTimer = null;
-                    deleteWaitTimer = new Timer(state => { deleteWaitTimer.Dispose(); OnAnimationTimerExpired(state); }, itemToDelete, 300, Timeout.Infinite);
+                    StartDeleteWaitTimer(itemToDelete);
                 }
                 catch (System.ArgumentOutOfRangeException)
                 {
@@ -443,6 +439,16 @@ namespace PackagingUtility.App.Models
                     Logger.Current.Error("Exception : {0}", exception.Message);
                 }
             }
+        }
+
+        /// <summary>
+        /// Starts the 300 ms wait of the delete animation. The callback holds the timer, so it is not
+        /// collected before it fires.
+        /// </summary>
+        private void StartDeleteWaitTimer(PrinterInfo itemToDelete)
+        {
+            Timer deleteWaitTimer = null;
+            deleteWaitTimer = new Timer(state => { deleteWaitTimer.Dispose(); OnAnimationTimerExpired(state); }, itemToDelete, 300, Timeout.Infinite);
         }
 
         /// <summary>
