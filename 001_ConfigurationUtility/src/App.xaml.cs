@@ -163,6 +163,7 @@ namespace ConfigurationUtility
             catch (Exception ex)
             {
                 Log.Msg(LogLevel.Error, ex.Message);
+                System.Windows.Application.Current.Shutdown();
             }
             Log.Exit("");
         }
