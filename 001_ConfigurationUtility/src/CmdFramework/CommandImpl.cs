@@ -172,7 +172,7 @@ namespace ConfigurationUtility.CmdFramework
                 // driver properties are written as "Config:<name>", as the GUI save writes them
                 var pulledSettings = SchemaCore.GetXpathAndCurrentOptionsDictionary().ToDictionary(x => x.Key.StartsWith("Config:") ? x.Key.Remove(7, 4) : x.Key, y => y.Value);
                 string xmlString = Utility.ConvertXpathToPrintTicket(Utility.EncodeDictionaryForSpecialXMLChar(pulledSettings), true);
-                Log.Dump(LogLevel.Verbose, LogDumpFileTag.Configuration, text, "xml");
+                Log.Dump(LogLevel.Verbose, LogDumpFileTag.Configuration, xmlString, "xml");
                 foreach (string file in configFiles)
                 {
                     try
@@ -271,10 +271,16 @@ namespace ConfigurationUtility.CmdFramework
 
                 List<string> supportedPQList = PrinterHandler.GetSupportedPQList();
                 List<string> localPrinterList = new List<string>();
-                var localPrinterQueueList = new LocalPrintServer().GetPrintQueues();
-                foreach(PrintQueue pq in localPrinterQueueList)
+                using (var localPrintServer = new LocalPrintServer())
+                using (var localPrinterQueueList = localPrintServer.GetPrintQueues())
                 {
-                    localPrinterList.Add(pq.FullName);
+                    foreach(PrintQueue pq in localPrinterQueueList)
+                    {
+                        using (pq)
+                        {
+                            localPrinterList.Add(pq.FullName);
+                        }
+                    }
                 }
 
                 foreach (var pq in pqName)
