@@ -49,6 +49,7 @@ namespace ConfigurationUtility
         private bool _saveAsIsEnabled;
         private bool _applyIsEnabled = true;
         private bool _isSaveFromCommandPrompt;
+        private string _xdcFileName = string.Empty;
 
         #endregion
 
@@ -102,7 +103,7 @@ namespace ConfigurationUtility
                     string[] splitTitle = value.Split('-');
                     if (splitTitle[0].Length > 20)
                     {
-                        Title = splitTitle[0].Substring(0, 20) + "... - " + splitTitle[1].Trim();
+                        Title = splitTitle[0].Substring(0, 20) + "... - " + splitTitle[splitTitle.Length - 1].Trim();
                     }
                     else
                     {
@@ -271,6 +272,7 @@ namespace ConfigurationUtility
             }
             else
             {
+                _xdcFileName = Path.GetFileName(fileName);
                 fileName = fileName.Substring(fileName.LastIndexOf("\\") + 1).Split('.')[0];
                 Log.Msg(LogLevel.Verbose, "File name : " + fileName);
             }
@@ -305,7 +307,7 @@ namespace ConfigurationUtility
                 }
                 if (!fileNameArray[0].Trim().Equals(ResourceSystem.GetString("STR_NewConfiguration")))
                 {
-                    xdcFileName = fileNameArray[0].Trim() + ".xdc";
+                    xdcFileName = _xdcFileName;
                 }
                 messageBoxResult = Utility.ShowWarningMessage(_isChangeSaved, xdcFileName);
                 if (messageBoxResult == MessageBoxResult.Yes)
