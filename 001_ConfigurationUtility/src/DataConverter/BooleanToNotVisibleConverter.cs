@@ -27,7 +27,9 @@ namespace ConfigurationUtility.DataConverter
 
             var val = (Boolean)value;
 
-            return (Visibility)parameter == Visibility.Hidden ? val ? Visibility.Hidden : Visibility.Visible : val ? Visibility.Collapsed : Visibility.Visible;
+            var isHidden = parameter is Visibility ? (Visibility)parameter == Visibility.Hidden : parameter.ToString().IndexOf("Hidden", StringComparison.OrdinalIgnoreCase) >= 0;
+
+            return isHidden ? val ? Visibility.Hidden : Visibility.Visible : val ? Visibility.Collapsed : Visibility.Visible;
         }
 
         /// <summary>
