@@ -31,6 +31,11 @@ namespace ConfigurationUtility.DataConverter
                 throw new InvalidOperationException("MultiVisibilityConverter: The target must be a Visibility");
             }
 
+            if (Array.Exists(values, x => x == null || x == DependencyProperty.UnsetValue))
+            {
+                return Visibility.Collapsed;
+            }
+
             if (Array.Exists(values, x => !(x is bool || x is bool?)))
             {
                 Log.Msg(LogLevel.Error, "Source type could not be converted to Visibility");
