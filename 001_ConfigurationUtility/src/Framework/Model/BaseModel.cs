@@ -193,7 +193,7 @@ namespace ConfigurationUtility.Framework.Model
             Log.Enter();
 
             //first make sure the value is not the same and value is a valid value in the collection
-            if (value.Equals(_selectionOption))
+            if (Equals(value, _selectionOption))
             {
                 Log.Msg(LogLevel.Info, "No change in selected value");
                 return;
@@ -232,7 +232,7 @@ namespace ConfigurationUtility.Framework.Model
             Log.Enter();
             
             //first make sure the value is not the same and value is a valid value in the collection
-            if (value.Equals(_selectionControl))
+            if (Equals(value, _selectionControl))
             {
                 Log.Msg(LogLevel.Info, "No change in selected value");
                 return;
