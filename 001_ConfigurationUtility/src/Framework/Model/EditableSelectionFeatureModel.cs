@@ -58,6 +58,7 @@ namespace ConfigurationUtility.Framework.Model
             catch(System.Exception ex)
             {
                 Log.Exception(LogLevel.Error, ex, "Could not find the current selection from the Ticket.");
+                IsValid = false;
             }
 
             Log.Exit();
