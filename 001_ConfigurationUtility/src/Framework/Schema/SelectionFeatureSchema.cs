@@ -260,11 +260,11 @@ namespace ConfigurationUtility.Framework.Schema
             // Select either option or control
             if (type == BaseDataType.Option)
             {
-                xPath = string.Format("/Collections/Collection/Features/Feature[@name=\"{0}\"]/Options/Option[text()=\"{1}\"]", _featureName.Id, id);
+                xPath = string.Format("/Collections/Collection/Features/Feature[@name=\"{0}\"]/Options/Option", _featureName.Id);
             }
             else
             {
-                xPath = string.Format("/Collections/Collection/Features/Feature[@name=\"{0}\"]/Controls/Control[text()=\"{1}\"]", _featureName.Id, id);
+                xPath = string.Format("/Collections/Collection/Features/Feature[@name=\"{0}\"]/Controls/Control", _featureName.Id);
             }
             
             Log.Msg(LogLevel.Info, $"xpath: {xPath}");
@@ -274,7 +274,7 @@ namespace ConfigurationUtility.Framework.Schema
             {
 
                 // get display name and value of the binary relationship
-                if (node.InnerText == id)
+                if (node.InnerText == Utility.DecodeSpecialXMLChar(id))
                 {
                     return ResourceSystem.GetString(node.OuterXml.Split('"')[1]);
                 }
