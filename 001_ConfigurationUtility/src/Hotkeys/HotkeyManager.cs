@@ -647,9 +647,9 @@ namespace ConfigurationUtility.Hotkeys
 
             if (_hotkeyState.Value)
             {
-                HotKeyWindow window = _windowMap.Single(w => w.Key == sender as Window).Value;
+                HotKeyWindow window = _windowMap.SingleOrDefault(w => w.Key == sender as Window).Value;
 
-                if (window.ProcessKey(e.Key))
+                if (window != null && window.ProcessKey(e.Key))
                 {
                     e.Handled = true;
                     Log.Msg(LogLevel.Verbose, e.Key + " Key pressed handled");
