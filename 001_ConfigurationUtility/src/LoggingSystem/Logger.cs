@@ -85,15 +85,18 @@ namespace ConfigurationUtility.LoggingSystem
             {
                 get 
                 {
-                    int threadId = CurrThreadId;
+                    lock (_lockobj)
+                    {
+                        int threadId = CurrThreadId;
 
-                    if (!_threadIndents.ContainsKey(threadId))
-                    {
-                        return 0;
-                    }
-                    else
-                    {
-                        return _threadIndents[threadId];
+                        if (!_threadIndents.ContainsKey(threadId))
+                        {
+                            return 0;
+                        }
+                        else
+                        {
+                            return _threadIndents[threadId];
+                        }
                     }
                 } 
             }
@@ -480,9 +483,9 @@ namespace ConfigurationUtility.LoggingSystem
                 }
             }
 
-            if ((objs != null) && (objs.Length > 0))
+            if (!string.IsNullOrEmpty(format))
             {
-                string msg = ExpandMsg(format, objs);
+                string msg = ((objs != null) && (objs.Length > 0)) ? ExpandMsg(format, objs) : format;
 
                 exceptionString = ExpandMsg("{0} Exception={1}.", msg, exceptionString);
             }
@@ -532,6 +535,7 @@ namespace ConfigurationUtility.LoggingSystem
 
             if (!dumpFileIo.Write(content))
             {
+                dumpFileIo.Close();
                 return;
             }
 
