@@ -147,6 +147,10 @@ namespace ConfigurationUtility.PrinterHandlerSystem
                         {
                             xpath = node.InnerText.TrimXPath();
                         }
+                        else
+                        {
+                            xpath = property.Key;
+                        }
                         cmdText += "Set-PrinterProperty -PrinterName '";
                         cmdText += EscapeForSingleQuotes(printer);
                         cmdText += "' -PropertyName '";
@@ -216,6 +220,7 @@ namespace ConfigurationUtility.PrinterHandlerSystem
             catch (Exception ex)
             {
                 Log.Exception(LogLevel.Error, ex);
+                throw;
             }
         }
 
@@ -381,7 +386,11 @@ namespace ConfigurationUtility.PrinterHandlerSystem
             try
             {
                 Log.Msg(LogLevel.Performance, "Before Running PowerShell Command");
-                Collection<PSObject> pSObjects = System.Management.Automation.PowerShell.Create().AddScript(command).Invoke();
+                Collection<PSObject> pSObjects;
+                using (System.Management.Automation.PowerShell ps = System.Management.Automation.PowerShell.Create())
+                {
+                    pSObjects = ps.AddScript(command).Invoke();
+                }
                 foreach (PSObject pSObject in pSObjects)
                 {
                     output = pSObject.Members["Value"].Value.ToString();
@@ -640,13 +649,15 @@ namespace ConfigurationUtility.PrinterHandlerSystem
                 if (_printerList == null)
                 {
                     List<string> printerList = new List<string>();
-                    LocalPrintServer s = new LocalPrintServer();
-                    PrintQueueCollection col = s.GetPrintQueues();
-                    foreach (PrintQueue pq in col)
+                    using (LocalPrintServer s = new LocalPrintServer())
+                    using (PrintQueueCollection col = s.GetPrintQueues())
                     {
-                        if (pq.IsXpsDevice && IsConfigurationUtilitySupported(pq.Name))
+                        foreach (PrintQueue pq in col)
                         {
-                            printerList.Add(pq.Name);
+                            if (pq.IsXpsDevice && IsConfigurationUtilitySupported(pq.Name))
+                            {
+                                printerList.Add(pq.Name);
+                            }
                         }
                     }
                     _printerList = printerList;
