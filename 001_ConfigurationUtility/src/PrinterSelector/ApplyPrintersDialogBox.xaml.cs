@@ -147,7 +147,10 @@ namespace ConfigurationUtility.PrinterSelector
         private void OkButton_Click(object sender, RoutedEventArgs e)
         {
             FindSelectedPrinters(_listcheckbox);
-            this.DialogResult = true;
+            if (SelectedPrinters != null)
+            {
+                this.DialogResult = true;
+            }
         }
         #endregion
 
@@ -244,7 +247,7 @@ namespace ConfigurationUtility.PrinterSelector
         /// <summary>
         /// Builds a fresh dictionary on every call. If the list is empty, SelectedPrinters keeps
         /// its earlier value. A repeated queue name makes Add throw; that is caught and logged,
-        /// leaving the dictionary filled only up to that point.
+        /// and SelectedPrinters is set to null.
         /// </summary>
         public void FindSelectedPrinters(List<CheckBox> checkedboxlist)
         {
@@ -276,6 +279,7 @@ namespace ConfigurationUtility.PrinterSelector
             catch (Exception ex)
             {
                 Log.Exception(LogLevel.Error, ex, "Error while trying to add Selected Printer List");
+                SelectedPrinters = null;
             }
 
             Log.Exit();
