@@ -146,7 +146,7 @@ namespace ConfigurationUtility.SchemaCoreData
         /// <param name="options"></param>
         public void UpdateConfiguration(string featureName, Tuple<string, string> options)
         {
-            Log.Enter("Feature Name: '{0}', option: '{1}' Control: '{2}'", new object[] { featureName, options.Item1, options.Item2 });
+            Log.Enter("Feature Name: '{0}', option: '{1}' Control: '{2}'", new object[] { featureName, options == null ? null : options.Item1, options == null ? null : options.Item2 });
 
             if (featureName.Equals("ns0000:HoldKey"))
             {
