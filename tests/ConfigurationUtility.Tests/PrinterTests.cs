@@ -48,6 +48,20 @@ namespace ConfigurationUtility.Tests
             Assert.DoesNotContain("ColorQuality_", mono);
         }
 
+        // A user-name hold in the queue's current ticket whose job user name is not set leaves the rest of the ticket readable.
+        [Fact]
+        public void A_queue_ticket_with_a_user_name_hold_and_no_job_user_name_is_read_whole()
+        {
+            string ticket = "<psf:PrintTicket xmlns:psf=\"" + PsfNs + "\" xmlns:ns0000=\"http://schemas.brivotix.com/windows/2007/01/printing/printschemakeywords\">" +
+                "<psf:Feature name=\"ns0000:JobPrintAndHold\"><psf:Option name=\"ns0000:UserName\"><psf:ScoredProperty name=\"ns0000:JobPrintAndHoldUserName\" /></psf:Option></psf:Feature>" +
+                "<psf:Feature name=\"psk:PageOrientation\"><psf:Option name=\"psk:Landscape\" /></psf:Feature></psf:PrintTicket>";
+
+            var settings = Utils.Utility.NewConvertPTToDictionary(ticket, false);
+
+            Assert.Equal("ns0000:UserName", settings["ns0000:JobPrintAndHold"].Item1);
+            Assert.Equal("psk:Landscape", settings["psk:PageOrientation"].Item1);
+        }
+
         [Fact]
         public void Push_writes_the_configuration_to_each_supported_queue()
         {

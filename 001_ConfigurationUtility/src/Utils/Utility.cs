@@ -295,13 +295,20 @@ namespace ConfigurationUtility.Utils
       try
       {
         bool bColor = false;
-        PrintQueue currentPrintQueue = new PrintQueue(new LocalPrintServer(), pqName);
+        string currentPT;
+        using (LocalPrintServer printServer = new LocalPrintServer())
+        using (PrintQueue currentPrintQueue = new PrintQueue(printServer, pqName))
+        {
+          // Check Color/MONO Printer
+          bColor = PrinterHandler.IsColor(pqName);
 
-        // Check Color/MONO Printer
-        bColor = PrinterHandler.IsColor(pqName);
-
-        // Getting current print ticket
-        var newPT = PrinterHandler.HandleColorMono(new StreamReader(currentPrintQueue.CurrentJobSettings.CurrentPrintTicket.GetXmlStream()).ReadToEnd(), pqName);
+          // Getting current print ticket
+          using (StreamReader ptReader = new StreamReader(currentPrintQueue.CurrentJobSettings.CurrentPrintTicket.GetXmlStream()))
+          {
+            currentPT = ptReader.ReadToEnd();
+          }
+        }
+        var newPT = PrinterHandler.HandleColorMono(currentPT, pqName);
         mergedConfigs = NewConvertPTToDictionary(newPT, bColor);
 
         // merging the incoming configs with the current printer pt
@@ -637,7 +644,7 @@ namespace ConfigurationUtility.Utils
                   {
                     queryString = "/psf:PrintTicket/" + PARAMETERINIT + "[@name=\"ns0000:JobUserName\"]";
                     nodeNew = doc.SelectSingleNode(queryString, mngr);
-                    if (nodeNew[VALUE] != null)
+                    if (nodeNew != null && nodeNew[VALUE] != null)
                     {
                       scoredValue = nodeNew[VALUE].InnerText;
                       if (scoredValue != string.Empty)
