@@ -27,11 +27,15 @@ namespace PackagingUtility.App.Common
                     XmlDocument xDoc = new XmlDocument();
                     xDoc.XmlResolver = null;
                     xDoc.LoadXml(deviceData);
-                    XmlElement rootElem = xDoc.FirstChild as XmlElement;
+                    XmlElement rootElem = xDoc.DocumentElement;
                     if (rootElem != null)
                     {
-                        foreach (XmlElement node in rootElem.ChildNodes)
+                        foreach (XmlNode node in rootElem.ChildNodes)
                         {
+                            if (node.NodeType != XmlNodeType.Element)
+                            {
+                                continue;
+                            }
                             try
                             {
                                 devicePropMap_.Add(node.Name, node.InnerText);
