@@ -16,7 +16,7 @@ namespace PackagingUtility.App.Common
     {
         public bool Equals(MsiApplicationInfo msi1, MsiApplicationInfo msi2)
         {
-            if (msi1.UpgradeCode.Equals(msi2.UpgradeCode))
+            if (msi1.UpgradeCode != null ? msi1.UpgradeCode.Equals(msi2.UpgradeCode) : ReferenceEquals(msi1, msi2))
             {
                 return true;
             }
@@ -25,7 +25,7 @@ namespace PackagingUtility.App.Common
 
         public int GetHashCode(MsiApplicationInfo obj)
         {
-            return obj.UpgradeCode.GetHashCode();
+            return obj.UpgradeCode == null ? 0 : obj.UpgradeCode.GetHashCode();
         }
     }
 
@@ -75,6 +75,7 @@ namespace PackagingUtility.App.Common
             }
             catch (Exception exp)
             {
+                Logger.Current.Error(exp.Message);
             }
         }
 
@@ -84,7 +85,7 @@ namespace PackagingUtility.App.Common
             {
                 this.DependentAppList = new List<MsiApplicationInfo>();
                 string folder = Directory.GetCurrentDirectory() + "\\InstallationPackage";
-                string[] dependentProductList = this.DependentProducts.Split(';');
+                string[] dependentProductList = this.DependentProducts.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 
                 foreach (var productFileName in dependentProductList)
                 {
@@ -131,6 +132,7 @@ namespace PackagingUtility.App.Common
                             }
                             catch (Exception exp)
                             {
+                                Logger.Current.Error(exp.Message);
                             }
 
                         }
@@ -160,7 +162,8 @@ namespace PackagingUtility.App.Common
                 
                 if (!dependent.IsAppSelectable)
                 {
-                    description += dependent.ProductName.PadLeft(dependent.ProductName.Length + 5,' ') + " : ";
+                    string productName = dependent.ProductName ?? string.Empty;
+                    description += productName.PadLeft(productName.Length + 5,' ') + " : ";
                     description += dependent.Description;
                 }
 
