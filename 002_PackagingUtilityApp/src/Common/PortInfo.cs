@@ -33,11 +33,15 @@ namespace PackagingUtility.App.Common
                     XmlDocument xDoc = new XmlDocument();
                     xDoc.XmlResolver = null;
                     xDoc.LoadXml(portInfoData);
-                    XmlElement rootElem = xDoc.FirstChild as XmlElement;
+                    XmlElement rootElem = xDoc.DocumentElement;
                     if (rootElem != null)
                     {
-                        foreach (XmlElement node in rootElem.ChildNodes)
+                        foreach (XmlNode node in rootElem.ChildNodes)
                         {
+                            if (node.NodeType != XmlNodeType.Element)
+                            {
+                                continue;
+                            }
                             if (node.Name.Equals("PORT_NAME"))
                             {
                                 PortName = node.InnerText;

@@ -76,13 +76,17 @@ namespace PackagingUtility.App.Models
                 doc.LoadXml(portDataAll);
 
                 // Device List Node
-                XmlElement devicelst = doc.FirstChild as XmlElement;
+                XmlElement devicelst = doc.DocumentElement;
 
                 if (devicelst != null)
                 {
                     // Device node
-                    for (XmlElement device = devicelst.FirstChild as XmlElement; device != null; device = device.NextSibling as XmlElement)
+                    for (XmlNode device = devicelst.FirstChild; device != null; device = device.NextSibling)
                     {
+                        if (device.NodeType != XmlNodeType.Element)
+                        {
+                            continue;
+                        }
                         PortInfo port = new PortInfo(device.OuterXml,PortTypes.LOCAL);
                         localPortList_.Add(port);
                     }
