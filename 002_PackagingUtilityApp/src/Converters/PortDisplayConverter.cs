@@ -22,6 +22,8 @@ namespace PackagingUtility.App.Converters
             try
             {
                 var printerInfo = (PrinterInfo)value;
+                if (printerInfo == null || printerInfo.Port == null)
+                    return portText;
                 switch (printerInfo.Port.PortType)
                 {
                     case PortTypes.STANDARD_TCP_IP:
