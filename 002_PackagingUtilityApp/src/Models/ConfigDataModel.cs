@@ -319,6 +319,10 @@ namespace PackagingUtility.App.Models
         /// <param name="manufacturerName">Manufacturer name</param>
         public void SetSelectedManufacturer(ManufacturerInfo manufacturerName)
         {
+            foreach (ManufacturerInfo item in manufacturerList_)
+            {
+                item.IsOEMSelected = false;
+            }
             manufacturerName.IsOEMSelected = true;
             PackageSettingsModel.Current.SetValue("SELECTED_MANUFACTURERS", manufacturerName.ManufacturerName);
             PackageSettingsModel.Current.SetValue("MANUFACTURERS", String.Format("{0}:{1}", manufacturerName.ManufacturerName, manufacturerName.OemByte));
