@@ -71,6 +71,23 @@ namespace PackagingUtility.Tests
             Assert.Equal(new[] { "127.0.0.10" }, DeviceModel.Current.GetDevices("<MFP>true</MFP>").Select(d => d.IpAddress));
         }
 
+        [Fact]
+        public void DiscoveryThatFindsNoDeviceDataStillEnds()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "not xml");
+            Environment.SetEnvironmentVariable("PACKAGINGUTILITY_DISCOVERY_FILE", file);
+            try
+            {
+                Assert.Empty(Discover(""));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PACKAGINGUTILITY_DISCOVERY_FILE", Path.Combine(dataDir_, "discovery.xml"));
+                File.Delete(file);
+            }
+        }
+
         private static ObservableCollection<DeviceInfo> Discover(string discoveryParam)
         {
             using (ManualResetEvent done = new ManualResetEvent(false))

@@ -201,11 +201,15 @@ namespace PackagingUtility.App.Models
                 mfpDeviceList_.Clear();
                 string discoveredData = e.Result as string;
 
-                // An empty or non-string result leaves both lists empty and DiscoveryCompleted is
-                // not raised, so listeners waiting on the event get no signal.
+                // An empty or non-string result leaves both lists empty; DiscoveryCompleted is
+                // still raised so listeners learn that discovery ended.
                 if (discoveredData == null || discoveredData=="")
                 {
                     Logger.Current.Error("No device data found !!!");
+                    if (DiscoveryCompleted != null)
+                    {
+                        DiscoveryCompleted(this, null);
+                    }
                     return;
                 }
 
@@ -234,21 +238,18 @@ namespace PackagingUtility.App.Models
                 devicesXml.XmlResolver = null;
                 devicesXml.LoadXml(deviceDataAll);
 
-                // The document's first node must be the root element; if it is a declaration or a
-                // comment, this is null and no device is added.
-                var rootNode = devicesXml.FirstChild as XmlElement;
+                var rootNode = devicesXml.DocumentElement;
                 if (rootNode != null)
                 {
                     // Colour types are read first so that each device can look up its own while
                     // the loop runs.
                     Dictionary<string, string> colorTypeInfo = ParseColorTypeInfo(rootNode);
-                    // Walks the element children in document order and stops at the first sibling
-                    // that is not an element.
-                    for (var devictInfoNode = rootNode.FirstChild as XmlElement;
+                    // Walks the element children in document order.
+                    for (var devictInfoNode = rootNode.FirstChild;
                          devictInfoNode != null;
-                         devictInfoNode = devictInfoNode.NextSibling as XmlElement)
+                         devictInfoNode = devictInfoNode.NextSibling)
                     {
-                        if (devictInfoNode.Name.Equals("COLORTYPE"))
+                        if (devictInfoNode.NodeType != XmlNodeType.Element || devictInfoNode.Name.Equals("COLORTYPE"))
                         {
                             continue;
                         }
@@ -339,6 +340,10 @@ namespace PackagingUtility.App.Models
                     // Failures are swallowed here, so the result stays null and the completion
                     // handler reports that no device data was found.
                     Logger.Current.Error(exCatcher.Message);
+                }
+                if (discoveryWorker_.CancellationPending)
+                {
+                    e.Cancel = true;
                 }
             }
         }
