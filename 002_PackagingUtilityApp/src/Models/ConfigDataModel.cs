@@ -144,8 +144,7 @@ namespace PackagingUtility.App.Models
                 // Add each child of node to the dictionary. The key is the name of
                 // the node and value is its InnerText
                 //
-                System.Xml.XmlElement elem = tempNode.FirstChild as System.Xml.XmlElement;
-                while (elem != null)
+                foreach (System.Xml.XmlElement elem in tempNode.SelectNodes("*"))
                 {
                     string value;
                     if (scabConfigMap_.TryGetValue(elem.Name, out value))
@@ -157,7 +156,6 @@ namespace PackagingUtility.App.Models
                         value = elem.InnerText;
                     }
                     scabConfigMap_[elem.Name] = value;
-                    elem = elem.NextSibling as System.Xml.XmlElement;
                 }
             }
         }

@@ -51,12 +51,13 @@ namespace PackagingUtility.App.Models
                     XmlNode helpIdConfiguration = appConfiguraionDocumet.SelectSingleNode("ConfigData/HelpIdConfiguration");
                     if (helpIdConfiguration != null)
                     {
-                        for (XmlElement configElement = helpIdConfiguration.FirstChild as XmlElement;
-                            configElement != null;
-                            configElement = configElement.NextSibling as XmlElement)
+                        for (XmlNode configNode = helpIdConfiguration.FirstChild;
+                            configNode != null;
+                            configNode = configNode.NextSibling)
                         {
+                            XmlElement configElement = configNode as XmlElement;
                             // A repeated element name keeps its first value.
-                            if (!helpIdMap_.ContainsKey(configElement.Name))
+                            if (configElement != null && !helpIdMap_.ContainsKey(configElement.Name))
                             {
                                 helpIdMap_.Add(configElement.Name, configElement.InnerText);
                             }
