@@ -191,7 +191,7 @@ namespace PackagingUtility.App.Models
             get
             {
                 String languageName = "";
-                int lcid = CultureInfo.CurrentUICulture.LCID;
+                int lcid = currentLang_.Equals(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName) ? CultureInfo.CurrentUICulture.LCID : 0;
                 switch (lcid)
                 {
                     case 2052:  // Chinese, Simplified (P.R.C.)
@@ -281,7 +281,7 @@ namespace PackagingUtility.App.Models
                     localizationProvider_.Source = new Uri(this.GetXmlFilePath(), UriKind.RelativeOrAbsolute);
                     result = true;
 
-                    Logger.Current.Info("Localization provider is already initialized, changed the resource to {0}");
+                    Logger.Current.Info("Localization provider is already initialized, changed the resource to {0}", localizationProvider_.Source);
                 }
                 else
                 {
