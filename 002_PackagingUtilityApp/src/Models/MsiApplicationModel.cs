@@ -136,6 +136,14 @@ namespace PackagingUtility.App.Models
 			{
 				applicationsDir = appDir + "\\Optional\\x86";
 				appList = Directory.EnumerateFiles(applicationsDir, "*.msi", SearchOption.TopDirectoryOnly);
+			}
+			catch (DirectoryNotFoundException exception)
+			{
+				Logger.Current.Error(exception.Message);
+			}
+
+			try
+			{
 				applicationsDir = appDir + "\\Common\\x86";
 				appList = appList.Concat(Directory.EnumerateFiles(applicationsDir, "*.msi", SearchOption.TopDirectoryOnly));
 			}
@@ -148,6 +156,14 @@ namespace PackagingUtility.App.Models
 			{
 				applicationsDir = appDir + "\\Optional\\x64";
 				appList = appList.Concat(Directory.EnumerateFiles(applicationsDir, "*.msi", SearchOption.TopDirectoryOnly));
+			}
+			catch (DirectoryNotFoundException exception)
+			{
+				Logger.Current.Error(exception.Message);
+			}
+
+			try
+			{
 				applicationsDir = appDir + "\\Common\\x64";
 				appList = appList.Concat(Directory.EnumerateFiles(applicationsDir, "*.msi", SearchOption.TopDirectoryOnly));
 			}
@@ -160,6 +176,14 @@ namespace PackagingUtility.App.Models
 			{
 				applicationsDir = appDir + "\\Optional\\x86_x64";
 				appList = appList.Concat(Directory.EnumerateFiles(applicationsDir, "*.msi", SearchOption.TopDirectoryOnly));
+			}
+			catch (DirectoryNotFoundException exception)
+			{
+				Logger.Current.Error(exception.Message);
+			}
+
+			try
+			{
 				applicationsDir = appDir + "\\Common\\x86_x64";
 				appList = appList.Concat(Directory.EnumerateFiles(applicationsDir, "*.msi", SearchOption.TopDirectoryOnly));
 			}
