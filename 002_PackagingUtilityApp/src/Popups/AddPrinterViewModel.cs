@@ -339,6 +339,10 @@ namespace PackagingUtility.App.Popups
                 {
                     DriverConfigPath = fileEntries[0];
                 }
+                else
+                {
+                    DriverConfigPath = string.Empty;
+                }
             }
             catch (Exception)
             {
@@ -710,8 +714,10 @@ namespace PackagingUtility.App.Popups
                         string destpath = "\"" + DriverInstallPath + "\"";
                         string arguments = String.Format("/a {0} /qn TARGETDIR={1} REINSTALLMODE=amus", sourcepath, destpath);
 
-                        Process process = Process.Start("msiexec", arguments);
-                        process.WaitForExit();
+                        using (Process process = Process.Start("msiexec", arguments))
+                        {
+                            process.WaitForExit();
+                        }
                     }
                     Logger.Current.Info("Launch Driver Config");
 
@@ -778,6 +784,7 @@ namespace PackagingUtility.App.Popups
             {
                 LdcFilePath = "";
             }
+            ((Process)sender).Dispose();
             driverConfigProc_ = null;
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
