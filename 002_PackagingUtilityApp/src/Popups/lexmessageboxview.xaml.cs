@@ -342,11 +342,25 @@ namespace PackagingUtility.App.Popups
             else if ((messageBoxStyle_ & PopupMessageBoxButton.YESNOCANCEL) == PopupMessageBoxButton.YESNOCANCEL)
             {
                 ChangeButtonsLayout(MultipleButtonType.THREE);
+                Button1Content = LocalizationModel.Current.GetLabel(sYesText_);
+                Button2Content = LocalizationModel.Current.GetLabel(sNoText_);
+                Button3Content = LocalizationModel.Current.GetLabel(sCancelText_);
+                button1ReturnCode_ = PopupMessageBoxReturnValue.IDYES;
+                button2ReturnCode_ = PopupMessageBoxReturnValue.IDNO;
+                button3ReturnCode_ = PopupMessageBoxReturnValue.IDCANCEL;
+                this.IsButton1Default = true;
             }
 
             else if ((messageBoxStyle_ & PopupMessageBoxButton.ABORTRETRYIGNORE) == PopupMessageBoxButton.ABORTRETRYIGNORE)
             {
                 ChangeButtonsLayout(MultipleButtonType.THREE);
+                Button1Content = LocalizationModel.Current.GetLabel(sAbortText_);
+                Button2Content = LocalizationModel.Current.GetLabel(sRetryText_);
+                Button3Content = LocalizationModel.Current.GetLabel(sIgnoreText_);
+                button1ReturnCode_ = PopupMessageBoxReturnValue.IDABORT;
+                button2ReturnCode_ = PopupMessageBoxReturnValue.IDRETRY;
+                button3ReturnCode_ = PopupMessageBoxReturnValue.IDIGNORE;
+                this.IsButton2Default = true;
             }
 
             else if ((messageBoxStyle_ & PopupMessageBoxButton.OKCANCEL) == PopupMessageBoxButton.OKCANCEL)
@@ -398,6 +412,14 @@ namespace PackagingUtility.App.Popups
                 this.Button3Visibility = Visibility.Collapsed;
                 this.Button1Margin = new Thickness(160, 0, 0, 0);
                 this.Button2Margin = new Thickness(25, 0, 0, 0);
+            }
+            else if (buttonCount == MultipleButtonType.THREE)
+            {
+                this.Button1Visibility = Visibility.Visible;
+                this.Button2Visibility = Visibility.Visible;
+                this.Button3Visibility = Visibility.Visible;
+                this.Button2Margin = new Thickness(25, 0, 0, 0);
+                this.Button3Margin = new Thickness(25, 0, 0, 0);
             }
         }
     }
