@@ -67,8 +67,10 @@ namespace PackagingUtility.App.Services
                     container_.WindowStartupLocation = WindowStartupLocation.CenterScreen;
                     container_.Show();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Logger.Current.Error(ex.Message);
+                    throw;
                 }
             }
         }
