@@ -324,7 +324,7 @@ namespace PackagingUtility.App.ViewModels
                     string popupData = string.Empty;
                     tmpstring = XmlStringParser.Set("Modify", "ADD_OR_MODIFY_PRINTER");
                     tmpstring += currentPrinter.UserData.ToXmlData();
-                    popupData += tmpstring + XmlStringParser.Set(tmpstring, "PRINTER_INFO");
+                    popupData += XmlStringParser.Set(tmpstring, "PRINTER_INFO");
 
                     bool RDSSupported = false;
                     if (currentPrinter.Driver.IsWillowSupported)
@@ -470,7 +470,7 @@ namespace PackagingUtility.App.ViewModels
                                 {
                                     String address = (String)PackageSettingsModel.Current.GetValue("ADDRESS_NAME");
                                     piempInput += XmlStringParser.Set(address, "UnicastAddress");
-                                    piempInput += XmlStringParser.Set(piempInput, "DISCOVERY_PARAMS");
+                                    piempInput = XmlStringParser.Set(piempInput, "DISCOVERY_PARAMS");
                                 }
                                 break;
                             case RadioSelection.DEVICE_SUBNET:
@@ -478,7 +478,7 @@ namespace PackagingUtility.App.ViewModels
                                     String address = (String)PackageSettingsModel.Current.GetValue("ADDRESS_NAME");
                                     String subnet = (String)PackageSettingsModel.Current.GetValue("SUBNET_NAME");
                                     piempInput += XmlStringParser.Set(String.Format("{0}:{1};", address, subnet), "RemoteSubnets");
-                                    piempInput += XmlStringParser.Set(piempInput, "DISCOVERY_PARAMS");
+                                    piempInput = XmlStringParser.Set(piempInput, "DISCOVERY_PARAMS");
                                 }
                                 break;
                         }
