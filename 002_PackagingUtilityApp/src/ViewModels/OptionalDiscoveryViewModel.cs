@@ -328,13 +328,13 @@ namespace PackagingUtility.App.ViewModels
                             case RadioSelection.DEVICE_ADDRESS:
                                 string addressName = (string)PackageSettingsModel.Current.GetValue("ADDRESS_NAME");
                                 currentSettings += XmlStringParser.set(addressName, "UnicastAddress");
-                                currentSettings += XmlStringParser.set(currentSettings, "DISCOVERY_PARAMS");
+                                currentSettings = XmlStringParser.set(currentSettings, "DISCOVERY_PARAMS");
                                 break;
                             case RadioSelection.DEVICE_SUBNET:
                                 string address = (string)PackageSettingsModel.Current.GetValue("ADDRESS_NAME");
                                 string subnet = (string)PackageSettingsModel.Current.GetValue("SUBNET_NAME");
                                 currentSettings += XmlStringParser.set(string.Format("{0}:{1};", address, subnet), "RemoteSubnets");
-                                currentSettings += XmlStringParser.set(currentSettings, "DISCOVERY_PARAMS");
+                                currentSettings = XmlStringParser.set(currentSettings, "DISCOVERY_PARAMS");
                                 break;
                         }
                     }
