@@ -442,7 +442,7 @@ namespace PackagingUtility.App.ViewModels
                         string xmlAddOrModify = XmlStringParser.set("Add", "ADD_OR_MODIFY_PRINTER");
                         xmlAddOrModify += XmlStringParser.set(printerName, "PRINTER_NAME");
                         xmlAddOrModify += XmlStringParser.set(driverName, "DRIVER_PRODUCT_NAME");
-                        xmlAddOrModify += XmlStringParser.set(xmlAddOrModify, "PRINTER_INFO");
+                        xmlAddOrModify = XmlStringParser.set(xmlAddOrModify, "PRINTER_INFO");
 
                         bool driverConfigurationSupported = false;
 
@@ -511,7 +511,7 @@ namespace PackagingUtility.App.ViewModels
                 {
                     string xmlAddOrModify = XmlStringParser.set("Modify", "ADD_OR_MODIFY_PRINTER");
                     xmlAddOrModify += currentPrinter.UserData.ToXmlData();
-                    xmlAddOrModify += XmlStringParser.set(xmlAddOrModify, "PRINTER_INFO");
+                    xmlAddOrModify = XmlStringParser.set(xmlAddOrModify, "PRINTER_INFO");
                     bool driverConfigurationSupported = false;
 
                     //In case of Mentor, we need to check whether DC Util is required

@@ -104,7 +104,7 @@ namespace PackagingUtility.App.ViewModels
                     PrinterUserInfo printerInfo = null;
                     string popupInData = XmlStringParser.set("Modify", "ADD_OR_MODIFY_PRINTER");
                     popupInData += currentPrinter.UserData.ToXmlData();
-                    popupInData += XmlStringParser.set(popupInData, "PRINTER_INFO");
+                    popupInData = XmlStringParser.set(popupInData, "PRINTER_INFO");
 
                     string otherInfo = XmlStringParser.set(currentPrinter.Driver.IsWillowSupported.ToString(), "DRIVER_CONFIG_SUPPORTED");
                     otherInfo += XmlStringParser.set(currentPrinter.Driver.DriverId, "DRIVER_ID");
@@ -191,7 +191,7 @@ namespace PackagingUtility.App.ViewModels
                     // Generate Popup data.
                     string popupInData = XmlStringParser.set("Add", "ADD_OR_MODIFY_PRINTER");
                     popupInData += XmlStringParser.set(prefix, "PRINTER_NAME");
-                    popupInData += XmlStringParser.set(popupInData, "PRINTER_INFO");
+                    popupInData = XmlStringParser.set(popupInData, "PRINTER_INFO");
 
                     string otherInfo = XmlStringParser.set(SelectedDriver.IsWillowSupported.ToString(), "DRIVER_CONFIG_SUPPORTED");
                     otherInfo += XmlStringParser.set(SelectedDriver.DriverId, "DRIVER_ID");
