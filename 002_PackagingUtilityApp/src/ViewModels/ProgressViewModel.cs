@@ -698,7 +698,11 @@ namespace PackagingUtility.App.ViewModels
             catch (Exception ex)
             {
                 Logger.Current.Error("Error occurred in copying PackageInstaller.exe, Error : {0}", ex.Message);
+                e.Cancel = true;
             }
+
+            // Unblock UI thread.
+            workerCompleted_.Set();
         }
         #endregion
         #region IDisposable Members
