@@ -41,6 +41,7 @@ namespace PrinterExtension.Tests
             _device.Disk = true;
             _device.InputTrays.Add(BidiInterface.PrinterPropertyInputTray.Tray2);
             _device.InputTrays.Add(BidiInterface.PrinterPropertyInputTray.Multipurpose);
+            _device.InputTrays.Add(BidiInterface.PrinterPropertyInputTray.Envelope);   // a tray, though no envelope paper type is reported
             _device.OutputBins.Add(BidiInterface.PrinterPropertyOutputBin.OutputExpander_2);
             _device.Connect(_context.Queue.Handle);
 
@@ -53,6 +54,7 @@ namespace PrinterExtension.Tests
             Assert.True(properties["Tray2"]);
             Assert.False(properties["Tray3"]);
             Assert.True(properties["Multipurpose"]);
+            Assert.True(properties["Envelope"]);
             Assert.True(properties["OutputExpander_2"]);
             Assert.False(properties["OutputExpander_1"]);
             Assert.True(properties["PrintAndHold"]);

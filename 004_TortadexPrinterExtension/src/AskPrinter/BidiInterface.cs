@@ -1156,7 +1156,7 @@ namespace Tortadex.PrinterExtension.AskPrinter
 
             //Media Type
             Dictionary<string, bool> dicSupportedMediaTypes = GetSupportedPaperTypes();
-            dicSupportedMediaTypes.ToList().ForEach(x => printerProperties[x.Key] = x.Value);
+            dicSupportedMediaTypes.ToList().ForEach(x => { if (!printerProperties.ContainsKey(x.Key)) printerProperties[x.Key] = x.Value; });
 
             //Tri fold
             targetEnumVal = Enum.GetName(typeof(PrinterProperty), PrinterProperty.TriFoldOption);
