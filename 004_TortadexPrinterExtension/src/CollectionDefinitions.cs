@@ -176,15 +176,6 @@ namespace Tortadex.PrinterExtension
                                     }
                             },
                             new FeatureDefinition
-                            {
-                                Id = FeatureStackId.RecipientSelectionRootAddNewSender,
-                                SubFeatureIds =
-                                    new[]
-                                    {
-                                        new[] { FeatureStackId.RecipientSelection }
-                                    }
-                            },
-                            new FeatureDefinition
                             { 
                                 Id = FeatureStackId.PageOrder,                                
                                 SubFeatureIds = 
