@@ -43,7 +43,7 @@ namespace Tortadex.PrinterExtension.Common
 
             set
             {
-                if (_content != value)
+                if (value != null && _content != value)
                 {
                     _content = new BaseData(value.Id, value.DisplayName);
                     Log.Msg(LogLevel.TRACE, "Content = {0}{1}", _content.Id, _content.DisplayName);

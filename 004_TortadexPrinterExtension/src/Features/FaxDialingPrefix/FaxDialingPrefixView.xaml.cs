@@ -239,7 +239,7 @@ namespace Tortadex.PrinterExtension.Features.FaxDialingPrefix
             get { return _content; }
             set
             {
-                if (_content != value)
+                if (value != null && _content != value)
                 {
                     _content = new BaseData(value.Id,value.Id);
                     Log.Msg(LogLevel.Trace, "PIN = {0}", _content.DisplayName);

@@ -344,7 +344,7 @@ namespace Tortadex.PrinterExtension.Features.FaxNumbers
 
       set
       {
-        if (this._content != value)
+        if (value != null && this._content != value)
         {
           this._content = new BaseData(value.Id, value.Id);
           Log.Msg(LogLevel.Msg, @"Fax Number = {0}", this._content.DisplayName);

@@ -252,7 +252,7 @@ namespace Tortadex.PrinterExtension.Features.PrintHoldPIN
 
             set
             {
-                if (_content != value)
+                if (value != null && _content != value)
                 {
                     _content = new BaseData(value.Id, value.Id);
                     Log.Msg(LogLevel.verbose, @"PIN = {0}", "****");

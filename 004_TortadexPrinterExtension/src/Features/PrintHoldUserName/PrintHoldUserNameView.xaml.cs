@@ -169,7 +169,7 @@ namespace Tortadex.PrinterExtension.Features.PrintHoldUserName
          }
          set
          {
-            if (_content != value)
+            if (value != null && _content != value)
             {
                _content = new BaseData(value.Id, value.DisplayName);
                Msg(LogLevel.Info, "Content = {0}{1}", _content.Id, _content.DisplayName);
