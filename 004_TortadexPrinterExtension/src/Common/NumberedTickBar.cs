@@ -23,9 +23,7 @@ namespace Tortadex.PrinterExtension.Common
 			}
 
 			Size size = new Size(this.ActualWidth, this.ActualHeight);
-			int numberOfTicks = (int)((Maximum - Minimum) / this.TickFrequency) + 1;
-			if((Maximum - Minimum) % TickFrequency == 0)
-				numberOfTicks--;
+			int numberOfTicks = (int)((Maximum - Minimum) / this.TickFrequency);
 			double increment = size.Width * TickFrequency / (Maximum - Minimum);
 			string txt = "";
 			FormattedText formattedText = null;
