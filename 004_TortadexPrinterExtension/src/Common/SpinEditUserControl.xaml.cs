@@ -49,13 +49,14 @@ namespace Tortadex.PrinterExtension.Common
                 return _lastValidCount;
             }
 
-            // Only stores the value. The text box, button states and CountChanged stay untouched
-            // until the next text change, so the number shown can differ from Count.
+            // Stores the value and writes it to the text box, so SpinEditTextBox_TextChanged
+            // raises CountChanged and refreshes the button states.
             set
             {
                 if (_lastValidCount != value)
                 {
                     _lastValidCount = value;
+                    this.SpinEditTextBoxCtrl.Text = _lastValidCount.ToString();
                 }
             }
         }
