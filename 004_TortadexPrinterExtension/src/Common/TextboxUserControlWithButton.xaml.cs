@@ -22,26 +22,28 @@ namespace Tortadex.PrinterExtension.Common
         {
             try
             {
-                System.Windows.Forms.OpenFileDialog Dialog = new System.Windows.Forms.OpenFileDialog();
-                Dialog.Title = "Open";
-                Dialog.CheckFileExists = true;
-                Dialog.CheckPathExists = true;
-                Dialog.Filter =
-                    ResourceSystem.GetString("AllPictureFiles") + "|*.bmp;*dib;*.png;*tiff;*tif;*.jpg;*.jpeg;*.jpe;*.jif;*.jfif;*.jfi;*.gif|" +
-                    ResourceSystem.GetString("BitmapFiles") + "|*.bmp;*dib|" +
-                    ResourceSystem.GetString("PNGFiles") + "|*.png|" +
-                    ResourceSystem.GetString("TiffFiles") + "|*tiff;*tif|" +
-                    ResourceSystem.GetString("JPGFiles") + "|*.jpg;*.jpeg;*.jpe;*.jif;*.jfif;*.jfi|" +
-                    ResourceSystem.GetString("GIFFiles") + "|*.gif";
-                Dialog.RestoreDirectory = true;
-                Dialog.ReadOnlyChecked = true;
-                Dialog.ShowReadOnly = true;
-
-                if (Dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                using (System.Windows.Forms.OpenFileDialog Dialog = new System.Windows.Forms.OpenFileDialog())
                 {
-                    foreach (string Filename in Dialog.FileNames)
+                    Dialog.Title = "Open";
+                    Dialog.CheckFileExists = true;
+                    Dialog.CheckPathExists = true;
+                    Dialog.Filter =
+                        ResourceSystem.GetString("AllPictureFiles") + "|*.bmp;*dib;*.png;*tiff;*tif;*.jpg;*.jpeg;*.jpe;*.jif;*.jfif;*.jfi;*.gif|" +
+                        ResourceSystem.GetString("BitmapFiles") + "|*.bmp;*dib|" +
+                        ResourceSystem.GetString("PNGFiles") + "|*.png|" +
+                        ResourceSystem.GetString("TiffFiles") + "|*tiff;*tif|" +
+                        ResourceSystem.GetString("JPGFiles") + "|*.jpg;*.jpeg;*.jpe;*.jif;*.jfif;*.jfi|" +
+                        ResourceSystem.GetString("GIFFiles") + "|*.gif";
+                    Dialog.RestoreDirectory = true;
+                    Dialog.ReadOnlyChecked = true;
+                    Dialog.ShowReadOnly = true;
+
+                    if (Dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
-                        TextBoxCtrl.Text = Filename;
+                        foreach (string Filename in Dialog.FileNames)
+                        {
+                            TextBoxCtrl.Text = Filename;
+                        }
                     }
                 }
             }
