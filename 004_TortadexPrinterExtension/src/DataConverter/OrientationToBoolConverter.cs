@@ -52,7 +52,7 @@ namespace Tortadex.PrinterExtension.DataConverter
         /// <param name="targetType">not used</param>
         /// <param name="parameter">The orientation to return when the value is true</param>
         /// <param name="culture">not used</param>
-        /// <returns>The provided orientation if the value is true, otherwise null</returns>
+        /// <returns>The provided orientation if the value is true, otherwise Binding.DoNothing</returns>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             if ((bool)value)
@@ -60,7 +60,7 @@ namespace Tortadex.PrinterExtension.DataConverter
                 return parameter;
             }
 
-            return null;
+            return Binding.DoNothing;
         }
     }
 }
