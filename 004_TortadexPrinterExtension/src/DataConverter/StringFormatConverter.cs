@@ -26,7 +26,7 @@ namespace Tortadex.PrinterExtension.DataConverter
                 return value;
             }
 
-            var formatString = string.Format(@"^{0}$", String.Format(FormatString, @"(?<Value>.*)"));
+            var formatString = string.Format(@"^{0}$", Regex.Escape(String.Format(FormatString, "\0")).Replace("\0", @"(?<Value>.*)"));
             var regex = new Regex(formatString);
             var match = regex.Match(value as string);
             if (match.Success)
