@@ -32,7 +32,7 @@ namespace Tortadex.PrinterExtension.DataConverter
             FrameworkElement element = values[0] as FrameworkElement;
             string name = values[1] as string;
 
-            if (name == null)
+            if (name == null || element == null)
             {
                 return null;
             }
