@@ -22,6 +22,11 @@ namespace Tortadex.PrinterExtension.DataConverter
             }
 
             var toolTip = values[0] as TextBlock;
+            if(values[1] == null)
+            {
+                return output;
+            }
+
             if(toolTip != null && targetType != null && targetType.Name.Equals("String") && values[1].GetType() == typeof(WatermarkData))
             {
                 WatermarkData data = (WatermarkData)values[1];
