@@ -22,6 +22,7 @@ namespace Tortadex.PrinterExtension.Features.FaxDialingPrefix
         private BaseData _content;
         private EventHandler<FeatureEventArgs<BaseData>> _featureContentChanged = delegate { };//avoid null checks
         private int _requiredPINLength;
+        private int _maximumPINLength;
         private bool _isValid;
         string _pinValue = string.Empty;
 
@@ -285,12 +286,12 @@ namespace Tortadex.PrinterExtension.Features.FaxDialingPrefix
 
         public int MaximumLength
         {
-            get { return _requiredPINLength; }
+            get { return _maximumPINLength; }
             set
             {
-                if (_requiredPINLength != value)
+                if (_maximumPINLength != value)
                 {
-                    _requiredPINLength = value;
+                    _maximumPINLength = value;
 
                     //notify visual studio designer
                     NotifyPropertyChanged("MaximumLength");

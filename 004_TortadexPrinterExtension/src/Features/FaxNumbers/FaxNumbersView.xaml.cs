@@ -54,6 +54,7 @@ namespace Tortadex.PrinterExtension.Features.FaxNumbers
     /// Required PIN length
     /// </summary>
     private int _requiredPINLength = 0;
+    private int _maximumPINLength = 0;
     #endregion
 
     private bool _isValid = false;
@@ -390,16 +391,16 @@ namespace Tortadex.PrinterExtension.Features.FaxNumbers
     {
       get
       {
-        return this._requiredPINLength;
+        return this._maximumPINLength;
       }
 
       set
       {
         // the numbers given with FeatureContent are checked against it before the view loads
         maxfaxnumberlength = value;
-        if (this._requiredPINLength != value)
+        if (this._maximumPINLength != value)
         {
-          this._requiredPINLength = value;
+          this._maximumPINLength = value;
           this.NotifyPropertyChanged(@"MaximumLength");
           this.UpdateConstraintIcon();
         }
