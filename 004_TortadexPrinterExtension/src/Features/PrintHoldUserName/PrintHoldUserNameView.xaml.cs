@@ -182,6 +182,7 @@ namespace Tortadex.PrinterExtension.Features.PrintHoldUserName
                }
                else
                {
+                  _currentUserName = String.Empty;
                   useLoggedInUserNameCheckBox.IsChecked = false;
                }
 
