@@ -184,11 +184,9 @@ namespace Tortadex.PrinterExtension.Features.TonerDarkness
             {
                double sliderValue = ToDouble(value.Id);
 
-               BaseData oldSelection = Selection;
-
                _sliderView.SliderValue = sliderValue;
 
-               UpdateSelection(oldSelection);
+               UpdateSelection(value);
             }
          }
       }
@@ -357,7 +355,7 @@ namespace Tortadex.PrinterExtension.Features.TonerDarkness
             if (comboBox != null)
             {
                BaseData userDefaultItem =
-                  Items.Single(x => x.Id.Equals(UsePrinterId));
+                  Items.SingleOrDefault(x => x.Id.Equals(UsePrinterId));
 
                if (!comboBox.SelectedValue.Equals(userDefaultItem))
                {
@@ -434,7 +432,7 @@ namespace Tortadex.PrinterExtension.Features.TonerDarkness
                      // Always set up "Printer Setting" item as the first item in collection,
                      // regardless the initial selection in slider or combobox view.
                      usePrinterSettingItem =
-                       _parent.Items.Single(x => x.Id.Equals(UsePrinterId));
+                       _parent.Items.SingleOrDefault(x => x.Id.Equals(UsePrinterId));
 
                      if (Items == null)
                      {
