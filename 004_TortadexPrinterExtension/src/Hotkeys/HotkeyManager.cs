@@ -249,9 +249,9 @@ namespace Tortadex.PrinterExtension.Hotkeys
 
                 try
                 {
-                    var windowManager = _windowMap.Single(pair => pair.Key == sender as Window).Value;
+                    HotKeyWindow windowManager;
                     var key = GetCharFromKey(e.SystemKey).ToString().ToUpper();
-                    var handled = windowManager.ProcessKey(key);
+                    var handled = _windowMap.TryGetValue(sender as Window, out windowManager) && windowManager.ProcessKey(key);
                     if (handled)
                     {
                         e.Handled = true;
@@ -261,8 +261,10 @@ namespace Tortadex.PrinterExtension.Hotkeys
                         SystemSounds.Exclamation.Play();
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Log.Exception(LogLevel.Error, ex, "Unable to process hotkey");
+                    SystemSounds.Exclamation.Play();
                 }
             }
         }
