@@ -44,6 +44,7 @@ namespace Tortadex.PrinterExtension.Presets
             this.DataContext = this;
             presetList.DataContext = _presetsVM;
             SystemParameters.StaticPropertyChanged += new PropertyChangedEventHandler(OnStaticPropertyChanged);
+            this.Closed += (s, args) => SystemParameters.StaticPropertyChanged -= new PropertyChangedEventHandler(OnStaticPropertyChanged);
         }
         private void OnStaticPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -178,7 +179,7 @@ namespace Tortadex.PrinterExtension.Presets
                 // We have a new name for the data!
                 PresetManager.RenamePreset(presetList.SelectedItem as PresetData, modalDialog.NewName);
             }
-            PresetData itemToSelected = _presetsVM.Items.Where(p => p != null && p.Name.Equals(modalDialog.NewName)).SingleOrDefault();
+            PresetData itemToSelected = _presetsVM.Items.Where(p => p != null && p.Name.Equals(modalDialog.NewName)).FirstOrDefault();
             if(itemToSelected!=null)
             {
                 presetList.SelectedItem = itemToSelected;
@@ -283,17 +284,17 @@ namespace Tortadex.PrinterExtension.Presets
             // integer. If such a string exists, remove it, convert its value to an int, and
             // keep trying the next value until a free name is found.
             string baseName = existingPresetName.Name;
-            Regex regEx = new Regex(@"\(\d\)$");
+            Regex regEx = new Regex(@"\(\d+\)$");
             Match matchResult = regEx.Match(baseName);
             int newID = -1;
             if (!String.IsNullOrEmpty(matchResult.Value))
             {
                 // pull out the number and increment it, then strip (#) from the baseName and trim the end
-                regEx = new Regex(@"(\d)");
+                regEx = new Regex(@"(\d+)");
                 matchResult = regEx.Match(matchResult.Value);
                 if (Int32.TryParse(matchResult.Value, out newID))
                 {
-                    baseName = baseName.Remove(baseName.LastIndexOf("(", StringComparison.CurrentCultureIgnoreCase), 3);
+                    baseName = baseName.Remove(baseName.LastIndexOf("(", StringComparison.CurrentCultureIgnoreCase));
                     baseName = baseName.Trim();
                     ++newID;
                 }
@@ -435,7 +436,7 @@ namespace Tortadex.PrinterExtension.Presets
             bool isUnique = false;
 
             PresetData exists = (_presetsVM.Items.Where(x => x != null && 
-                x.Name.Equals(presetName.Trim(), StringComparison.CurrentCultureIgnoreCase))).SingleOrDefault();
+                x.Name.Equals(presetName.Trim(), StringComparison.CurrentCultureIgnoreCase))).FirstOrDefault();
             if(exists==null)
                 isUnique = true;
             return isUnique;
