@@ -90,7 +90,7 @@ namespace Tortadex.PrinterExtension.Presets
                 // However, need to save to USER preset. 
                 // So, find a record that with same name and do overwrite.
                 //
-                _activePreset = _presetsVM.Items.SingleOrDefault(x => x != null && x.Name.Equals(_activePreset.Name) && x.Source == _activePreset.Source);
+                _activePreset = _presetsVM.Items.SingleOrDefault(x => x != null && x.Name.Equals(_activePreset.Name) && x.Source == PresetType.PRESET_USER);
             }
             var savePresetDialog = new SavePresetDialog(_presetsVM, _activePreset)
             {
