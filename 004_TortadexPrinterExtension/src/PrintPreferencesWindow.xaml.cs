@@ -269,6 +269,10 @@ namespace Tortadex.PrinterExtension
             pd.DesiredAccess = 0x4;  //Permission Administrative
 
             iRet = NativeMethods.OpenPrinter(printQueue, out printerHandle, ref pd);
+            if (printerHandle != IntPtr.Zero)
+            {
+                NativeMethods.ClosePrinter(printerHandle);
+            }
             if (printerHandle == IntPtr.Zero || iRet == 0)
             {
                 return false;
