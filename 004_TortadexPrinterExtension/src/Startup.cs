@@ -173,7 +173,7 @@ namespace Tortadex.PrinterExtension
 
             AttachToParent(window, (Hwnd)PrinterExtensionArgs.WindowParent, PrinterExtensionArgs.WindowModal);
 
-            var interop = new WindowInteropHelper(window) { Owner = PrinterExtensionArgs.WindowParent };
+            var interop = new WindowInteropHelper(window);
             window.Show();
             WindowInterop.SetForegroundWindowInternal(interop.Handle);
             Log.Exit();
