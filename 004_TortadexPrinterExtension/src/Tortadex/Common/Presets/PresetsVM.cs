@@ -28,7 +28,22 @@ namespace Tortadex.Common.Presets
 
             Items = RefreshPresetList();
 
-            PresetManager.PresetsChanged += new EventHandler(PresetManager_PresetsChanged);
+            SubscribePresetsChanged(this);
+        }
+
+        private static void SubscribePresetsChanged(PresetsVM vm)
+        {
+            WeakReference<PresetsVM> weak = new WeakReference<PresetsVM>(vm);
+            EventHandler handler = null;
+            handler = (s, e) =>
+            {
+                PresetsVM target;
+                if (weak.TryGetTarget(out target))
+                    target.PresetManager_PresetsChanged(s, e);
+                else
+                    PresetManager.PresetsChanged -= handler;
+            };
+            PresetManager.PresetsChanged += handler;
         }
 
         private void PresetManager_PresetsChanged(object sender, EventArgs e)
