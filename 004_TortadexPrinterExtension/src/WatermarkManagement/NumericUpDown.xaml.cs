@@ -134,8 +134,8 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
             // UpdateButtons also does nothing until IsLoaded is true.
             Loaded += NumericUpDown_Loaded;
             // A static system event, so the arrows switch when high contrast is turned on or off
-            // while the control is showing.
-            SystemParameters.StaticPropertyChanged += OnStaticPropertyChanged;
+            // while the control is showing. It is subscribed on load and released on unload.
+            Unloaded += NumericUpDown_Unloaded;
             // PopupTarget defaults to the control itself until a non-null element is assigned.
             _popup = this;
         }
@@ -378,8 +378,16 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
 
         #region Button Handling
 
+        private void NumericUpDown_Unloaded(object sender, RoutedEventArgs e)
+        {
+            SystemParameters.StaticPropertyChanged -= OnStaticPropertyChanged;
+        }
+
         private void NumericUpDown_Loaded(object sender, RoutedEventArgs e)
         {
+            SystemParameters.StaticPropertyChanged -= OnStaticPropertyChanged;
+            SystemParameters.StaticPropertyChanged += OnStaticPropertyChanged;
+
             // Covers the default empty name, which never fires AutomationNameChangedCallback.
             AutomationProperties.SetName(textBox, AutomationName);
 
