@@ -236,12 +236,14 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
                     pieces.Add(firstPiece);
                     inline = firstRun.NextInline;
                 }
-                // Collects whole inlines up to lastRun; when lastRun is null the walk runs to the
+                // Collects whole inlines that overlap the selection, up to lastRun; when lastRun is null the walk runs to the
                 // paragraph's end, where NextInline yields null. For example, a selection from the
                 // middle of run A, across chip B, into run C yields A's tail, then B, then C's
                 // head.
                 while(inline != lastRun) {
-                    pieces.Add(_tokenizer.PieceFromInline(inline));
+                    if(inline.ElementEnd.CompareTo(Selection.Start) > 0 && inline.ElementStart.CompareTo(Selection.End) < 0) {
+                        pieces.Add(_tokenizer.PieceFromInline(inline));
+                    }
                     inline = inline.NextInline;
                 }
                 if(lastRun != null) {
