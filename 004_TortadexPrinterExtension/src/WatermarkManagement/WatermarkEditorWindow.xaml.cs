@@ -98,6 +98,7 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
             WmkTextBox.TextChanged += WmkTextBox_TextChanged;
             UpdateWmkTextboxAutomationName();
             SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanged;
+            Closed += (s, e) => SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanged;
         }
 
         private void WatermarkEditorWindow_Loaded(object sender, RoutedEventArgs e)
