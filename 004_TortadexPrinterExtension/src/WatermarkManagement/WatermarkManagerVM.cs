@@ -17,7 +17,7 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
         {
             // Subscribes before the first load, so a change signalled once construction has begun
             // triggers a reload.
-            WatermarkManager.WatermarksChanged += WatermarksChanged;
+            new WeakChangeListener(this);
             LoadWatermarks();
         }
 
@@ -67,6 +67,26 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
             // Replaces the whole collection, so bound views see one property change rather than
             // edits to single items.
             Watermarks = WatermarkManager.GetManageableWatermarks();
+        }
+
+        private sealed class WeakChangeListener
+        {
+            private readonly WeakReference<WatermarkManagerVM> _target;
+
+            public WeakChangeListener(WatermarkManagerVM target)
+            {
+                _target = new WeakReference<WatermarkManagerVM>(target);
+                WatermarkManager.WatermarksChanged += OnWatermarksChanged;
+            }
+
+            private void OnWatermarksChanged(object sender, EventArgs e)
+            {
+                WatermarkManagerVM target;
+                if (_target.TryGetTarget(out target))
+                    target.WatermarksChanged(sender, e);
+                else
+                    WatermarkManager.WatermarksChanged -= OnWatermarksChanged;
+            }
         }
     }
 }
