@@ -55,6 +55,7 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
             
             // Set to self to support binding use case.
             this.DataContext = this;
+            this.Closed += (s, args) => SystemParameters.StaticPropertyChanged -= OnStaticPropertyChanged;
             SystemParameters.StaticPropertyChanged += OnStaticPropertyChanged;            
         }
 
