@@ -43,6 +43,8 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
 
         private WatermarkPreviewVM _previewVM = new WatermarkPreviewVM();
 
+        private WatermarkAdorner _watermarkAdorner;
+
         #endregion
 
         #region IReadOnlyWatermark DependencyProperty...
@@ -186,6 +188,16 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
         /// <param name="e">event args</param>
         private void ViewBox_Loaded(object sender, RoutedEventArgs e)
         {
+            if (_watermarkAdorner != null)
+            {
+                AdornerLayer previousLayer = AdornerLayer.GetAdornerLayer(this);
+                if (previousLayer != null)
+                {
+                    previousLayer.Remove(_watermarkAdorner);
+                }
+                _watermarkAdorner = null;
+            }
+
             if (ShowAdorner)
             {
                 AddAdorner(ViewBox);
@@ -218,6 +230,7 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
 
                     AdornerLayer adornerLayer = AdornerLayer.GetAdornerLayer(this);
                     adornerLayer.Add(watermarkAdorner);
+                    _watermarkAdorner = watermarkAdorner;
                 }
             }
         }
