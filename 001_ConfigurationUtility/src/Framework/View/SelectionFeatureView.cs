@@ -192,7 +192,7 @@ namespace ConfigurationUtility.Framework.View
       Log.Enter();
 
       var comboBox = sender as System.Windows.Controls.Primitives.Selector;
-      if(comboBox != null)
+      if(comboBox != null && comboBox.SelectedItem != null)
       {
         var selectedValue = (BaseData)comboBox.SelectedItem;
         Log.Msg(LogLevel.Info, "Selected value='{0}'", new object[] { selectedValue.DisplayName });
@@ -237,7 +237,7 @@ namespace ConfigurationUtility.Framework.View
       Log.Enter();
 
       var comboBox = sender as System.Windows.Controls.Primitives.Selector;
-      if(comboBox != null)
+      if(comboBox != null && comboBox.SelectedItem != null)
       {
         var selectedValue = (BaseData)comboBox.SelectedItem;
         Log.Msg(LogLevel.Info, "Selected value='{0}'", new object[] { selectedValue.DisplayName });
