@@ -713,7 +713,7 @@ namespace Tortadex.PrinterExtension
             FeatureCollection helpCollection = null;
             foreach (FeatureCollection eachCollection in Collections)
             {
-                if((int)eachCollection.HelpId == 7553 && !BidiInterface.m_bPrinterAndHold)
+                if(eachCollection.HelpId == HelpTopicId.PrintHold && !BidiInterface.m_bPrinterAndHold)
                 {
                     helpCollection = eachCollection;
                     break;

@@ -850,12 +850,12 @@ namespace PackagingUtility.App.Popups
         }
         public double Height
         {
-            get { return 300; }
+            get { return PopupConstants.ADD_PRINTER_HEIGHT; }
         }
 
         public double Width
         {
-            get { return 450; }
+            get { return PopupConstants.ADD_PRINTER_WIDTH; }
         }
         #endregion
         #region IDisposable Members

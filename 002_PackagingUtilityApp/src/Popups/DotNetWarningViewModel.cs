@@ -240,12 +240,12 @@ namespace PackagingUtility.App.Popups
 
         public double Height
         {
-            get { return 300; }
+            get { return PopupConstants.DOTNET_WARNING_HEIGHT; }
         }
 
         public double Width
         {
-            get { return 450; }
+            get { return PopupConstants.DOTNET_WARNING_WIDTH; }
         }
 
         #endregion

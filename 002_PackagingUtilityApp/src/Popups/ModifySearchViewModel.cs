@@ -412,11 +412,11 @@ namespace PackagingUtility.App.Popups
         public PopupType Type { get { return PopupType.MODIFYSEARCH; }}
         public double Height 
         {
-            get { return 250; }
+            get { return PopupConstants.MODIFYSEARCH_HEIGHT; }
         }
         public double Width
         {
-            get { return 450; }
+            get { return PopupConstants.MODIFYSEARCH_WIDTH; }
         }
         #endregion IPopupViewModel
 

@@ -170,12 +170,12 @@ namespace PackagingUtility.App.Popups
 
         public double Height
         {
-            get { return 180; }
+            get { return PopupConstants.SELECT_MANUFACTURER_HEIGHT; }
         }
 
         public double Width
         {
-            get { return 350; }
+            get { return PopupConstants.SELECT_MANUFACTURER_WIDTH; }
         }
     }
 }

@@ -563,7 +563,7 @@ namespace PackagingUtility.App.ViewModels
                 return new RelayCommand<PrinterInfo>(
                 (PrinterInfo currentPrinter) =>
                 {
-                    if (6 == SytatiaMessageBox.Show("LBL_WINDOW_TITLE", "MSG_DELETE_WARNING", 36))
+                    if (PopupMessageBoxReturnValue.IDYES == SytatiaMessageBox.Show("LBL_WINDOW_TITLE", "MSG_DELETE_WARNING", 36))
                     {
                         PackageSettingsModel.Current.RemovePrinterFromList(currentPrinter);
                     }

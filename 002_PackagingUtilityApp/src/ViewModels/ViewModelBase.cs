@@ -77,7 +77,7 @@ namespace PackagingUtility.App.ViewModels
         public void Cancel(CancelEventArgs args)
         {
             int result = SytatiaMessageBox.Show("LBL_WINDOW_TITLE", "MSG_CANCEL_WARNING", 36);
-            if (result == 6)
+            if (result == PopupMessageBoxReturnValue.IDYES)
             {
                 args.Cancel = false;
 

@@ -1,6 +1,7 @@
 using Tortadex.Common.Help;
 using Tortadex.Common.Resources;
 using Tortadex.Common.WatermarkManagement;
+using Tortadex.Common.WatermarkManagement.Properties;
 using Tortadex.PrinterExtension.Hotkeys;
 using Tortadex.PrinterExtension.Common;
 using System;
@@ -192,7 +193,7 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
                                                          new RenameDialog.IsUnique(IsUniqueName),
                                                          ResourceSystem.GetString("WatermarkRenameTitleText"),
                                                          ResourceSystem.GetString("WatermarkRenameLabelText"),
-                                                         64);
+                                                         WatermarkTicketDisplayName.MaxLength);
             renameDialog.Owner = this;
             bool? result = renameDialog.ShowDialog();
             if (result.HasValue && result.Value == true)

@@ -10,6 +10,7 @@ using System;
 using System.ComponentModel;
 using Tortadex.Common.Resources;
 using Tortadex.Common.WatermarkManagement;
+using Tortadex.Common.WatermarkManagement.Properties;
 
 namespace Tortadex.PrinterExtension.WatermarkManagement
 {
@@ -121,23 +122,23 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
         /// </summary>
         public double VerticalOffsetMin =>
             IsInches
-                ? WatermarkViewUtils.ConvertMicronsToInches(-228600)
-                : WatermarkViewUtils.ConvertMicronsToMillimeters(-228600);
+                ? WatermarkViewUtils.ConvertMicronsToInches(WatermarkVerticalOffset.Minimum)
+                : WatermarkViewUtils.ConvertMicronsToMillimeters(WatermarkVerticalOffset.Minimum);
 
         public double VerticalOffsetMax =>
             IsInches
-                ? WatermarkViewUtils.ConvertMicronsToInches(228600)
-                : WatermarkViewUtils.ConvertMicronsToMillimeters(228600);
+                ? WatermarkViewUtils.ConvertMicronsToInches(WatermarkVerticalOffset.Maximum)
+                : WatermarkViewUtils.ConvertMicronsToMillimeters(WatermarkVerticalOffset.Maximum);
 
         public double HorizontalOffsetMin =>
             IsInches
-                ? WatermarkViewUtils.ConvertMicronsToInches(-228600)
-                : WatermarkViewUtils.ConvertMicronsToMillimeters(-228600);
+                ? WatermarkViewUtils.ConvertMicronsToInches(WatermarkHorizontalOffset.Minimum)
+                : WatermarkViewUtils.ConvertMicronsToMillimeters(WatermarkHorizontalOffset.Minimum);
 
         public double HorizontalOffsetMax =>
             IsInches
-                ? WatermarkViewUtils.ConvertMicronsToInches(228600)
-                : WatermarkViewUtils.ConvertMicronsToMillimeters(228600);
+                ? WatermarkViewUtils.ConvertMicronsToInches(WatermarkHorizontalOffset.Maximum)
+                : WatermarkViewUtils.ConvertMicronsToMillimeters(WatermarkHorizontalOffset.Maximum);
 
         /// <summary>
         /// Localised label fetched from the resource system on each read; the resource key depends
