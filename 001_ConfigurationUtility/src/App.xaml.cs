@@ -42,7 +42,7 @@ namespace ConfigurationUtility
             #endregion
 
             Log.Enter("");
-            FlowDirection appFlowDirection = (FlowDirection)((new System.Globalization.CultureInfo(GetAppLocalization())).TextInfo.IsRightToLeft ? (int)FlowDirection.RightToLeft : (int)FlowDirection.LeftToRight);
+            FlowDirection appFlowDirection = (new System.Globalization.CultureInfo(GetAppLocalization())).TextInfo.IsRightToLeft ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
             if (Application.Current!=null)
                 Application.Current.Resources["defaultFlowDirection"] = appFlowDirection;
 

@@ -332,8 +332,7 @@ namespace ConfigurationUtility.PrinterHandlerSystem
             }
             Log.Exit();
 
-            string newconfig = configuration;
-          return newconfig;
+          return configuration;
         }
 
         /// <summary>

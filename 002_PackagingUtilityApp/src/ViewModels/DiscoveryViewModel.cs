@@ -305,7 +305,7 @@ namespace PackagingUtility.App.ViewModels
                             p.IsDefault = false;
                         }
                         PackageSettingsModel.Current.AddPrinterToList(printerInfo);
-                        MsiApplicationModel.Current.SelectDriver((String)SelectedDriver.DriverId, true);
+                        MsiApplicationModel.Current.SelectDriver(SelectedDriver.DriverId, true);
                     }
                 }, () =>
                 {

@@ -229,7 +229,7 @@ namespace Tortadex.PrinterExtension.Presets
                     string presetName = preset.Name;
                     if (presetName.Length > PresetManager.GetMaxPresetNameLength())
                     {
-                        presetName = presetName.Remove((int)(PresetManager.GetMaxPresetNameLength()));
+                        presetName = presetName.Remove(PresetManager.GetMaxPresetNameLength());
                     }
                     
                     PresetData existingPrinterPresetName = _presetsVM.Items.Where(x => x != null && x.Name.Equals(presetName) && (x.Source).Equals(preset.Source)).SingleOrDefault();
@@ -316,7 +316,7 @@ namespace Tortadex.PrinterExtension.Presets
                 string newPresetName = String.Format("{0}{1}", baseName, appendage);
                 if (newPresetName.Length > PresetManager.GetMaxPresetNameLength())
                 {
-                    newPresetName = baseName.Remove((int)(PresetManager.GetMaxPresetNameLength()) - appendage.Length) + appendage;
+                    newPresetName = baseName.Remove(PresetManager.GetMaxPresetNameLength() - appendage.Length) + appendage;
                 }
                 PresetData existingPrinterPresetName = _presetsVM.Items.Where(x => x != null && x.Name.Equals(newPresetName) && (x.Source).Equals(existingPresetName.Source)).SingleOrDefault();
                 if (existingPrinterPresetName == null)
@@ -373,7 +373,7 @@ namespace Tortadex.PrinterExtension.Presets
         private void OnHelp(object sender, RoutedEventArgs e)
         {
             // F1 help
-            long topicID = (long)7558;
+            long topicID = 7558;
             HelpSystem.LaunchHelpTopic(topicID);
         }
 

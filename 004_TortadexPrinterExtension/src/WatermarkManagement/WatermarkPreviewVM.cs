@@ -73,7 +73,7 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
             string str = "";
             if (this._wmk.Transparency > 0)
             {
-                string str2 = Convert.ToString((int) Math.Ceiling((double) (((100 - this._wmk.Transparency) / 100.0) * 255.0)), 0x10);
+                string str2 = Convert.ToString((int) Math.Ceiling(((100 - this._wmk.Transparency) / 100.0) * 255.0), 0x10);
                 // Values below 16 give a single hex digit, so the alpha is padded to stay two
                 // digits wide; Transparency 100 gives 0, which becomes 00 (fully transparent).
                 if (str2.Length == 1)
