@@ -279,7 +279,7 @@ namespace PackagingUtility.App.ViewModels
                         string packageFolder = Path.GetDirectoryName(destinationPath_);
                         Directory.CreateDirectory(packageFolder);
 
-                        // Avoid Parallel deflation (BUG 40355)
+                        // Avoid Parallel deflation
                         zipfile.ParallelDeflateThreshold = -1;
 
                         zipfile.Save(packageFolder + @"\InstallationPackage.zip");
