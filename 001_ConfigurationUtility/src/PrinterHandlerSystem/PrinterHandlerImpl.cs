@@ -104,11 +104,11 @@ namespace ConfigurationUtility.PrinterHandlerSystem
                             }
                         }
                         Log.Msg(LogLevel.Info, "Print Ticket for QPB:" + quickConfigValue);
-                        string cmdLinetoase64 = "Set-PrinterProperty -PrinterName \"" + EscapeForDoubleQuotes(printer) + "\" -PropertyName \"Configuration.xml\" -Value \"" + EscapeForDoubleQuotes(quickConfigValue) + "\"";
-                        RunPowerShellCommand(cmdLinetoase64);
+                        string cmdLine = "Set-PrinterProperty -PrinterName \"" + EscapeForDoubleQuotes(printer) + "\" -PropertyName \"Configuration.xml\" -Value \"" + EscapeForDoubleQuotes(quickConfigValue) + "\"";
+                        RunPowerShellCommand(cmdLine);
 
-                        cmdLinetoase64 = "Set-PrinterProperty -PrinterName \"" + EscapeForDoubleQuotes(printer) + "\" -PropertyName \"ConfigurationUniqueKey\" -Value \"" + Guid.NewGuid().ToString() + "\"";
-                        RunPowerShellCommand(cmdLinetoase64);
+                        cmdLine = "Set-PrinterProperty -PrinterName \"" + EscapeForDoubleQuotes(printer) + "\" -PropertyName \"ConfigurationUniqueKey\" -Value \"" + Guid.NewGuid().ToString() + "\"";
+                        RunPowerShellCommand(cmdLine);
                     }
                 }
                 retStatus = true;
@@ -286,9 +286,9 @@ namespace ConfigurationUtility.PrinterHandlerSystem
             Log.Enter();
             string output;
 
-            string cmdLinetoase64 = "Get-PrinterProperty -PrinterName \"" + EscapeForDoubleQuotes(printer) + "\" -PropertyName \"Config:ColorPrinter\"";
+            string cmdLine = "Get-PrinterProperty -PrinterName \"" + EscapeForDoubleQuotes(printer) + "\" -PropertyName \"Config:ColorPrinter\"";
 
-            output = RunPowerShellCommand(cmdLinetoase64);
+            output = RunPowerShellCommand(cmdLine);
 
             if (output.CompareTo("Installed") == 0)
             {
@@ -344,10 +344,10 @@ namespace ConfigurationUtility.PrinterHandlerSystem
         public string LoadFromPrinter(string printer, string property)
         {
             Log.Enter("printer = '{0}', property = '{1}'", new object[] { printer, property });
-            string cmdLinetoase64 = "Get-PrinterProperty -PrinterName \"" + EscapeForDoubleQuotes(printer) + "\" -PropertyName \"" + EscapeForDoubleQuotes(property) + "\"";
+            string cmdLine = "Get-PrinterProperty -PrinterName \"" + EscapeForDoubleQuotes(printer) + "\" -PropertyName \"" + EscapeForDoubleQuotes(property) + "\"";
 
             Log.Exit();
-            return RunPowerShellCommand(cmdLinetoase64);
+            return RunPowerShellCommand(cmdLine);
         }
 
         /// <summary>
