@@ -30,12 +30,8 @@ namespace PackagingUtility.App.Common
                     XmlElement rootElem = xDoc.DocumentElement;
                     if (rootElem != null)
                     {
-                        foreach (XmlNode node in rootElem.ChildNodes)
+                        foreach (XmlElement node in rootElem.SelectNodes("*"))
                         {
-                            if (node.NodeType != XmlNodeType.Element)
-                            {
-                                continue;
-                            }
                             try
                             {
                                 devicePropMap_.Add(node.Name, node.InnerText);

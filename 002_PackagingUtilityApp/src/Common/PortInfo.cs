@@ -36,12 +36,8 @@ namespace PackagingUtility.App.Common
                     XmlElement rootElem = xDoc.DocumentElement;
                     if (rootElem != null)
                     {
-                        foreach (XmlNode node in rootElem.ChildNodes)
+                        foreach (XmlElement node in rootElem.SelectNodes("*"))
                         {
-                            if (node.NodeType != XmlNodeType.Element)
-                            {
-                                continue;
-                            }
                             if (node.Name.Equals("PORT_NAME"))
                             {
                                 PortName = node.InnerText;

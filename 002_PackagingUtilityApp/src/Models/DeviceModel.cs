@@ -245,11 +245,9 @@ namespace PackagingUtility.App.Models
                     // the loop runs.
                     Dictionary<string, string> colorTypeInfo = ParseColorTypeInfo(rootNode);
                     // Walks the element children in document order.
-                    for (var devictInfoNode = rootNode.FirstChild;
-                         devictInfoNode != null;
-                         devictInfoNode = devictInfoNode.NextSibling)
+                    foreach (XmlElement devictInfoNode in rootNode.SelectNodes("*"))
                     {
-                        if (devictInfoNode.NodeType != XmlNodeType.Element || devictInfoNode.Name.Equals("COLORTYPE"))
+                        if (devictInfoNode.Name.Equals("COLORTYPE"))
                         {
                             continue;
                         }

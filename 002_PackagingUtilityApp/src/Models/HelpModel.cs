@@ -51,13 +51,10 @@ namespace PackagingUtility.App.Models
                     XmlNode helpIdConfiguration = appConfiguraionDocumet.SelectSingleNode("ConfigData/HelpIdConfiguration");
                     if (helpIdConfiguration != null)
                     {
-                        for (XmlNode configNode = helpIdConfiguration.FirstChild;
-                            configNode != null;
-                            configNode = configNode.NextSibling)
+                        foreach (XmlElement configElement in helpIdConfiguration.SelectNodes("*"))
                         {
-                            XmlElement configElement = configNode as XmlElement;
                             // A repeated element name keeps its first value.
-                            if (configElement != null && !helpIdMap_.ContainsKey(configElement.Name))
+                            if (!helpIdMap_.ContainsKey(configElement.Name))
                             {
                                 helpIdMap_.Add(configElement.Name, configElement.InnerText);
                             }

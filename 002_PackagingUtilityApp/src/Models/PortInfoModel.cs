@@ -81,12 +81,8 @@ namespace PackagingUtility.App.Models
                 if (devicelst != null)
                 {
                     // Device node
-                    for (XmlNode device = devicelst.FirstChild; device != null; device = device.NextSibling)
+                    foreach (XmlElement device in devicelst.SelectNodes("*"))
                     {
-                        if (device.NodeType != XmlNodeType.Element)
-                        {
-                            continue;
-                        }
                         PortInfo port = new PortInfo(device.OuterXml,PortTypes.LOCAL);
                         localPortList_.Add(port);
                     }
