@@ -269,18 +269,18 @@ namespace ConfigurationUtility.Framework.Schema
             
             Log.Msg(LogLevel.Info, $"xpath: {xPath}");
 
+            id = Utility.DecodeSpecialXMLChar(id);
+
             // find the current configuration in the xml
             foreach (XmlNode node in xml.SelectNodes(xPath))
             {
 
                 // get display name and value of the binary relationship
-                if (node.InnerText == Utility.DecodeSpecialXMLChar(id))
+                if (node.InnerText == id)
                 {
                     return ResourceSystem.GetString(node.OuterXml.Split('"')[1]);
                 }
             }
-
-            id = Utility.DecodeSpecialXMLChar(id);
 
             Log.Exit();
             return id;
