@@ -17,7 +17,7 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
         {
             // Subscribes before the first load, so a change signalled once construction has begun
             // triggers a reload.
-            new WeakChangeListener(this);
+            SubscribeWatermarksChanged(this);
             LoadWatermarks();
         }
 
@@ -69,24 +69,19 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
             Watermarks = WatermarkManager.GetManageableWatermarks();
         }
 
-        private sealed class WeakChangeListener
+        private static void SubscribeWatermarksChanged(WatermarkManagerVM vm)
         {
-            private readonly WeakReference<WatermarkManagerVM> _target;
-
-            public WeakChangeListener(WatermarkManagerVM target)
-            {
-                _target = new WeakReference<WatermarkManagerVM>(target);
-                WatermarkManager.WatermarksChanged += OnWatermarksChanged;
-            }
-
-            private void OnWatermarksChanged(object sender, EventArgs e)
+            WeakReference<WatermarkManagerVM> weak = new WeakReference<WatermarkManagerVM>(vm);
+            EventHandler handler = null;
+            handler = (s, e) =>
             {
                 WatermarkManagerVM target;
-                if (_target.TryGetTarget(out target))
-                    target.WatermarksChanged(sender, e);
+                if (weak.TryGetTarget(out target))
+                    target.WatermarksChanged(s, e);
                 else
-                    WatermarkManager.WatermarksChanged -= OnWatermarksChanged;
-            }
+                    WatermarkManager.WatermarksChanged -= handler;
+            };
+            WatermarkManager.WatermarksChanged += handler;
         }
     }
 }
