@@ -106,6 +106,12 @@ namespace ConfigurationUtility.Tests
                 ["ns0000:JobAccountTrackingUserName"] = T("a/b \"c\" <d>", "Default"),
                 ["Config:ColorPrinter"] = T("Installed", "Locked"),
             };
+            // a save that cannot write the file leaves the changes unsaved
+            SchemaCore.UpdateConfigurations(new Dictionary<string, Tuple<string, string>>());
+            SchemaCore.UpdateConfiguration("psk:PageOrientation", T("psk:Landscape", "Locked"));
+            Assert.False(MenuHandler.Save(Path.Combine(Path.GetTempPath(), "pdcu-" + Guid.NewGuid().ToString("N"), "missing.xdc")));
+            Assert.False(SchemaCore.IsInitialDictionarySameAsCurrent());
+
             SchemaCore.UpdateConfigurations(settings);
             string file = Path.Combine(Path.GetTempPath(), "pdcu-" + Guid.NewGuid().ToString("N") + ".xdc");
             try

@@ -163,8 +163,6 @@ namespace ConfigurationUtility.MenuHandlerSystem
 
             Log.Msg(LogLevel.Verbose, "_printTicket={0}", new object[] { printTicket });
 
-            SchemaCore.MakeInitialAndCurrentDictionaryEqual();
-
             if (printTicket != null && printTicket != "")
             {
                 try
@@ -196,6 +194,8 @@ namespace ConfigurationUtility.MenuHandlerSystem
                     Log.Exit("", "StoreConfigData");
                     return false;
                 }
+
+                SchemaCore.MakeInitialAndCurrentDictionaryEqual();
 
                 // Lock File to prevent accidental modification
                 try
