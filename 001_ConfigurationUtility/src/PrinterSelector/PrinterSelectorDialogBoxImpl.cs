@@ -51,7 +51,7 @@ namespace ConfigurationUtility.PrinterSelector
                     //Instance of BackGroundWorker            
                     _writeToPrinter = new BackgroundWorker();
                     //Assign background operation for BackGroundWorker
-                    _writeToPrinter.DoWork += (obj, e) => WriteToPrinters(PS.SelectedPrinters);
+                    _writeToPrinter.DoWork += (obj, e) => e.Result = WriteToPrinters(PS.SelectedPrinters);
 
                     //Enable Handle the Progress Changed binding
                     _writeToPrinter.WorkerReportsProgress = true;
@@ -84,7 +84,7 @@ namespace ConfigurationUtility.PrinterSelector
         {
             Log.Enter();
 
-            bool bReturn = false;
+            bool bReturn = true;
             Log.Msg(LogLevel.Verbose, "No of Print Queues Selected, printerList.Count={0}", new object[] { printerList.Count });
             if (0 == printerList.Count)
             {
@@ -102,7 +102,7 @@ namespace ConfigurationUtility.PrinterSelector
                     _writeToPrinter.ReportProgress(0, p);
                 }
 
-                bReturn = PrinterHandler.WriteToPrinter(p.Key, p.Value);
+                bReturn &= PrinterHandler.WriteToPrinter(p.Key, p.Value);
 
                 if (PrinterHandler.GetMismatchFeatureList().Count > 0)
                 {
@@ -134,6 +134,10 @@ namespace ConfigurationUtility.PrinterSelector
         private void WriteToPrinterCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             _progressBar.Close();
+            if (e.Error != null || !(bool)e.Result)
+            {
+                MessageBox.Show(string.Format(ResourceSystem.GetString("STR_OtherError"), e.Error?.Message), ResourceSystem.GetString("STR_ApplyConfiguration"), MessageBoxButton.OK, MessageBoxImage.Error);
+            }
             //VersionMismatchList HandlerList
             var msg = ResourceSystem.GetString("STR_VersionMismatchMsg");
             if (VersionMismatchList.Count > 0)
