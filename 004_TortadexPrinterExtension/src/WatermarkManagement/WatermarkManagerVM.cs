@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using Tortadex.Common.Utils;
 using Tortadex.Common.WatermarkManagement;
 
 namespace Tortadex.PrinterExtension.WatermarkManagement
@@ -17,7 +18,7 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
         {
             // Subscribes before the first load, so a change signalled once construction has begun
             // triggers a reload.
-            SubscribeWatermarksChanged(this);
+            WeakStaticEvent.Subscribe(this, h => WatermarkManager.WatermarksChanged += h, h => WatermarkManager.WatermarksChanged -= h, (vm, s, e) => vm.WatermarksChanged(s, e));
             LoadWatermarks();
         }
 
@@ -67,21 +68,6 @@ namespace Tortadex.PrinterExtension.WatermarkManagement
             // Replaces the whole collection, so bound views see one property change rather than
             // edits to single items.
             Watermarks = WatermarkManager.GetManageableWatermarks();
-        }
-
-        private static void SubscribeWatermarksChanged(WatermarkManagerVM vm)
-        {
-            WeakReference<WatermarkManagerVM> weak = new WeakReference<WatermarkManagerVM>(vm);
-            EventHandler handler = null;
-            handler = (s, e) =>
-            {
-                WatermarkManagerVM target;
-                if (weak.TryGetTarget(out target))
-                    target.WatermarksChanged(s, e);
-                else
-                    WatermarkManager.WatermarksChanged -= handler;
-            };
-            WatermarkManager.WatermarksChanged += handler;
         }
     }
 }

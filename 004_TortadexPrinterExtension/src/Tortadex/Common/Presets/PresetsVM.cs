@@ -8,6 +8,7 @@ using System.Windows;
 using Tortadex.Common.Diagnostics;
 using Tortadex.Common.Help;
 using Tortadex.Common.Resources;
+using Tortadex.Common.Utils;
 
 namespace Tortadex.Common.Presets
 {
@@ -28,22 +29,7 @@ namespace Tortadex.Common.Presets
 
             Items = RefreshPresetList();
 
-            SubscribePresetsChanged(this);
-        }
-
-        private static void SubscribePresetsChanged(PresetsVM vm)
-        {
-            WeakReference<PresetsVM> weak = new WeakReference<PresetsVM>(vm);
-            EventHandler handler = null;
-            handler = (s, e) =>
-            {
-                PresetsVM target;
-                if (weak.TryGetTarget(out target))
-                    target.PresetManager_PresetsChanged(s, e);
-                else
-                    PresetManager.PresetsChanged -= handler;
-            };
-            PresetManager.PresetsChanged += handler;
+            WeakStaticEvent.Subscribe(this, h => PresetManager.PresetsChanged += h, h => PresetManager.PresetsChanged -= h, (vm, s, e) => vm.PresetManager_PresetsChanged(s, e));
         }
 
         private void PresetManager_PresetsChanged(object sender, EventArgs e)
